@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class StartleThings : MonoBehaviour {
+	private TouchableWorldParticle[] m_TouchableParticles;
+	
+	private void Start() {
+		// Captured once at Start, so particles created later are never startled.
+		m_TouchableParticles = FindObjectsOfType<TouchableWorldParticle>();
+	}
+	
+	public void Startle() {
+		for (int i = 0; i < m_TouchableParticles.Length; ++i) {
+			// Inactive or disabled particles are skipped. A destroyed entry would still be indexed
+			// here.
+			if (m_TouchableParticles[i].isActiveAndEnabled) {
+				m_TouchableParticles[i].ApplyTouchedAction(false);
+			}
+		}
+	}
+}
