@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.WaitForFixedUpdate: resumes after the next FixedUpdate.
+namespace UnityEngine
+{
+    public sealed class WaitForFixedUpdate : YieldInstruction
+    {
+    }
+}
