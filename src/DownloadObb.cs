@@ -215,14 +215,13 @@ public class DownloadObb : MonoBehaviour
 		
 		Log("-->2.Waiting for OBB to download!");
 		
-		string mainPath = null;
 		// Polls every half second with no timeout until the main file appears.
 		do
 		{
 			yield return new WaitForSeconds(0.5f);
 			
-			mainPath = GooglePlayDownloader.GetMainOBBPath(m_ExpPath);
-		} while (mainPath == null);
+			m_MainPath = GooglePlayDownloader.GetMainOBBPath(m_ExpPath);
+		} while (m_MainPath == null);
 		
 		StartCoroutine(LoadOBB());
 	}

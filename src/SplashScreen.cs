@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Fabric;
 
 /// <summary>
 /// Handles the splash screen for the game.

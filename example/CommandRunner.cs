@@ -1,0 +1,186 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using UnityEngine;
+
+/// <summary>
+/// Starts the game as the player would (registers its scenes, loads "Splash") and runs the
+/// commands of the start, one a line, printing each command and every log line.
+/// </summary>
+public sealed class CommandRunner
+{
+    const float kSwipeTime = 0.25f;
+
+    readonly TextWriter m_Output;
+
+    public CommandRunner(TextWriter output, int seed = 1)
+    {
+        m_Output = output;
+        EngineHost.Reset(seed);
+        EngineHost.Output = line => m_Output.WriteLine("[" + Time.realtimeSinceStartup.ToString("F2", CultureInfo.InvariantCulture) + "] " + line);
+        SceneKit.Watched.Clear();
+        EngineHost.RegisterScene(SplashScene.kName, SplashScene.Build);
+        EngineHost.RegisterScene(HubScene.kName, HubScene.Build);
+        EngineHost.LoadScene(SplashScene.kName);
+    }
+
+    /// <summary>Runs commands until quit or the end of the input.</summary>
+    public void Run(TextReader input)
+    {
+        string line;
+        while (!EngineHost.HasQuit && (line = input.ReadLine()) != null)
+        {
+            string[] args = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (args.Length == 0 || args[0].StartsWith("#"))
+            {
+                continue;
+            }
+            m_Output.WriteLine("> " + line.Trim());
+            try
+            {
+                Execute(args);
+            }
+            catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException)
+            {
+                m_Output.WriteLine("bad command: " + line.Trim());
+            }
+        }
+        if (!EngineHost.HasQuit)
+        {
+            EngineHost.Quit();
+        }
+    }
+
+    void Execute(string[] args)
+    {
+        switch (args[0])
+        {
+            case "wait":
+                Wait(Seconds(args[1]));
+                break;
+            case "tap":
+                Gesture(args[1], args[1], 0f);
+                break;
+            case "drag":
+                Gesture(args[1], args[2], Seconds(args[3]));
+                break;
+            case "swipe":
+                Swipe(args[1]);
+                break;
+            case "click":
+                GameObject go = GameObject.Find(args[1]);
+                if (go == null)
+                {
+                    m_Output.WriteLine("click: no active object " + args[1]);
+                    break;
+                }
+                UICamera.Click(go);
+                Frame();
+                break;
+            case "show":
+                Show(args[1]);
+                break;
+            case "quit":
+                EngineHost.Quit();
+                break;
+            default:
+                m_Output.WriteLine("unknown command: " + args[0]);
+                break;
+        }
+    }
+
+    static float Seconds(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
+
+    void Wait(float seconds)
+    {
+        for (int i = 0; i < Math.Round(seconds / EngineHost.FrameStep) && !EngineHost.HasQuit; ++i)
+        {
+            Frame();
+        }
+    }
+
+    void Frame()
+    {
+        EngineHost.Step();
+        foreach (KeyValuePair<GameObject, bool> watched in new List<KeyValuePair<GameObject, bool>>(SceneKit.Watched))
+        {
+            if (watched.Key == null)
+            {
+                SceneKit.Watched.Remove(watched.Key);
+            }
+            else if (watched.Key.activeInHierarchy != watched.Value)
+            {
+                SceneKit.Watched[watched.Key] = !watched.Value;
+                EngineHost.Output(watched.Key.name + (watched.Value ? " hidden" : " shown"));
+            }
+        }
+    }
+
+    /// <summary>A screen point "x,y", or the screen point of a named object through the main camera.</summary>
+    Vector2? ScreenPoint(string arg)
+    {
+        string[] xy = arg.Split(',');
+        if (xy.Length == 2)
+        {
+            return new Vector2(Seconds(xy[0]), Seconds(xy[1]));
+        }
+        m_Output.WriteLine("no main camera to find " + arg + " on the screen");
+        return null;
+    }
+
+    /// <summary>A touch down at A, moved over the given seconds, up at B; the mouse follows it.</summary>
+    void Gesture(string from, string to, float seconds)
+    {
+        Vector2? a = ScreenPoint(from), b = from == to ? a : ScreenPoint(to);
+        if (a.HasValue && b.HasValue)
+        {
+            Touches(a.Value, b.Value, seconds);
+        }
+    }
+
+    void Swipe(string direction)
+    {
+        var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
+        float reach = Math.Min(Screen.width, Screen.height) / 3f;
+        Vector2 offset = direction == "left" ? new Vector2(-reach, 0f) : direction == "right" ? new Vector2(reach, 0f)
+            : direction == "up" ? new Vector2(0f, reach) : direction == "down" ? new Vector2(0f, -reach) : throw new FormatException();
+        Touches(center - offset * 0.5f, center + offset * 0.5f, kSwipeTime);
+    }
+
+    void Touches(Vector2 a, Vector2 b, float seconds)
+    {
+        int moves = (int)Math.Round(seconds / EngineHost.FrameStep);
+        Vector2 last = a;
+        Touch(a, Vector2.zero, TouchPhase.Began);
+        for (int i = 1; i <= moves; ++i)
+        {
+            Vector2 p = a + (b - a) * ((float)i / moves);
+            Touch(p, p - last, TouchPhase.Moved);
+            last = p;
+        }
+        Touch(b, b - last, TouchPhase.Ended);
+        Input.SetTouches();
+    }
+
+    void Touch(Vector2 position, Vector2 delta, TouchPhase phase)
+    {
+        Input.SetTouches(new Touch { position = position, deltaPosition = delta, phase = phase, tapCount = 1, deltaTime = EngineHost.FrameStep });
+        Frame();
+    }
+
+    /// <summary>Prints an object's active state and a label's text (inactive objects are found too).</summary>
+    void Show(string name)
+    {
+        foreach (GameObject go in EngineHost.SceneObjects)
+        {
+            if (go.name == name)
+            {
+                UILabel label = go.GetComponent<UILabel>();
+                m_Output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (label != null ? " \"" + label.text + "\"" : ""));
+                return;
+            }
+        }
+        m_Output.WriteLine(name + ": no such object");
+    }
+}
