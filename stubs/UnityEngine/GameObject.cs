@@ -12,7 +12,7 @@ namespace UnityEngine
         /// <summary>A prefab asset (made while EngineHost.PrefabMode is set): outside any scene, it gets no messages.</summary>
         internal readonly bool m_IsAsset;
 
-        public GameObject() : this("GameObject") { }
+        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name, params Type[] components)
         {
