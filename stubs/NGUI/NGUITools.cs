@@ -1,4 +1,4 @@
-// Replacement for NGUITools: sound playing through one shared AudioSource.
+// Replacement for NGUITools: sound playing through one shared AudioSource at the interface's sound volume, and object helpers.
 using UnityEngine;
 using UnityEngine.Audio;
 
@@ -6,9 +6,13 @@ public static class NGUITools
 {
     static AudioSource mSource;
 
+    /// <summary>The volume of interface sounds (0 to 1), applied to PlaySound.</summary>
+    public static float soundVolume = 1f;
+
     /// <summary>Plays the clip through the shared source (a looping clip gets a source of its own) and returns it.</summary>
     public static AudioSource PlaySound(AudioClip clip, float volume = 1f, float pitch = 1f, AudioMixerGroup mixerGroup = null, bool loop = false)
     {
+        volume *= soundVolume;
         if (clip == null || volume <= 0.01f)
         {
             return null;
@@ -34,5 +38,19 @@ public static class NGUITools
             source.PlayOneShot(clip, volume);
         }
         return source;
+    }
+
+    /// <summary>The first T on the object or above it, or null.</summary>
+    public static T FindInParents<T>(GameObject go) where T : Component
+    {
+        for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
+        {
+            T comp = t.GetComponent<T>();
+            if (comp != null)
+            {
+                return comp;
+            }
+        }
+        return null;
     }
 }
