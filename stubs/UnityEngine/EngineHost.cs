@@ -90,7 +90,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame: loads, Start, FixedUpdate, Update, coroutines, Invoke, LateUpdate, OnGUI, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: loads, Start, FixedUpdate and triggers, Update, coroutines, Invoke, LateUpdate, rendering, OnGUI, end of frame, destroys.</summary>
         public static void Step()
         {
             Time.frameCount++;
@@ -109,6 +109,7 @@ namespace UnityEngine
                 Time.fixedTime = (float)s_Fixed;
                 Time.deltaTime = Time.fixedDeltaTime;
                 Each("FixedUpdate");
+                Physics.Simulate();
                 Coroutine.Resume(Coroutine.EPhase.Fixed);
             }
             Time.deltaTime = delta;
@@ -117,6 +118,7 @@ namespace UnityEngine
             Coroutine.Resume(Coroutine.EPhase.Update);
             Invoker.Run();
             Each("LateUpdate");
+            Camera.RenderAll();
             Each("OnGUI");
             Coroutine.Resume(Coroutine.EPhase.EndOfFrame);
             foreach ((Object obj, double due) in s_Destroys.ToArray())
@@ -334,6 +336,7 @@ namespace UnityEngine
             HasQuit = false;
             Coroutine.Reset();
             Invoker.Reset();
+            Physics.Reset();
             Time.Reset();
             Input.SetTouches();
             PlayerPrefs.s_Values = null;
