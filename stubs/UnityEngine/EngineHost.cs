@@ -90,7 +90,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame: loads, Start, FixedUpdate and triggers, Update, coroutines, Invoke, LateUpdate, rendering, OnGUI, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: loads, Start, FixedUpdate and triggers, Update, coroutines, Invoke, animation, LateUpdate, rendering, OnGUI, end of frame, destroys.</summary>
         public static void Step()
         {
             Time.frameCount++;
@@ -117,6 +117,8 @@ namespace UnityEngine
             Each("Update");
             Coroutine.Resume(Coroutine.EPhase.Update);
             Invoker.Run();
+            Animator.UpdateAll();
+            Animation.UpdateAll();
             Each("LateUpdate");
             Camera.RenderAll();
             Each("OnGUI");

@@ -13,7 +13,7 @@ namespace UnityEngine
 
         static bool IsEngineType(Type t) { return t.Namespace != null && t.Namespace.StartsWith("UnityEngine"); }
 
-        /// <summary>Serialized fields: public or [SerializeField], not [NonSerialized], static, const or readonly; an engine type's own state whole.</summary>
+        /// <summary>Serialized fields: public or [SerializeField], not [NonSerialized], static, const or readonly; an engine type's own state whole but its [NonSerialized] run-time state.</summary>
         internal static List<FieldInfo> Fields(Type type)
         {
             var fields = new List<FieldInfo>();
@@ -22,7 +22,7 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     bool marked = f.IsPublic ? !f.IsDefined(typeof(NonSerializedAttribute), false) : f.IsDefined(typeof(SerializeField), true);
-                    if (IsEngineType(t) || (marked && !f.IsInitOnly && IsSerializable(f.FieldType)))
+                    if ((IsEngineType(t) && !f.IsDefined(typeof(NonSerializedAttribute), false)) || (marked && !f.IsInitOnly && IsSerializable(f.FieldType)))
                     {
                         fields.Add(f);
                     }

@@ -1,0 +1,47 @@
+// Stand-in for a state of the missing Animator Controller asset, as the host builds it: a clip length, what enters it, what follows it.
+using System;
+
+namespace UnityEngine
+{
+    public sealed class AnimatorControllerState
+    {
+        public readonly string name;
+        /// <summary>Seconds the state's clip lasts at speed 1.</summary>
+        public readonly float length;
+        public readonly bool loop;
+        /// <summary>The StateMachineBehaviour types on the state; each Animator makes its own instances.</summary>
+        public readonly Type[] behaviours;
+
+        internal string m_Parameter;
+        internal int m_ParameterId;
+        internal AnimatorConditionMode m_Mode;
+        internal float m_Threshold;
+        internal string m_Next;
+
+        internal AnimatorControllerState(string name, float length, bool loop, Type[] behaviours)
+        {
+            this.name = name;
+            this.length = length;
+            this.loop = loop;
+            this.behaviours = behaviours;
+        }
+
+        /// <summary>The condition that enters the state: a bool or trigger (If/IfNot) or a number compared with the threshold.
+        /// Without one, the state is entered only by Play, as the default state or as another's Then.</summary>
+        public AnimatorControllerState When(string parameter, AnimatorConditionMode mode = AnimatorConditionMode.If, float threshold = 0f)
+        {
+            m_Parameter = parameter;
+            m_ParameterId = Animator.StringToHash(parameter);
+            m_Mode = mode;
+            m_Threshold = threshold;
+            return this;
+        }
+
+        /// <summary>The state entered when this one's clip ends (else the default state).</summary>
+        public AnimatorControllerState Then(string next)
+        {
+            m_Next = next;
+            return this;
+        }
+    }
+}
