@@ -11,6 +11,9 @@ namespace UnityEngine
         public float volume { get; set; } = 1f;
         public float pitch { get; set; } = 1f;
         public bool loop { get; set; }
+        public float minDistance { get; set; } = 1f;
+        public bool ignoreListenerPause { get; set; }
+        public bool ignoreListenerVolume { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
 
         /// <summary>Playing until the clip's length has passed in unscaled time, or for ever when looping.</summary>

@@ -19,6 +19,9 @@ namespace UnityEngine
             Log("Exception: " + exception.GetType().Name + ": " + exception.Message + at);
         }
 
-        public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
+        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration = 0f) { }
+
+        /// <summary>Pauses the editor; a player goes on.</summary>
+        public static void DebugBreak() { }
     }
 }

@@ -90,7 +90,7 @@ namespace UnityEngine
             }
         }
 
-        /// <summary>Runs one frame: loads, Start, FixedUpdate and triggers, Update, coroutines, Invoke, animation, LateUpdate, rendering, OnGUI, end of frame, destroys.</summary>
+        /// <summary>Runs one frame: loads, Start, FixedUpdate and triggers, Update, coroutines, Invoke, animation, LateUpdate, particles, rendering, OnGUI, end of frame, destroys.</summary>
         public static void Step()
         {
             Time.frameCount++;
@@ -120,6 +120,7 @@ namespace UnityEngine
             Animator.UpdateAll();
             Animation.UpdateAll();
             Each("LateUpdate");
+            ParticleSystem.UpdateAll();
             Camera.RenderAll();
             Each("OnGUI");
             Coroutine.Resume(Coroutine.EPhase.EndOfFrame);
@@ -339,6 +340,10 @@ namespace UnityEngine
             Coroutine.Reset();
             Invoker.Reset();
             Physics.Reset();
+            QualitySettings.Reset();
+            Shader.Reset();
+            AudioListener.volume = 1f;
+            AudioListener.pause = false;
             Time.Reset();
             Input.SetTouches();
             PlayerPrefs.s_Values = null;

@@ -84,7 +84,7 @@ namespace UnityEngine
 
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 
-        public Component[] GetComponents(Type type) { return m_Components.FindAll(c => type.IsInstanceOfType(c)).ToArray(); }
+        public Component[] GetComponents(Type type) { return Typed(m_Components.FindAll(c => type.IsInstanceOfType(c)), type); }
         public T[] GetComponents<T>() { return Array.ConvertAll(GetComponents(typeof(T)), c => (T)(object)c); }
 
         public Component GetComponentInChildren(Type type, bool includeInactive = false)
@@ -100,7 +100,7 @@ namespace UnityEngine
         {
             var found = new List<Component>();
             Collect(this, type, includeInactive, found);
-            return found.ToArray();
+            return Typed(found, type);
         }
 
         static void Collect(GameObject go, Type type, bool includeInactive, List<Component> found)

@@ -23,6 +23,18 @@ namespace UnityEngine
             return copy;
         }
 
+        /// <summary>An array of the asked type, as Unity returns, so that a cast to that array type holds.</summary>
+        internal static T[] Typed<T>(List<T> found, Type type)
+        {
+            if (!typeof(T).IsAssignableFrom(type))
+            {
+                return found.ToArray();
+            }
+            Array typed = Array.CreateInstance(type, found.Count);
+            ((System.Collections.ICollection)found).CopyTo(typed, 0);
+            return (T[])(object)typed;
+        }
+
         static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.m_Destroyed; }
 
         public static implicit operator bool(Object o) { return !IsNull(o); }
@@ -42,9 +54,11 @@ namespace UnityEngine
         public static Object Instantiate(Object original) { return Cloner.Clone(original, null, null, null); }
         public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Cloner.Clone(original, null, position, rotation); }
         public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent, null, null); }
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) { return Cloner.Clone(original, parent, position, rotation); }
         public static T Instantiate<T>(T original) where T : Object { return (T)Cloner.Clone(original, null, null, null); }
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Cloner.Clone(original, null, position, rotation); }
         public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, null, null); }
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object { return (T)Cloner.Clone(original, parent, position, rotation); }
 
         /// <summary>Destroys the object at the end of the frame, or once t seconds have passed.</summary>
         public static void Destroy(Object obj, float t = 0f)
@@ -102,7 +116,7 @@ namespace UnityEngine
                     }
                 }
             }
-            return found.ToArray();
+            return Typed(found, type);
         }
 
         public static T[] FindObjectsOfType<T>() where T : Object { return Array.ConvertAll(FindObjectsOfType(typeof(T)), o => (T)o); }

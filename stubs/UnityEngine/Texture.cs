@@ -1,9 +1,11 @@
-// Stand-in for UnityEngine.Texture: a size and sampling settings; no pixels are drawn.
+// Stand-in for UnityEngine.Texture: a size and sampling settings; nothing is drawn.
 namespace UnityEngine
 {
     public class Texture : Object
     {
         public virtual int width { get; set; }
         public virtual int height { get; set; }
+        public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
+        public TextureWrapMode wrapMode { get; set; }
     }
 }

@@ -120,6 +120,23 @@ namespace UnityEngine
             return n == 0f ? q : new Quaternion(-q.x / n, -q.y / n, -q.z / n, q.w / n);
         }
 
+        /// <summary>The shortest rotation that turns one direction into the other.</summary>
+        public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
+        {
+            Vector3 a = fromDirection.normalized, b = toDirection.normalized;
+            float dot = Mathf.Clamp(Vector3.Dot(a, b), -1f, 1f);
+            Vector3 axis = Vector3.Cross(a, b);
+            if (axis.sqrMagnitude < 1e-12f)
+            {
+                if (dot > 0f)
+                {
+                    return identity;
+                }
+                axis = Vector3.Cross(a, Math.Abs(a.x) < 0.9f ? Vector3.right : Vector3.up);
+            }
+            return AngleAxis((float)Math.Acos(dot) * Mathf.Rad2Deg, axis);
+        }
+
         /// <summary>The angle in degrees between two rotations.</summary>
         public static float Angle(Quaternion a, Quaternion b)
         {
