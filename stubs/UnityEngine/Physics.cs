@@ -1,4 +1,5 @@
 // Stand-in for UnityEngine.Physics: rays and sphere sweeps against the live colliders; trigger enter and exit after each FixedUpdate.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -74,11 +75,11 @@ namespace UnityEngine
             var touching = new Dictionary<(int, int), (Collider, Collider)>();
             for (int i = 0; i < live.Count; i++)
             {
-                for (int j = i + 1; j < live.Count; j++)
+                for (int j = 0; live[i].isTrigger && j < live.Count; j++)
                 {
-                    if ((live[i].isTrigger || live[j].isTrigger) && BoundsMeet(shapes[i].bounds, shapes[j].bounds) && shapes[i].Overlaps(shapes[j]))
+                    if (j != i && !(live[j].isTrigger && j < i) && BoundsMeet(shapes[i].bounds, shapes[j].bounds) && shapes[i].Overlaps(shapes[j]))
                     {
-                        touching[(live[i].GetInstanceID(), live[j].GetInstanceID())] = (live[i], live[j]);
+                        touching[(Math.Min(live[i].GetInstanceID(), live[j].GetInstanceID()), Math.Max(live[i].GetInstanceID(), live[j].GetInstanceID()))] = (live[i], live[j]);
                     }
                 }
             }
