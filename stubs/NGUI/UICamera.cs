@@ -78,7 +78,8 @@ public class UICamera : MonoBehaviour
         return go;
     }
 
-    /// <summary>Where the object is on the screen: under a UIRoot, its place in the root's units turned to pixels from the screen's centre.</summary>
+    /// <summary>Where the object is on the screen: under a UIRoot, its place in the root's units turned to pixels from the screen's centre;
+    /// elsewhere, through the main camera.</summary>
     static Vector3 ScreenPoint(GameObject go)
     {
         if (go == null)
@@ -91,6 +92,7 @@ public class UICamera : MonoBehaviour
             Vector3 local = root.transform.InverseTransformPoint(go.transform.position) / root.pixelSizeAdjustment;
             return new Vector3(local.x + Screen.width * 0.5f, local.y + Screen.height * 0.5f, 0f);
         }
-        return go.transform.position;
+        Camera cam = Camera.main;
+        return cam != null ? cam.WorldToScreenPoint(go.transform.position) : go.transform.position;
     }
 }
