@@ -173,7 +173,7 @@ public class CharacterChooser : MonoBehaviour, IAnimBehaviourTurnExitDoor
 
     void Awake()
     {
-        if( m_Instance != null )
+        if( m_Instance == null )
         {
             m_Instance = this;
         }

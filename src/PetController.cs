@@ -333,7 +333,7 @@ public abstract class PetController : MonoBehaviour
 	/// Samples the curve at 8 evenly spaced times (0, 1/7, ... 1). The first point becomes the
 	/// start, so the pet is teleported there facing along the curve, and the other 7 are queued.
 	/// </summary>
-	public void GoToTarget(BezierSpline p_ApproachCurve, bool p_PlayArriveAnimation)
+	public void GoToTarget(BezierSpline p_ApproachCurve, bool p_PlayArriveAnimation = true)
 	{
 		m_PlayArriveAnimation = p_PlayArriveAnimation;
 

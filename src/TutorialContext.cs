@@ -561,7 +561,7 @@ public class TutorialContext : MonoBehaviour
         {
             ScreenFade.ScreenFadeParams zeroDelay = new ScreenFade.ScreenFadeParams();
 
-            m_CameraTargetController.QueueTarget(m_InCaveCameraTarget, zeroDelay, m_InCaveCameraTarget.m_TransitionTo == null ? CameraTargetController.ETransitionType.SmoothDamp : CameraTargetController.ETransitionType.Walk);
+            m_CameraTargetController.QueueTarget(m_InCaveCameraTarget, zeroDelay, m_InCaveCameraTarget.m_TransitionTo == null ? CameraTargetController.ETransitionType.ETT_LerpNoMove : CameraTargetController.ETransitionType.ETT_Lerp);
         }
 
         GUIController.SwitchToGroup(m_BearFoundGUIGroup);

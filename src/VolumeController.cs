@@ -32,13 +32,12 @@ public class VolumeController : SerializableObject
 		}
 		set
 		{
-            // Under this condition the volume is zeroed, but the assignment below always
-            // overwrites it with value.
+            // The game's music is silent while the device plays its own.
             if ( LucidStaticUtils.IsDeviceMusicPlaying() )
             {
 		        m_ActualMusicVolume = 0.0f;
             }
-            
+            else
 			m_ActualMusicVolume = value;
 		}
 	}
@@ -315,7 +314,7 @@ public class VolumeController : SerializableObject
 
 	#region PublicInterface
 
-	public static void FadeTo(AudioClip p_Clip, float p_FadeTime)
+	public static void FadeTo(AudioClip p_Clip, float p_FadeTime = 1.0f)
 	{
 		// Requesting the clip that is already the fade target is ignored, so repeated calls do not
 		// restart the fade.
@@ -328,7 +327,7 @@ public class VolumeController : SerializableObject
 		}
 	}
 
-	public static void FadeToMain(float p_FadeTime)
+	public static void FadeToMain(float p_FadeTime = 1.0f)
 	{
 		if (Instance != null && m_Instance.m_ToClip != m_Instance.m_DefaultClip)
 		{

@@ -1,0 +1,66 @@
+using UnityEngine;
+
+/// <summary>
+/// The dialogue box: shows a dialogue's localised line, and tells its stop receiver when the
+/// player presses it away.
+/// </summary>
+public class DialoguePlayer : MonoBehaviour
+{
+    public UILabel m_Label;
+    public GameObject m_OnStopReceiver;
+
+    private bool m_Playing = false;
+
+    public bool HasOnStopReceiver
+    {
+        get { return m_OnStopReceiver != null; }
+    }
+
+    public void Play(DialoguePlayerAsset p_Asset)
+    {
+        Play(p_Asset, null);
+    }
+
+    /// <summary>
+    /// Shows the asset's line, or the line of the given key instead.
+    /// </summary>
+    public void Play(DialoguePlayerAsset p_Asset, string p_Key)
+    {
+        if (p_Asset == null)
+        {
+            return;
+        }
+        gameObject.SetActive(true);
+        if (m_Label != null)
+        {
+            m_Label.text = Localization.Localize(string.IsNullOrEmpty(p_Key) ? p_Asset.m_DialogueKey : p_Key);
+        }
+        m_Playing = true;
+    }
+
+    /// <summary>
+    /// Ends the line; with p_Dismiss the box is hidden as well.
+    /// </summary>
+    public void Stop(bool p_Dismiss)
+    {
+        m_Playing = false;
+        if (p_Dismiss)
+        {
+            Dismiss();
+        }
+    }
+
+    public void Dismiss()
+    {
+        gameObject.SetActive(false);
+    }
+
+    void OnClick()
+    {
+        if (m_Playing && HasOnStopReceiver)
+        {
+            m_Playing = false;
+            m_OnStopReceiver.SendMessage("MESSAGE_OnDialogueStopPress", SendMessageOptions.DontRequireReceiver);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Global game flags.
+/// </summary>
+public static class GameState
+{
+    public static bool Paused = false;
+}

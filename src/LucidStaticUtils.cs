@@ -1,0 +1,91 @@
+using System;
+using UnityEngine;
+using Object = UnityEngine.Object;
+
+/// <summary>
+/// Shared helpers.
+/// </summary>
+public static class LucidStaticUtils
+{
+    private static bool s_DeviceMusicPlaying = false;
+    private static bool s_DeviceMusicPlayingDirty = true;
+
+    /// <summary>
+    /// Logs an error naming the object when it is null (a destroyed Unity object counts as null).
+    /// </summary>
+    public static bool ObjectIsNull(object p_Object, string p_Name = null)
+    {
+        bool isNull = p_Object == null || (p_Object is Object && (Object)p_Object == null);
+        if (isNull)
+        {
+            Debug.LogError("Object '" + (p_Name ?? "unnamed") + "' is null");
+        }
+        return isNull;
+    }
+
+    /// <summary>
+    /// The object at a slash-separated path below the root ("a/b/c"), or null.
+    /// </summary>
+    public static GameObject FindByAddress(GameObject p_Root, string p_Address)
+    {
+        if (p_Root == null)
+        {
+            return null;
+        }
+        Transform found = p_Root.transform.Find(p_Address);
+        return found != null ? found.gameObject : null;
+    }
+
+    /// <summary>
+    /// A new object of the type, made by its own constructor.
+    /// </summary>
+    public static object GetNewObject(Type p_Type)
+    {
+        return Activator.CreateInstance(p_Type);
+    }
+
+    /// <summary>
+    /// Destroys every child of the object, at once or at the end of the frame.
+    /// </summary>
+    public static void RemoveChildren(GameObject p_Parent, bool p_Immediate)
+    {
+        foreach (Transform child in p_Parent.transform)
+        {
+            if (p_Immediate)
+            {
+                Object.DestroyImmediate(child.gameObject);
+            }
+            else
+            {
+                Object.Destroy(child.gameObject);
+            }
+        }
+    }
+
+    public static TimeSpan TimeSpanLerp(TimeSpan p_From, TimeSpan p_To, float p_T)
+    {
+        return new TimeSpan(p_From.Ticks + (long)((p_To.Ticks - p_From.Ticks) * Mathf.Clamp01(p_T)));
+    }
+
+    /// <summary>
+    /// Whether the device's own music player is playing; asked of the device once, then again only
+    /// after SetIsDeviceMusicPlayingDirty.
+    /// </summary>
+    public static bool IsDeviceMusicPlaying()
+    {
+        if (s_DeviceMusicPlayingDirty)
+        {
+            AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+            AndroidJavaObject activity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+            AndroidJavaObject audioManager = activity.Call<AndroidJavaObject>("getSystemService", "audio");
+            s_DeviceMusicPlaying = audioManager.Call<bool>("isMusicActive");
+            s_DeviceMusicPlayingDirty = false;
+        }
+        return s_DeviceMusicPlaying;
+    }
+
+    public static void SetIsDeviceMusicPlayingDirty()
+    {
+        s_DeviceMusicPlayingDirty = true;
+    }
+}
