@@ -6,6 +6,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         float m_PlayEnd = -1f;
+        bool m_On;
 
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
@@ -15,6 +16,25 @@ namespace UnityEngine
         public bool ignoreListenerPause { get; set; }
         public bool ignoreListenerVolume { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
+        /// <summary>Plays the clip whenever the source comes on (enabled on an active object), as Unity does.</summary>
+        public bool playOnAwake { get; set; } = true;
+
+        /// <summary>The source came on or went off: it plays on awake, or stops.</summary>
+        internal void SetOn(bool on)
+        {
+            if (on != m_On)
+            {
+                m_On = on;
+                if (!on)
+                {
+                    Stop();
+                }
+                else if (playOnAwake)
+                {
+                    Play();
+                }
+            }
+        }
 
         /// <summary>Playing until the clip's length has passed in unscaled time, or for ever when looping.</summary>
         public bool isPlaying { get { return m_PlayEnd >= 0f && (loop || Time.realtimeSinceStartup < m_PlayEnd); } }

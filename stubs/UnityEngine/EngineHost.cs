@@ -222,6 +222,7 @@ namespace UnityEngine
             }
             foreach (Component c in go.m_Components.ToArray())
             {
+                (c as AudioSource)?.SetOn(go.activeInHierarchy && ((AudioSource)c).enabled);
                 if (!(c is MonoBehaviour mb) || mb.m_Destroyed)
                 {
                     continue;
