@@ -20,6 +20,7 @@ public sealed class CommandRunner
         EngineHost.Reset(seed);
         EngineHost.Output = line => m_Output.WriteLine("[" + Time.realtimeSinceStartup.ToString("F2", CultureInfo.InvariantCulture) + "] " + line);
         SceneKit.Watched.Clear();
+        SceneKit.WatchedValues.Clear();
         EngineHost.RegisterScene(SplashScene.kName, SplashScene.Build);
         EngineHost.RegisterScene(HubScene.kName, HubScene.Build);
         EngineHost.LoadScene(SplashScene.kName);
@@ -115,6 +116,19 @@ public sealed class CommandRunner
                 EngineHost.Output(watched.Key.name + (watched.Value ? " hidden" : " shown"));
             }
         }
+        for (int i = 0; i < SceneKit.WatchedValues.Count; ++i)
+        {
+            (Func<string> value, string last) = SceneKit.WatchedValues[i];
+            string now = value();
+            if (now != last)
+            {
+                SceneKit.WatchedValues[i] = (value, now);
+                if (now != null)
+                {
+                    EngineHost.Output(now);
+                }
+            }
+        }
     }
 
     /// <summary>A screen point "x,y", or the screen point of a named object through the main camera.</summary>
@@ -125,8 +139,20 @@ public sealed class CommandRunner
         {
             return new Vector2(Seconds(xy[0]), Seconds(xy[1]));
         }
-        m_Output.WriteLine("no main camera to find " + arg + " on the screen");
-        return null;
+        GameObject go = GameObject.Find(arg);
+        if (go == null || Camera.main == null)
+        {
+            m_Output.WriteLine(go == null ? "no active object " + arg : "no main camera to find " + arg + " on the screen");
+            return null;
+        }
+        Collider collider = go.GetComponent<Collider>();
+        Vector3 p = Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
+        if (p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height)
+        {
+            m_Output.WriteLine(arg + " is not on the screen");
+            return null;
+        }
+        return new Vector2(p.x, p.y);
     }
 
     /// <summary>A touch down at A, moved over the given seconds, up at B; the mouse follows it.</summary>
@@ -169,7 +195,7 @@ public sealed class CommandRunner
         Frame();
     }
 
-    /// <summary>Prints an object's active state and a label's text (inactive objects are found too).</summary>
+    /// <summary>Prints an object's active state, a label's text and an audio source's clip and volume (inactive objects are found too).</summary>
     void Show(string name)
     {
         foreach (GameObject go in EngineHost.SceneObjects)
@@ -177,7 +203,9 @@ public sealed class CommandRunner
             if (go.name == name)
             {
                 UILabel label = go.GetComponent<UILabel>();
-                m_Output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (label != null ? " \"" + label.text + "\"" : ""));
+                AudioSource audio = go.GetComponent<AudioSource>();
+                m_Output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (label != null ? " \"" + label.text + "\"" : "")
+                    + (audio != null ? " " + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped") + " at volume " + audio.volume.ToString("0.##", CultureInfo.InvariantCulture) : ""));
                 return;
             }
         }

@@ -2,8 +2,9 @@ using UnityEngine;
 using static SceneKit;
 
 /// <summary>
-/// The main scene that the splash loads (DownloadObb's m_MainSceneName). Each area adds its
-/// builder call here.
+/// The main scene that the splash loads (DownloadObb's m_MainSceneName): the list of the hub's
+/// area builders. HubCore makes the camera, GUI, managers and pets and hands the others a
+/// HubContext; each area adds its own objects and its builder call here.
 /// </summary>
 public static class HubScene
 {
@@ -12,5 +13,7 @@ public static class HubScene
     public static void Build()
     {
         Add<UnloadUnusedAssetsOnStart>(Obj("UnloadUnusedAssetsOnStart"));
+        HubContext hub = HubCore.Build();
+        HubChooser.Build(hub);
     }
 }

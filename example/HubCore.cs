@@ -1,0 +1,101 @@
+using UnityEngine;
+using static SceneKit;
+
+/// <summary>
+/// The hub's core: the main camera with its controllers, the GUI and its first groups, the
+/// managers (tutorial, language, music, level) and the pets with their models' animator states.
+/// </summary>
+public static class HubCore
+{
+    public static HubContext Build()
+    {
+        var hub = new HubContext();
+
+        hub.Camera = Obj("Main Camera");
+        hub.Camera.tag = "MainCamera";
+        Add<Camera>(hub.Camera);
+        CameraTargetController cameraController = Add<CameraTargetController>(hub.Camera);
+        Add<MobileInput>(hub.Camera);
+        Add<DragRotation>(hub.Camera);
+        Add<ScreenFade>(hub.Camera);
+        SceneKit.WatchValue(() => cameraController != null && cameraController.CurrentTarget != null ? "Camera at " + cameraController.CurrentTarget.name : null);
+
+        CameraTarget hubTarget = hub.Target("HubTarget", new Vector3(0f, 3f, -8f), new Vector3(15f, 0f, 0f));
+        hubTarget.m_PlayerMarker = HubContext.Marker("BearHubMarker", new Vector3(-1f, 0f, -2f), 180f);
+        hubTarget.m_SecondaryPlayerMarker = HubContext.Marker("ChildHubMarker", new Vector3(1f, 0f, -2f), 180f);
+        Set(hubTarget, "m_MaxXAngle", 10f);
+        Set(hubTarget, "m_MaxYAngle", 5f);
+
+        hub.Gui = Add<GUIController>(Obj("GUI"));
+        hub.Gui.m_StartGroupName = "CharacterChooser";
+        hub.Group("Roaming");
+
+        hub.Managers = Obj("GameManagers");
+        Add<TutorialContext>(hub.Managers);
+
+        LanguageSelector language = Add<LanguageSelector>(hub.Managers);
+        language.m_LanguageKeys = new[]
+        {
+            new LanguageSelector.C_LanguageKey { Key = "en", LanguageCodePostfix = "en", AudioFilePostfix = "en" },
+            new LanguageSelector.C_LanguageKey { Key = "fr", LanguageCodePostfix = "fr", AudioFilePostfix = "fr" },
+            new LanguageSelector.C_LanguageKey { Key = "pt", LanguageCodePostfix = "pt", AudioFilePostfix = "pt" },
+        };
+
+        PlayerLevel level = Add<PlayerLevel>(hub.Managers);
+        level.m_LevelDataFile = Resources.Load<TextAsset>("LevelData");
+        level.m_StartLevel = 1;
+        level.m_Listeners = new GameObject[0];
+
+        GameObject music = Obj("Music");
+        AudioSource musicSource = Add<AudioSource>(music);
+        musicSource.clip = Clip("HubMusic", 120f);
+        musicSource.loop = true;
+        musicSource.playOnAwake = true;
+        Add<SourceVolumeController>(music);
+
+        Pets(hub);
+        return hub;
+    }
+
+    /// <summary>The bear and the two children: prefabs of a Pet with its controller and a model prefab
+    /// with the animator; the states the game's code looks up come first.</summary>
+    static void Pets(HubContext hub)
+    {
+        foreach (RuntimeAnimatorController controller in new[] { hub.BearController, hub.ChildController })
+        {
+            controller.AddState("Idle", 1f, true);
+            controller.AddState("Walk", 1f, true).When("Speed", AnimatorConditionMode.Greater, 0.1f);
+            controller.AddState("Sit", 1f, true).When("Sit");
+            controller.AddState("Wave", 1.5f, true).When("Wave");
+            controller.AddState("Idle_LookAround", 2f).When("Idle_LookAround");
+        }
+
+        PetManager petManager = Add<PetManager>(hub.Managers);
+        petManager.m_SpawnMarker = HubContext.Marker("PetSpawn", new Vector3(0f, 0f, -3f)).gameObject;
+        petManager.m_MainPetPrefab = Pet("Bear", hub.BearController, model =>
+        {
+            GameObject body = Obj("BigBear", model);
+            Add<SkinnedMeshRenderer>(Obj("Bear_Scarf_Mesh", body));
+            Add<SkinnedMeshRenderer>(Obj("Honey_Mesh", body));
+        });
+        EngineHost.RegisterResource("Scarf_01", Prefab("Scarf_01", go => Add<SkinnedMeshRenderer>(Obj("Scarf", go)).sharedMesh = new Mesh { name = "Scarf_01" }));
+    }
+
+    /// <summary>A pet prefab named after its pet, with a model of that animator controller and its idles.</summary>
+    public static GameObject Pet(string name, RuntimeAnimatorController controller, System.Action<GameObject> buildModel = null)
+    {
+        return Prefab(name, go =>
+        {
+            Pet pet = Add<Pet>(go);
+            pet.m_PetName = name;
+            Add<PetControllerControlledMotion>(go);
+            Add<CapsuleCollider>(go).center = new Vector3(0f, 1f, 0f);
+            pet.m_ModelPrefab = Prefab(name + "Model", model =>
+            {
+                Add<Animator>(model).runtimeAnimatorController = controller;
+                Add<AmbientInteraction>(model).m_Animations = new[] { "Idle_LookAround" };
+                buildModel?.Invoke(model);
+            });
+        });
+    }
+}
