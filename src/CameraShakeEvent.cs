@@ -25,8 +25,7 @@ public class CameraShakeEvent : MonoBehaviour
   {
     if(m_CameraShakeComponent != null && p_Number < m_Shake.Count)
     {
-      // Calls Play with the same entry as CameraShakeStart.
-      m_CameraShakeComponent.Play(m_Shake[p_Number]);
+      m_CameraShakeComponent.Remove(m_Shake[p_Number]);
     }
   }
 } // CameraShakeEvent

@@ -378,6 +378,7 @@ public sealed class CameraTargetController : MonoBehaviour
             m_CurrentTarget = target;
             m_CurrentTarget.ConfigureCamera(m_CameraComponent, true, true);
             m_LerpAmt = 0f;
+            m_LerpTime = 0f;
 
             return true;
         }

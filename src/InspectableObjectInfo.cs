@@ -219,11 +219,11 @@ public class InspectableObjectInfo : SerializableObject
     [Localize("Inspectable Object")] 
     public string LocalisedCharacterTitle(bool relocalise = false)
     { 
-        // Lookup happens again on every call while there is no secondary pet, and it reads from
-        // the cache flag of the plain title.
-        if (relocalise ||
-            !m_bLocalisedTitle ||
-            !PetManager.HasSecondaryPet) 
+        // Only a secondary pet gives the title its name, so there is nothing to look up before one
+        // exists.
+        if ((relocalise ||
+            !m_bLocalisedCharacterTitle) &&
+            PetManager.HasSecondaryPet) 
         { 
             // Key is the game key plus "Title_" plus the secondary pet's name.
             m_LocalisedCharacterTitle = Localization.Localize(GameKey + "Title_" + PetManager.SecondaryPet.m_PetName); 
