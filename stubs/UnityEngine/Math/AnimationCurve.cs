@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         private Keyframe[] m_Keys;
 
+        public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
         /// <summary>A copy of the keys, in time order.</summary>
