@@ -25,6 +25,21 @@ public sealed class HubContext
         return panel;
     }
 
+    /// <summary>The objects of a GUI group, to add one that it shares with another group.</summary>
+    public List<GameObject> GroupObjects(string name)
+    {
+        return Gui.m_GUIGroups.Find(g => g.m_Name == name).m_GUIObjects;
+    }
+
+    /// <summary>A button named NAME that forwards its click to the target's OnClick, as NGUI's UIButtonMessage does.</summary>
+    public static GameObject Button(string name, GameObject parent, GameObject target, string function = "OnClick")
+    {
+        UIButtonMessage button = Add<UIButtonMessage>(Obj(name, parent));
+        button.target = target;
+        button.functionName = function;
+        return button.gameObject;
+    }
+
     /// <summary>A camera target: the camera's pose there, with the camera settings a target asset holds.</summary>
     public CameraTarget Target(string name, Vector3 position, Vector3 euler)
     {

@@ -18,11 +18,12 @@ public static class HubCore
         Add<MobileInput>(hub.Camera);
         Add<DragRotation>(hub.Camera);
         Add<ScreenFade>(hub.Camera);
+        Add<Shake>(hub.Camera);
         SceneKit.WatchValue(() => cameraController != null && cameraController.CurrentTarget != null ? "Camera at " + cameraController.CurrentTarget.name : null);
 
         CameraTarget hubTarget = hub.Target("HubTarget", new Vector3(0f, 3f, -8f), new Vector3(15f, 0f, 0f));
-        hubTarget.m_PlayerMarker = HubContext.Marker("BearHubMarker", new Vector3(-1f, 0f, -2f), 180f);
-        hubTarget.m_SecondaryPlayerMarker = HubContext.Marker("ChildHubMarker", new Vector3(1f, 0f, -2f), 180f);
+        hubTarget.m_PlayerMarker = HubContext.Marker("BearHubMarker", new Vector3(-2f, 0f, -3f), 180f);
+        hubTarget.m_SecondaryPlayerMarker = HubContext.Marker("ChildHubMarker", new Vector3(2f, 0f, -3f), 180f);
         Set(hubTarget, "m_MaxXAngle", 10f);
         Set(hubTarget, "m_MaxYAngle", 5f);
 
@@ -74,6 +75,8 @@ public static class HubCore
         petManager.m_SpawnMarker = HubContext.Marker("PetSpawn", new Vector3(0f, 0f, -3f)).gameObject;
         petManager.m_MainPetPrefab = Pet("Bear", hub.BearController, model =>
         {
+            var shake = new Shake.C_ShakeInfo { m_Looping = true, m_XCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.25f, 0.05f), new Keyframe(0.75f, -0.05f), new Keyframe(1f, 0f)) };
+            Set(Add<CameraShakeEvent>(model), "m_Shake", new System.Collections.Generic.List<Shake.C_ShakeInfo> { shake });
             GameObject body = Obj("BigBear", model);
             Add<SkinnedMeshRenderer>(Obj("Bear_Scarf_Mesh", body));
             Add<SkinnedMeshRenderer>(Obj("Honey_Mesh", body));
@@ -82,17 +85,20 @@ public static class HubCore
     }
 
     /// <summary>A pet prefab named after its pet, with a model of that animator controller and its idles.</summary>
-    public static GameObject Pet(string name, RuntimeAnimatorController controller, System.Action<GameObject> buildModel = null)
+    public static GameObject Pet(string name, RuntimeAnimatorController animatorController, System.Action<GameObject> buildModel = null)
     {
         return Prefab(name, go =>
         {
             Pet pet = Add<Pet>(go);
             pet.m_PetName = name;
-            Add<PetControllerControlledMotion>(go);
+            PetControllerControlledMotion controller = Add<PetControllerControlledMotion>(go);
+            controller.m_Acceleration = 1f;
+            controller.m_Deceleration = 4f;
+            controller.m_GroundSpeed = 1.5f;
             Add<CapsuleCollider>(go).center = new Vector3(0f, 1f, 0f);
             pet.m_ModelPrefab = Prefab(name + "Model", model =>
             {
-                Add<Animator>(model).runtimeAnimatorController = controller;
+                Add<Animator>(model).runtimeAnimatorController = animatorController;
                 Add<AmbientInteraction>(model).m_Animations = new[] { "Idle_LookAround" };
                 buildModel?.Invoke(model);
             });
