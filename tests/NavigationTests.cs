@@ -1,0 +1,136 @@
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+/// <summary>Moving round the hub: inspecting objects, swipes and drags, the map, locks and world collectables.</summary>
+public class NavigationTests : TestGame
+{
+    /// <summary>To the hub with a child chosen, after the welcome tutorial.</summary>
+    const string kRoaming = "wait 9\ntap MaxChooser(Clone)\nwait 8\n";
+
+    static void Step(int frames) { for (int i = 0; i < frames; ++i) EngineHost.Step(); }
+
+    static CameraTargetController Controller { get { return Camera.main.GetComponent<CameraTargetController>(); } }
+
+    [Fact]
+    public void TappingAnObjectTakesTheCameraAndBearThereAndOpensItsPanelUntilBack()
+    {
+        int changes = 0;
+        System.Action counted = () => changes++;
+        InspectableObjectManager.OnActiveInfoChanged += counted;
+        File.WriteAllText(Path.Combine(m_Folder, "playerprefs.json"), "{\"int\": {\"TreehouseLevel\": 1}, \"float\": {}, \"string\": {}}");
+        string[] lines = Run(kRoaming + "tap Treehouse\nwait 3\nshow TreehouseTitleLabel\nshow TreehouseLevelLabel\nclick BackButton\nwait 3\nquit\n");
+        InspectableObjectManager.OnActiveInfoChanged -= counted;
+
+        int group = Line(lines, "SwitchToGroup : 'InspectTreehouse'");
+        Assert.True(group < Line(lines, "Camera at TreehouseTarget") && Line(lines, "Camera at TreehouseTarget") < Line(lines, "> show"));
+        Line(lines, "TreehouseTitleLabel: active \"The Treehouse\"");
+        Line(lines, "TreehouseLevelLabel: active \"Level 2\"");
+        Assert.True(GameObject.Find("Treehouse_Big") != null && GameObject.Find("Treehouse_Small") == null);
+        int back = Line(lines, "> click BackButton");
+        Assert.Contains("SwitchToGroup : 'Roaming'", lines[back + 1]);
+        Assert.Contains("Camera at HubTarget", lines[back + 3]);
+        Assert.Equal(1, changes);
+        Assert.Equal("Treehouse", InspectableObjectManager.ActiveInfo.name);
+        Assert.True(Vector3.Distance(new Vector3(-3f, 0f, 2f), GameObject.FindWithTag("Bear").transform.position) < 0.5f);
+        Assert.True(GameObject.Find("ButterfliesFlying").GetComponent<ParticleSystem>().isPlaying);
+    }
+
+    [Fact]
+    public void SwipesMoveToTheNeighboursAndADragTiltsTheCameraThatSpringsBack()
+    {
+        string[] lines = Run(kRoaming + "swipe left\nwait 2\nswipe right\nwait 2\ndrag 640,360 900,360 0.5\nquit\n");
+
+        Assert.Contains("Camera at PondTarget", lines[Line(lines, "> swipe left") + 2]);
+        Assert.Contains("Camera at HubTarget", lines[Line(lines, "> swipe right") + 2]);
+        Quaternion rest = GameObject.Find("HubTarget").transform.rotation;
+        Assert.True(Quaternion.Angle(rest, Camera.main.transform.rotation) > 5f);
+        Step(90);
+        Assert.True(Quaternion.Angle(rest, Camera.main.transform.rotation) < 0.5f);
+    }
+
+    [Fact]
+    public void TheMapButtonTogglesTheMapAndClosingItUnpauses()
+    {
+        string[] lines = Run(kRoaming + "click MapButton\nshow MapScreenPanel\nclick MapButton\nquit\n");
+
+        int open = Line(lines, "SwitchToGroup : 'MapScreen'");
+        Assert.Contains("MapScreenPanel: active", lines[open + 2]);
+        Assert.Contains("SwitchToGroup : 'Roaming'", lines[open + 4]);
+        Assert.False(GameState.Paused);
+        Assert.Equal("Roaming", GUIController.ActiveGroup.m_Name);
+    }
+
+    [Fact]
+    public void ALockedObjectShowsItsLockedInfoAndARefusedOneDoesNothing()
+    {
+        string[] lines = Run(kRoaming + "tap Chore_Cave\nwait 2\ntap Minigame_Chase\nwait 2\nshow LockedTitleLabel\nquit\n");
+
+        Assert.DoesNotContain(lines, l => l.Contains("CaveTarget") || l.Contains("LocationCave"));
+        Assert.True(Line(lines, "> tap Minigame_Chase") < Line(lines, "SwitchToGroup : 'ChallengeLocked'"));
+        Line(lines, "LockedTitleLabel: active \"The Chase is locked\"");
+        Assert.DoesNotContain(lines, l => l.Contains("InspectMinigame_Chase"));
+
+        File.WriteAllText(Path.Combine(m_Folder, "playerprefs.json"), "{\"int\": {\"ChaseUnlocked\": 1}, \"float\": {}, \"string\": {}}");
+        lines = Run(kRoaming + "tap Minigame_Chase\nquit\n");
+        Line(lines, "SwitchToGroup : 'InspectMinigame_Chase'");
+    }
+
+    [Fact]
+    public void WorldCollectablesAreCountedSavedAndGoneOnceTheTargetIsReached()
+    {
+        Run(kRoaming + "tap Acorn1\nwait 0.5\nshow Acorn1\nquit\n");
+        Assert.NotNull(GameObject.Find("Acorn1"));
+        Assert.False(GameObject.Find("Acorn1").GetComponent<MeshRenderer>().enabled);
+
+        Run(kRoaming + "tap Acorn1\ntap Acorn2\nwait 0.5\nquit\n");
+        Assert.Null(GameObject.Find("Acorn1"));
+        Assert.Null(GameObject.Find("Acorn2"));
+        Assert.Contains("\"AcornsCollected\": 2", File.ReadAllText(Path.Combine(m_Folder, "playerprefs.json")));
+
+        Run("wait 9\nquit\n");
+        Assert.Null(GameObject.Find("Acorn1"));
+        Assert.Null(GameObject.Find("Acorn2"));
+    }
+
+    [Fact]
+    public void TouchesShowFeedbackAndAnActiveInfoNeedsNoChildYet()
+    {
+        Run("wait 9\ntap MaxChooser(Clone)\nquit\n");
+        Assert.NotNull(GameObject.Find("TouchEffect(Clone)"));
+
+        Run("wait 9\nquit\n");
+        InspectableObjectManager.ActiveInfo = GameObject.Find("Treehouse").GetComponent<InspectableObjectInfo>();
+        Assert.Equal("The Treehouse", InspectableObjectManager.GetRefOfType(InspectableObjectManager.eGameInfoDataType.Title).ToString());
+    }
+
+    [Fact]
+    public void AForcedFinishLeavesTheNextTransitionWholeAndAStoppedShakeStops()
+    {
+        Run(kRoaming + "quit\n");
+        FieldInfo fadeState = typeof(ScreenFade).GetField("m_FadeState", BindingFlags.NonPublic | BindingFlags.Instance);
+        Controller.QueueTarget(GameObject.Find("TreehouseTarget").GetComponent<CameraTarget>());
+        Step(26);
+        Controller.ForceFinishTransition();
+        Step(20);
+        Controller.QueueTarget(GameObject.Find("HubTarget").GetComponent<CameraTarget>(), new ScreenFade.ScreenFadeParams(0.3f, 0.3f, 0.1f, Color.white));
+        Step(2);
+        Assert.Equal(ScreenFade.eFadeState.None, fadeState.GetValue(ScreenFade.Instance));
+        Step(25);
+        Assert.NotEqual(ScreenFade.eFadeState.None, fadeState.GetValue(ScreenFade.Instance));
+
+        Step(30);
+        Vector3 rest = Camera.main.transform.position;
+        GameObject bear = GameObject.Find("BearModel(Clone)");
+        bear.SendMessage("CameraShakeStart", (object)0);
+        Step(2);
+        Assert.NotEqual(rest, Camera.main.transform.position);
+        bear.SendMessage("CameraShakeStop", (object)0);
+        for (int i = 0; i < 10; ++i)
+        {
+            Step(1);
+            Assert.Equal(rest, Camera.main.transform.position);
+        }
+    }
+}
