@@ -1,4 +1,4 @@
-// Replacement for NGUI's UIAtlas (2.x): the named sprites of one texture, with their rectangles in pixels.
+// Replacement for NGUI's UIAtlas (2.x): the material of one texture and its named sprites, with their rectangles in pixels.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -15,7 +15,12 @@ public class UIAtlas : MonoBehaviour
         public Rect inner = new Rect(0f, 0f, 1f, 1f);
     }
 
+    [SerializeField] Material material;
+
     public List<Sprite> spriteList = new List<Sprite>();
+
+    /// <summary>The material that draws the atlas texture.</summary>
+    public Material spriteMaterial { get { return material; } set { material = value; } }
 
     /// <summary>The sprite of that name, or null.</summary>
     public Sprite GetSprite(string name)
