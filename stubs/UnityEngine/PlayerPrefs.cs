@@ -23,14 +23,19 @@ namespace UnityEngine
                     {
                         using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(FilePath)))
                         {
-                            foreach (JsonProperty p in doc.RootElement.GetProperty("int").EnumerateObject()) s_Values[p.Name] = p.Value.GetInt32();
-                            foreach (JsonProperty p in doc.RootElement.GetProperty("float").EnumerateObject()) s_Values[p.Name] = p.Value.GetSingle();
-                            foreach (JsonProperty p in doc.RootElement.GetProperty("string").EnumerateObject()) s_Values[p.Name] = p.Value.GetString();
+                            foreach (JsonProperty p in Section(doc, "int")) s_Values[p.Name] = p.Value.GetInt32();
+                            foreach (JsonProperty p in Section(doc, "float")) s_Values[p.Name] = p.Value.GetSingle();
+                            foreach (JsonProperty p in Section(doc, "string")) s_Values[p.Name] = p.Value.GetString();
                         }
                     }
                 }
                 return s_Values;
             }
+        }
+
+        static IEnumerable<JsonProperty> Section(JsonDocument doc, string name)
+        {
+            return doc.RootElement.TryGetProperty(name, out JsonElement section) ? section.EnumerateObject() : (IEnumerable<JsonProperty>)new JsonProperty[0];
         }
 
         static T Get<T>(string key, T defaultValue) { return Values.TryGetValue(key, out object v) && v is T t ? t : defaultValue; }
