@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Object = UnityEngine.Object;
+using Random = UnityEngine.Random;
 
 /// <summary>
 /// Shared helpers.
@@ -87,5 +88,52 @@ public static class LucidStaticUtils
     public static void SetIsDeviceMusicPlayingDirty()
     {
         s_DeviceMusicPlayingDirty = true;
+    }
+
+    /// <summary>
+    /// Seconds as minutes and seconds, "m:ss".
+    /// </summary>
+    public static string FormatTimeToString(float p_Seconds)
+    {
+        int seconds = Mathf.Max(0, (int)p_Seconds);
+        return (seconds / 60) + ":" + (seconds % 60).ToString("00");
+    }
+
+    /// <summary>
+    /// A random vector within plus or minus the range on each axis (0 to the range when positive);
+    /// uniform uses one random factor for all three axes.
+    /// </summary>
+    public static Vector3 RandomV3(Vector3 p_Range, bool p_Uniform, bool p_Positive)
+    {
+        float min = p_Positive ? 0.0f : -1.0f;
+        float x = Random.Range(min, 1.0f);
+        float y = p_Uniform ? x : Random.Range(min, 1.0f);
+        float z = p_Uniform ? x : Random.Range(min, 1.0f);
+        return new Vector3(p_Range.x * x, p_Range.y * y, p_Range.z * z);
+    }
+
+    /// <summary>
+    /// The first transform of the name at or below the root, depth first, or null.
+    /// </summary>
+    public static Transform SearchHierarchyForBone(Transform p_Root, string p_Name)
+    {
+        if (p_Root.name == p_Name)
+        {
+            return p_Root;
+        }
+        foreach (Transform child in p_Root)
+        {
+            Transform found = SearchHierarchyForBone(child, p_Name);
+            if (found != null)
+            {
+                return found;
+            }
+        }
+        return null;
+    }
+
+    public static Vector3 MultV3AndFloat(this Vector3 p_Vector, float p_Factor)
+    {
+        return p_Vector * p_Factor;
     }
 }

@@ -31,7 +31,7 @@ namespace UnityEngine
             return found;
         }
 
-        /// <summary>The method that takes the value (or, as Unity, the one that takes nothing), or null.</summary>
+        /// <summary>The method that takes the value (or, as Unity, the one that takes nothing), or null; a derived class's method hides a base class's of the same name.</summary>
         static MethodInfo Pick(Type type, string name, object value, bool hasValue)
         {
             MethodInfo none = null;
@@ -40,7 +40,7 @@ namespace UnityEngine
                 ParameterInfo[] ps = m.GetParameters();
                 if (ps.Length == 0)
                 {
-                    none = m;
+                    none = none ?? m;
                 }
                 else if (hasValue && (value == null ? !ps[0].ParameterType.IsValueType : ps[0].ParameterType.IsInstanceOfType(value)))
                 {
