@@ -53,8 +53,13 @@ public static class HubMinigames
         Set(score, "m_TotalScoreLabel", Add<UILabel>(Obj("TotalScoreLabel", panel)));
         Set(score, "m_DayBarController", dayBar);
         Set(score, "m_ScoreChangeSfx", HubContext.Sound("ScoreTick", 0.05f));
-        // The tally's end: the total once the panel stops counting.
-        WatchValue(() => total.activeInHierarchy && !score.enabled ? "Score panel: " + totalLabel.text : null);
+        // The tally's end: the total once the panel has counted.
+        bool counted = false;
+        WatchValue(() =>
+        {
+            counted = total.activeInHierarchy && (counted || score.enabled);
+            return counted && !score.enabled ? "Score panel: " + totalLabel.text : null;
+        });
     }
 
     /// <summary>The minigame's hub object at the position, inspected from the target, and its groups, set on the game.</summary>
