@@ -73,8 +73,8 @@ public class MinigamePet<MiniGameType> : MonoBehaviour, IMinigameCharacter
     public virtual void ResumeDefaultState() {}
 
     /// <summary>
-    /// The base class plays nothing and reports a duration of zero. Subclasses override this to
-    /// return their clip length.
+    /// The base class plays no start or game-over clip and reports a duration of zero. Subclasses
+    /// override these to return their clip length.
     /// </summary>
     public virtual float PlayStartGameAnimation()
     {
@@ -88,7 +88,8 @@ public class MinigamePet<MiniGameType> : MonoBehaviour, IMinigameCharacter
 
     public virtual float PlayIntroAnimation()
     {
-        return 0;
+        m_PetPrefab.GetComponentInChildren<Animation>().Play(m_IntroAnim.name);
+        return m_IntroAnim.length;
     }
 
     /// <summary>

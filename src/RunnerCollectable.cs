@@ -31,7 +31,7 @@ public class RunnerCollectable : DodgeAndCollectCollectable
             //create instance of current collectable prefab and set scale
             m_CollectableInstance = Instantiate(inCollectablePrefab, Vector3.zero, Quaternion.identity) as GameObject;
         }
-        else if(m_PrevCollectableType != RunnerMain.eCollectableType.None && m_PrevCollectableType != m_CollectableType)
+        else if(m_PrevCollectableType != RunnerMain.eCollectableType.Empty && m_PrevCollectableType != m_CollectableType)
         {
             //if instance of different type, destroy and create another
             Destroy(m_CollectableInstance);
