@@ -195,7 +195,8 @@ public sealed class CommandRunner
         Frame();
     }
 
-    /// <summary>Prints an object's active state, a label's text and an audio source's clip and volume (inactive objects are found too).</summary>
+    /// <summary>Prints an object's active state, a label's text and an audio source's clip and volume (inactive objects are found too),
+    /// and the labels of each row of a table or grid.</summary>
     void Show(string name)
     {
         foreach (GameObject go in EngineHost.SceneObjects)
@@ -206,6 +207,13 @@ public sealed class CommandRunner
                 AudioSource audio = go.GetComponent<AudioSource>();
                 m_Output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (label != null ? " \"" + label.text + "\"" : "")
                     + (audio != null ? " " + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped") + " at volume " + audio.volume.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+                if (go.GetComponent<UITable>() != null || go.GetComponent<UIGrid>() != null)
+                {
+                    foreach (Transform row in go.transform)
+                    {
+                        m_Output.WriteLine("  " + row.name + ":" + string.Concat(Array.ConvertAll(row.GetComponentsInChildren<UILabel>(), l => " \"" + l.text + "\"")));
+                    }
+                }
                 return;
             }
         }

@@ -30,8 +30,7 @@ public static class HubChooser
         for (int i = 0; i < names.Length; ++i)
         {
             string name = names[i];
-            var tracker = HubContext.Asset<TrackingInfo>("Chose" + name);
-            tracker.m_Key = "Chose" + name;
+            TrackingInfo tracker = Resources.Load<TrackingInfo>("Trackers/Chose" + name);
             chooser.m_Choices.Add(new CharacterChooser.CharacterChoice
             {
                 m_Name = name,

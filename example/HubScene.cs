@@ -15,5 +15,6 @@ public static class HubScene
         Add<UnloadUnusedAssetsOnStart>(Obj("UnloadUnusedAssetsOnStart"));
         HubContext hub = HubCore.Build();
         HubChooser.Build(hub);
+        HubChallenges.Build(hub);
     }
 }

@@ -310,10 +310,8 @@ public sealed class ChallengeObject : ScriptableObject
                         {
                             string hoursPostfix = Localization.Localize(k_Postfix_Hours);
 
-                            // This uses integer division before rounding, so the hours are
-                            // truncated. For example, 5400 seconds shows as 1.
-                            int actualHours = Mathf.RoundToInt(actual / 3600);
-                            int targetHours = Mathf.RoundToInt(target / 3600);
+                            int actualHours = Mathf.RoundToInt(actual / 3600f);
+                            int targetHours = Mathf.RoundToInt(target / 3600f);
 
                             str = string.Format("{0}{1}/{2}{3}", actualHours, hoursPostfix, targetHours, hoursPostfix);
                         }
@@ -321,10 +319,9 @@ public sealed class ChallengeObject : ScriptableObject
                         {
                             string minPostfix = Localization.Localize(k_Postfix_Minutes);
 
-                            // Minutes are also truncated. For example, 119 seconds shows as 1.
                             // Targets from 60 to 3600 land in this branch.
-                            int actualMins = Mathf.RoundToInt(actual / 60);
-                            int targetMins = Mathf.RoundToInt(target / 60);
+                            int actualMins = Mathf.RoundToInt(actual / 60f);
+                            int targetMins = Mathf.RoundToInt(target / 60f);
 
                             str = string.Format("{0}{1}/{2}{3}", actualMins, minPostfix, targetMins, minPostfix);
                         }

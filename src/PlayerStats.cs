@@ -33,6 +33,32 @@ public class PlayerStats : SingletonClass<PlayerStats>
         m_Happiness = PlayerPrefs.GetFloat(kHappinessKey, 0.0f);
     }
 
+    /// <summary>
+    /// Holds a counter for each tracker that the challenges list (their own completion counts) and
+    /// starts the challenges' tracking, once the scene is up.
+    /// </summary>
+    void Start()
+    {
+        foreach (TrackingInfo info in GameChallenges.instance.m_TrackedInfo)
+        {
+            GetTrackedData(info);
+        }
+        GameChallenges.instance.Load();
+    }
+
+    void OnApplicationPause(bool p_Paused)
+    {
+        if (p_Paused)
+        {
+            Save();
+        }
+    }
+
+    void OnApplicationQuit()
+    {
+        Save();
+    }
+
     public float ActualHappiness
     {
         get { return m_Happiness; }
