@@ -39,8 +39,8 @@ public static class HubChallenges
         GameObject completion = Obj("ChallengesCompletion", screen);
         Add<UILabel>(completion);
         Set(Add<ChallengeCompletionLabel>(completion), "m_Rate", 0.5f);
-        Button("ChallengesCloseButton", screen, screen, "Deactivate");
-        Button("ChallengesButton", hub.Gui.transform.Find("RoamingPanel").gameObject, screen, "Toggle");
+        HubContext.Button("ChallengesCloseButton", screen, screen, "Deactivate");
+        hub.GroupObjects("Roaming").Add(HubContext.Button("ChallengesButton", hub.Gui.gameObject, screen, "Toggle"));
 
         GameObject celebration = Obj("Celebration");
         ParticleTrigger particles = Add<ParticleTrigger>(celebration);
@@ -56,14 +56,6 @@ public static class HubChallenges
             unlocks.AddRange(challenge.m_UnlockKeyRewards ?? new string[0]);
         }
         WatchValue(() => unlocks.Exists(k => PlayerPrefs.GetInt(k, 0) == 1) ? "Unlocked " + string.Join(", ", unlocks.FindAll(k => PlayerPrefs.GetInt(k, 0) == 1)) : null);
-    }
-
-    /// <summary>A button that sends its click to a function of the target, as NGUI's UIButtonMessage does.</summary>
-    static void Button(string name, GameObject parent, GameObject target, string function)
-    {
-        UIButtonMessage button = Add<UIButtonMessage>(Obj(name, parent));
-        button.target = target;
-        button.functionName = function;
     }
 
     static TweenColor Fade(UIWidget widget, Color from, Color to)

@@ -15,6 +15,7 @@ public static class HubScene
         Add<UnloadUnusedAssetsOnStart>(Obj("UnloadUnusedAssetsOnStart"));
         HubContext hub = HubCore.Build();
         HubChooser.Build(hub);
+        HubNavigation.Build(hub);
         HubChallenges.Build(hub);
     }
 }

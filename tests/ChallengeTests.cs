@@ -2,7 +2,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Challenges: tracked progress, rewards, toasts, the challenges screen and the lock they lift.</summary>
+/// <summary>Challenges: tracked progress, rewards, toasts, the challenges screen and the chase lock they lift.</summary>
 public class ChallengeTests : TestGame
 {
     const string kChoose = "wait 9\ntap {0}Chooser(Clone)\nwait 8\n";
@@ -13,12 +13,12 @@ public class ChallengeTests : TestGame
     public void MeetingBothFriendsCompletesTheChallengeAndPaysItsRewardsForGood()
     {
         File.WriteAllText(Path.Combine(m_Folder, "playerprefs.json"), "{\"int\": {\"TutorialState\": 3}, \"float\": {}, \"string\": {}}");
-        string[] lines = Run(string.Format(kChoose, "Max") + "quit\n");
+        string[] lines = Run(string.Format(kChoose, "Max") + "tap Minigame_Chase\nwait 1\nquit\n");
         Line(lines, "Toast: Nearly there! Make friends with Max and Rosie");
         Assert.Equal(0.5f, Challenge("Chall_Friends").progress);
-        Assert.False(ChallengeManager.Instance.CanInteract(ChallengeManager.InteractionType.Chase));
+        Line(lines, "SwitchToGroup : 'ChallengeLocked'");
 
-        lines = Run(string.Format(kChoose, "Rosie") + "click ChallengesButton\nwait 1\nshow ChallengesTable\nquit\n");
+        lines = Run(string.Format(kChoose, "Rosie") + "click ChallengesButton\nwait 1\nshow ChallengesTable\ntap Minigame_Chase\nwait 1\nquit\n");
         int chosen = Line(lines, "Chosen Character : RosieChooser(Clone)");
         Assert.True(chosen < Line(lines, "achievement unlocked DecisionsDecisions"));
         Assert.True(chosen < Line(lines, "Credit 50"));
@@ -28,7 +28,7 @@ public class ChallengeTests : TestGame
         Line(lines, "ChallengeRow(Clone): \"Make friends with Max and Rosie\" \"Complete!\"");
         Line(lines, "ChallengeRow(Clone): \"Play with a friend five times\" \"2/5\" \"100\"");
         Assert.True(GameObject.Find("Celebration").GetComponent<ParticleSystem>().isPlaying);
-        Assert.True(ChallengeManager.Instance.CanInteract(ChallengeManager.InteractionType.Chase));
+        Line(lines, "SwitchToGroup : 'InspectMinigame_Chase'");
 
         lines = Run("wait 9\nquit\n");
         Line(lines, "Credit 50");
