@@ -79,8 +79,16 @@ public sealed class CommandRunner
                 UICamera.Click(go);
                 Frame();
                 break;
+            case "slide":
+                Slide(args[1], Seconds(args[2]));
+                break;
             case "show":
                 Show(args[1]);
+                break;
+            case "pause":
+            case "resume":
+                EngineHost.SendToAll("OnApplicationPause", args[0] == "pause");
+                Frame();
                 break;
             case "quit":
                 EngineHost.Quit();
@@ -129,6 +137,24 @@ public sealed class CommandRunner
                 }
             }
         }
+    }
+
+    /// <summary>A touch pressing a slider, moved along it to the fraction V (0 to 1) and lifted, a frame each.</summary>
+    void Slide(string name, float value)
+    {
+        GameObject go = GameObject.Find(name);
+        UISlider slider = go != null ? go.GetComponent<UISlider>() : null;
+        if (slider == null)
+        {
+            m_Output.WriteLine("slide: no active slider " + name);
+            return;
+        }
+        UICamera.Press(go);
+        Frame();
+        slider.sliderValue = value;
+        Frame();
+        UICamera.Release(go);
+        Frame();
     }
 
     /// <summary>A screen point "x,y", or the screen point of a named object through the main camera.</summary>

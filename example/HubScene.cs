@@ -17,5 +17,6 @@ public static class HubScene
         HubChooser.Build(hub);
         HubNavigation.Build(hub);
         HubChallenges.Build(hub);
+        HubSettings.Build(hub);
     }
 }

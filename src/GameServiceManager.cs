@@ -19,6 +19,7 @@ public class GameServiceManager
 
     public Action<EConnectStatus> OnConnectionStatusChanged;
     public readonly List<GameServiceIds.EAchievement> m_UnlockedAchievements = new List<GameServiceIds.EAchievement>();
+    public int m_RateAppUIShown = 0;
 
     public static GameServiceManager Instance()
     {
@@ -38,5 +39,14 @@ public class GameServiceManager
     {
         m_UnlockedAchievements.Add(p_Achievement);
         Debug.Log("GameServiceManager: achievement unlocked " + p_Achievement);
+    }
+
+    /// <summary>
+    /// The platform's rate-the-app page: there is none here, so it is counted and logged.
+    /// </summary>
+    public void ShowRateAppUI()
+    {
+        m_RateAppUIShown++;
+        Debug.Log("GameServiceManager: rate-the-app page asked for");
     }
 }

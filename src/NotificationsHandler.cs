@@ -141,13 +141,16 @@ public class NotificationsHandler : MonoBehaviour
 
 	public static void PresentNotificationNow(string inMessage)
 	{
+		LocalNotifications.PresentNow(m_AndroidTitle, inMessage);
 	}
 
 	public static void ScheduleNotification(string inMessage, System.DateTime inDate)
 	{
+		LocalNotifications.Schedule(m_AndroidTitle, inMessage, inDate);
 	}
 
 	public static void CancelAllLocalNotifications()
 	{
+		LocalNotifications.CancelAll();
 	}
 }
