@@ -26,6 +26,7 @@ public static class HubRunner
         RunnerWorld world = Add<RunnerWorld>(Obj("RunnerWorld", go));
         world.m_WorldObject = Obj("RunnerDrum", world.gameObject, false);
         world.m_FogSettings = new FogController.FogSettings();
+        Add<CameraShake>(go);
         RunnerMain runner = Add<RunnerMain>(go);
         runner.enabled = false;
 
