@@ -57,16 +57,13 @@ public static class HubNavigation
         startle.m_RequiresBear = true;
         startle.m_AllowedInTutorial = true;
 
-        // The chase house stays locked until its challenge unlocks it.
+        // The group of a challenge-locked object (the chase house, HubChase, until its challenge unlocks it).
         ChallengeManager challenges = Add<ChallengeManager>(hub.Managers);
         challenges.m_ChallengeGUI = "ChallengeLocked";
         challenges.m_ChallengeAudio = HubContext.Sound("ChallengeSound");
-        InspectableObjectInfo chase = Inspectable(hub, "Minigame_Chase", new Vector3(3f, 0f, 4f), hub.Target("ChaseTarget", new Vector3(3f, 2f, -1f), new Vector3(10f, 0f, 0f)));
-        chase.GetComponent<OTS_SetGUIGroupAndCameraTarget>().m_LockedChallengeType = ChallengeManager.InteractionType.Chase;
         GameObject locked = hub.Group("ChallengeLocked");
         Bound(Obj("LockedTitleLabel", locked), InspectableObjectManager.eGameInfoDataType.LockedTitle);
         Bound(Obj("LockedDescriptionLabel", locked), InspectableObjectManager.eGameInfoDataType.LockedDescription);
-        HubContext.Button("BackButton", locked, chase.gameObject);
 
         // The cave, which the tutorial keeps shut at first.
         InspectableObjectInfo cave = Inspectable(hub, "Chore_Cave", new Vector3(0f, 0f, 9f), hub.Target("CaveTarget", new Vector3(0f, 2f, 5f), new Vector3(10f, 0f, 0f)));

@@ -20,5 +20,6 @@ public static class HubScene
         HubSettings.Build(hub);
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
+        HubChase.Build(hub);
     }
 }

@@ -6,7 +6,23 @@ using UnityEngine;
 /// </summary>
 public class DialoguePlayer : MonoBehaviour
 {
+    /// <summary>
+    /// A line played without an asset: the speaker's portrait and the key of its text.
+    /// </summary>
+    public class Dialogue
+    {
+        public string m_Portrait;
+        public string m_Key;
+
+        public Dialogue(string p_Portrait, string p_Key)
+        {
+            m_Portrait = p_Portrait;
+            m_Key = p_Key;
+        }
+    }
+
     public UILabel m_Label;
+    public UISprite m_Portrait;
     public GameObject m_OnStopReceiver;
 
     private bool m_Playing = false;
@@ -36,6 +52,25 @@ public class DialoguePlayer : MonoBehaviour
             m_Label.text = Localization.Localize(string.IsNullOrEmpty(p_Key) ? p_Asset.m_DialogueKey : p_Key);
         }
         m_Playing = true;
+    }
+
+    /// <summary>
+    /// Shows the line with its portrait for the given seconds, then hides the box.
+    /// </summary>
+    public void Play(Dialogue p_Dialogue, float p_Duration)
+    {
+        gameObject.SetActive(true);
+        if (m_Label != null)
+        {
+            m_Label.text = Localization.Localize(p_Dialogue.m_Key);
+        }
+        if (m_Portrait != null)
+        {
+            m_Portrait.spriteName = p_Dialogue.m_Portrait;
+        }
+        m_Playing = true;
+        CancelInvoke("Dismiss");
+        Invoke("Dismiss", p_Duration);
     }
 
     /// <summary>

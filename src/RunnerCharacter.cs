@@ -75,6 +75,8 @@ public class RunnerCharacter : MinigameCharacter
 			return;
 		}
 		m_CharacterState = ECharacterState.Running;
+		m_Animator.SetFloat( m_AnimHashMovementDirection, m_Direction = 0.0F );
+		SendMessageUpwards( "OnReturnedToRunning", SendMessageOptions.DontRequireReceiver );
 	}
 
 	public void SetMoveDirection( float direction )
@@ -83,6 +85,7 @@ public class RunnerCharacter : MinigameCharacter
 		direction = Mathf.Clamp( direction, -1.0F, 1.0F );
 		m_Direction = direction;
 		m_Animator.SetFloat( m_AnimHashMovementDirection, m_Direction );
+		m_CharacterState = ECharacterState.SwitchingLanes;
 	}
 
 	public void ApplyWearables( Pet p_Source  )

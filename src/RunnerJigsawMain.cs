@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using PigeonCoopToolkit.Utillities;
-using PigeonCoopToolkit.Effects.Trails;
 using UnityEngine;
 
 [RequireComponent (typeof(RunnerJigsawSettings))]
@@ -77,7 +75,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 
         public  Vector3 targetPosition { get { return m_TargetPosition; } }
 
-        private readonly int k_LayerMask = LayerMask.NameToLayer("Footstep");
+        private readonly int k_LayerMask = LayerMask.GetMask("Footstep");
 
         public RunnerData(Transform p_Transform, ERunnerType p_Type, RunnerData p_FollowTarget = null)
         {
@@ -327,6 +325,10 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                 // Eases sideways toward the requested lane at a rate of 6 per second instead of
                 // snapping.
                 m_LaneSwitchPosition = Mathf.Lerp(m_LaneSwitchPosition, newLane, Time.deltaTime * 6.0f);
+                if (isCharacter && m_Character.switchingLanes && Mathf.Abs(newLane - m_LaneSwitchPosition) < 0.1f)
+                {
+                    m_Character.ResumeRunning();
+                }
                 var offsetToLane = (Quaternion.LookRotation(curveForward) * Vector3.right * (m_LaneSwitchPosition * laneWidth));
 
                 var lastTransformPosition = m_Transform.position;
@@ -1406,7 +1408,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 		if( m_bDidGameOver )
 		{
 			// fade out first so we don't see all the crud getting cleaned up
-			ScreenFade.Instance.StartFadeWithCallback(kFadeInTime, kFadeHoldTime, kFadeOutTime, DeferredCloseGame);
+			ScreenFade.Instance.StartFadeWithCallback(kFadeInTime, kFadeOutTime, kFadeHoldTime, DeferredCloseGame);
 		}
 		else
 		{
@@ -1428,7 +1430,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 			return;
 
 		enabled = false;
-		m_CameraBoom.SetTarget(null);
+		m_CameraBoom.SetTarget(null, false);
 
 		Object.Destroy(m_Runner.gameObject);
 		Object.Destroy(m_ChaserCharacter.gameObject);
@@ -1558,7 +1560,6 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 			{
 				m_Settings.m_FogSettings[i].ActivateParticleSystem(true);
                 FogController.Instance.Blend(m_Settings.m_FogSettings[i].m_FogSettings, m_Settings.m_FogSettings[i].m_BlendTime);
-				return;
 			}
         }
 	}

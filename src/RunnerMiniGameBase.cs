@@ -233,6 +233,7 @@ public abstract class RunnerMiniGameBase<RunnerSettingsType, RunnerCharacterType
 				m_CurrentLaneIndex++;
 				break;
 		}
+		m_Runner.SetMoveDirection(direction == EMoveDirection.Left ? -1.0f : 1.0f);
 
 		if (m_Settings.swipeAudio != null)
 		{
@@ -318,7 +319,7 @@ public abstract class RunnerMiniGameBase<RunnerSettingsType, RunnerCharacterType
 		_bestTimeLabel.text = LucidStaticUtils.FormatTimeToString(GameInfo.BestTimePlayed);
 		// m_PatternData is null after CloseGame, so OnReset must only run between PrepareGame and
 		// CloseGame.
-		m_PatternData.Reset();
+		m_PatternData.Reset(0);
 	}
 
 	public override bool CloseGame()

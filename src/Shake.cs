@@ -184,7 +184,7 @@ public class Shake : MonoBehaviour
         Play(bIncludeDefault);
     }
 
-    public void Play(bool bIncludeDefault = false)
+    public void Play(bool bIncludeDefault = true)
     {
         m_bPlaying = true;
         // Each Play call replaces the include-default choice for every queued shake.
@@ -234,6 +234,7 @@ public class Shake : MonoBehaviour
             if (!m_bPlayDefault && 
                 info == m_DefaultShake)
             {
+                ++completedCount;
                 continue;
             }
 
@@ -286,8 +287,7 @@ public class Shake : MonoBehaviour
             }
         }
 
-        // Counted before removals, so this holds only once every remaining entry finished; a
-        // skipped default keeps the shake running.
+        // Counted before removals, so this holds only once every entry finished or was skipped.
         if (completedCount == m_Infos.Count)
         {
             Stop();
