@@ -15,7 +15,7 @@ using static SceneKit;
 /// chaser is a bear model with its scarf slot; the children's models get their wearable slots and
 /// footsteps; the camera gets its boom and a default shake. The game's labels, mistake pips and
 /// dialogue box show while it runs. The run prints the lanes, what is taken, the mistakes and
-/// stumbles, the environments and their ambience, the camera's shake, the state of the run, the door and the time run.
+/// stumbles, the environments and their ambience, the camera's shake, the state of the run, the closing fade, the door and the time run.
 /// </summary>
 public static class HubChase
 {
@@ -247,6 +247,15 @@ public static class HubChase
         });
         FieldInfo playing = typeof(Shake).GetField("m_bPlaying", kPrivate);
         WatchValue(() => (bool)playing.GetValue(shake) ? "Camera shakes" : null);
+        ScreenFade fade = shake.GetComponent<ScreenFade>();
+        FieldInfo fadeState = typeof(ScreenFade).GetField("m_FadeState", kPrivate);
+        bool closing = false;
+        WatchValue(() =>
+        {
+            object state = fadeState.GetValue(fade);
+            closing = (ScreenFade.eFadeState)state != ScreenFade.eFadeState.None && (closing || chase.IsActive);
+            return closing ? "Screen fade " + state : null;
+        });
         WatchValue(() => groups.GameOver.activeInHierarchy ? "Chase time " + timeLabel.text + ", best " + LucidStaticUtils.FormatTimeToString(groups.Info.BestTimePlayed) : null);
     }
 
@@ -282,7 +291,8 @@ public static class HubChase
         Set(Add<CharacterFootstepController>(model), "m_SurfaceEffects", effects.ToArray());
     }
 
-    /// <summary>A track piece whose path runs straight ahead from its start to its end connection (turned by the end's x), with its ground.</summary>
+    /// <summary>A track piece whose path runs ahead from its start to its end connection (bending to the end's x), with its ground (a
+    /// path raised a little above the world).</summary>
     static T Piece<T>(string name, Vector3 end, Action<T> build = null) where T : RunnerJigsawPiece
     {
         return Prefab(name, go =>
@@ -297,7 +307,7 @@ public static class HubChase
             Set(piece, "m_Curve", curve);
             GameObject ground = Obj("Ground", go);
             ground.layer = kFootstepLayer;
-            var centre = new Vector3(end.x / 2f, -0.5f, end.z / 2f);
+            var centre = new Vector3(end.x / 2f, -0.3f, end.z / 2f);
             var size = new Vector3(Mathf.Abs(end.x) + 10f, 1f, end.z);
             BoxCollider box = Add<BoxCollider>(ground);
             box.center = centre;
