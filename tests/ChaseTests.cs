@@ -87,6 +87,9 @@ public class ChaseTests : TestGame
         Assert.True(chase.transform.Find("MeadowPollen").gameObject.activeSelf);
         Assert.False(chase.transform.Find("ForestLeaves").gameObject.activeSelf);
         Assert.Equal(new Color(1f, 0.95f, 0.7f), FogController.Instance.Current.m_Colour);
+        var footsteps = chase.GetComponentInChildren<CharacterFootstepController>();
+        FieldInfo surface = typeof(CharacterFootstepController).GetField("m_CurrentSurface", BindingFlags.Instance | BindingFlags.NonPublic);
+        Assert.Equal(EEnvironment.Meadow, ((FootstepEffect)surface.GetValue(footsteps)).Environment);
     }
 
     [Fact]
