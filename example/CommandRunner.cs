@@ -13,6 +13,8 @@ public sealed class CommandRunner
     const float kSwipeTime = 0.25f;
 
     readonly TextWriter m_Output;
+    /// <summary>Where a finger held by "drag A B S hold" rests, until the next gesture lifts it.</summary>
+    Vector2? m_Held;
 
     public CommandRunner(TextWriter output, int seed = 1)
     {
@@ -64,7 +66,7 @@ public sealed class CommandRunner
                 Gesture(args[1], args[1], 0f);
                 break;
             case "drag":
-                Gesture(args[1], args[2], Seconds(args[3]));
+                Gesture(args[1], args[2], Seconds(args[3]), args.Length > 4 && args[4] == "hold");
                 break;
             case "swipe":
                 Swipe(args[1]);
@@ -145,23 +147,31 @@ public sealed class CommandRunner
             m_Output.WriteLine(go == null ? "no active object " + arg : "no main camera to find " + arg + " on the screen");
             return null;
         }
-        Collider collider = go.GetComponent<Collider>();
-        Vector3 p = Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : go.transform.position);
-        if (p.z <= 0f || p.x < 0f || p.y < 0f || p.x > Screen.width || p.y > Screen.height)
+        // Of the active objects of that name (a pool's clones share one), the first on the screen.
+        foreach (GameObject named in EngineHost.SceneObjects)
         {
-            m_Output.WriteLine(arg + " is not on the screen");
-            return null;
+            if (named.name != arg || !named.activeInHierarchy)
+            {
+                continue;
+            }
+            Collider collider = named.GetComponent<Collider>();
+            Vector3 p = Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : named.transform.position);
+            if (p.z > 0f && p.x >= 0f && p.y >= 0f && p.x <= Screen.width && p.y <= Screen.height)
+            {
+                return new Vector2(p.x, p.y);
+            }
         }
-        return new Vector2(p.x, p.y);
+        m_Output.WriteLine(arg + " is not on the screen");
+        return null;
     }
 
-    /// <summary>A touch down at A, moved over the given seconds, up at B; the mouse follows it.</summary>
-    void Gesture(string from, string to, float seconds)
+    /// <summary>A touch down at A, moved over the given seconds, up at B (or held there); the mouse follows it.</summary>
+    void Gesture(string from, string to, float seconds, bool hold = false)
     {
         Vector2? a = ScreenPoint(from), b = from == to ? a : ScreenPoint(to);
         if (a.HasValue && b.HasValue)
         {
-            Touches(a.Value, b.Value, seconds);
+            Touches(a.Value, b.Value, seconds, hold);
         }
     }
 
@@ -174,8 +184,13 @@ public sealed class CommandRunner
         Touches(center - offset * 0.5f, center + offset * 0.5f, kSwipeTime);
     }
 
-    void Touches(Vector2 a, Vector2 b, float seconds)
+    void Touches(Vector2 a, Vector2 b, float seconds, bool hold = false)
     {
+        if (m_Held.HasValue)
+        {
+            Touch(m_Held.Value, Vector2.zero, TouchPhase.Ended);
+            m_Held = null;
+        }
         int moves = (int)Math.Round(seconds / EngineHost.FrameStep);
         Vector2 last = a;
         Touch(a, Vector2.zero, TouchPhase.Began);
@@ -184,6 +199,13 @@ public sealed class CommandRunner
             Vector2 p = a + (b - a) * ((float)i / moves);
             Touch(p, p - last, TouchPhase.Moved);
             last = p;
+        }
+        if (hold)
+        {
+            // The finger rests at B in the frames that follow.
+            m_Held = b;
+            Input.SetTouches(new Touch { position = b, phase = TouchPhase.Stationary, tapCount = 1, deltaTime = EngineHost.FrameStep });
+            return;
         }
         Touch(b, b - last, TouchPhase.Ended);
         Input.SetTouches();

@@ -2,11 +2,27 @@ using UnityEngine;
 
 /// <summary>
 /// The dialogue box: shows a dialogue's localised line, and tells its stop receiver when the
-/// player presses it away.
+/// player presses it away; a line given with a portrait shows for a set time.
 /// </summary>
 public class DialoguePlayer : MonoBehaviour
 {
+    /// <summary>
+    /// A line with no asset: the portrait's sprite name and the line (a key, or text as shown).
+    /// </summary>
+    public class Dialogue
+    {
+        public string m_Portrait;
+        public string m_Line;
+
+        public Dialogue(string p_Portrait, string p_Line)
+        {
+            m_Portrait = p_Portrait;
+            m_Line = p_Line;
+        }
+    }
+
     public UILabel m_Label;
+    public UISprite m_Portrait;
     public GameObject m_OnStopReceiver;
 
     private bool m_Playing = false;
@@ -36,6 +52,25 @@ public class DialoguePlayer : MonoBehaviour
             m_Label.text = Localization.Localize(string.IsNullOrEmpty(p_Key) ? p_Asset.m_DialogueKey : p_Key);
         }
         m_Playing = true;
+    }
+
+    /// <summary>
+    /// Shows the line with its portrait, and hides the box after the duration.
+    /// </summary>
+    public void Play(Dialogue p_Dialogue, float p_Duration)
+    {
+        gameObject.SetActive(true);
+        if (m_Label != null)
+        {
+            m_Label.text = Localization.Localize(p_Dialogue.m_Line);
+        }
+        if (m_Portrait != null)
+        {
+            m_Portrait.spriteName = p_Dialogue.m_Portrait;
+        }
+        m_Playing = true;
+        CancelInvoke("Dismiss");
+        Invoke("Dismiss", p_Duration);
     }
 
     /// <summary>

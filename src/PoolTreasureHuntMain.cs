@@ -417,6 +417,7 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
         m_TimeRemaining += time;
         if (m_TimeAddedPanel != null)
         {
+            m_TimeAddedPanel.SetActive(true);
             UILabel label = m_TimeAddedPanel.GetComponentInChildren(typeof(UILabel)) as UILabel;
             if (label != null)
             {
@@ -426,7 +427,6 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
                 text = text.Replace(k_TimeGainedReplaceSubstring, (time > 0 ? "+" : "-") + Mathf.Abs(time));
                 label.text = text;
             }
-            m_TimeAddedPanel.SetActive(true);
         }
     }
 
