@@ -52,6 +52,10 @@ public class RockPoolTests : TestGame
         Assert.True(Line(lines, "Glass over nothing") < Array.FindLastIndex(lines, l => l.Contains("Glass over Shrimp(Clone)")));
         Assert.DoesNotContain(lines, l => l.Contains("score") || l.Contains("Discovery"));
         Assert.Equal(0, Pool.GameInfo.Score);
+        // The glass lies under the finger.
+        Vector3 glass = Camera.main.WorldToScreenPoint(GameObject.Find("MagnifyingGlass(Clone)").transform.position);
+        Assert.Equal(Input.mousePosition.x, glass.x, 1);
+        Assert.Equal(Input.mousePosition.y, glass.y, 1);
     }
 
     [Fact]
