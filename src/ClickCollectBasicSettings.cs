@@ -1,4 +1,3 @@
-using One.Inject;
 using System;
 using UnityEngine;
 

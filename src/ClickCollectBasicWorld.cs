@@ -326,10 +326,8 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 					{
 						m_PointsSinceLastSpecial = 0;
 						
-						// Progression is measured against the bar length, not maxDifficultyTime,
-						// so it can exceed 1 in long rounds.
-						float gameProgression = GameInfo.TimePlayed / m_Settings.maxBarTime;
-						ClickCollectCollectable newCollectable = PoolComponent.Spawn<ClickCollectCollectable>( m_Settings.GetBonusCollectable( gameProgression ) );
+						float timeLeftPct = m_TimeRemaining / m_Settings.maxBarTime;
+						ClickCollectCollectable newCollectable = PoolComponent.Spawn<ClickCollectCollectable>( m_Settings.GetBonusCollectable( timeLeftPct ) );
 
 						if ( newCollectable.transform.parent != worldTransform )
 						{
@@ -509,10 +507,9 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 				if ( m_LowTimeAudioSource != null )
 				{
 					m_LowTimeAudioSource.Stop();
+					m_LowTimeAudioSource = null;
 				}
 
-				// The low-time source is passed even after being stopped, so the time-out sound
-				// can reuse it.
 				m_Settings.timeOutSfx.Play(m_LowTimeAudioSource);
 			}
 

@@ -61,7 +61,7 @@ public sealed class ClickCollectCollectable : ObjectCollectable
             // Spawn the particle system
 			if( m_CollectedParticleSystemInfo.m_PS == null )
 			{
-				m_CollectedParticleSystemInfo.Instantiate();
+				m_CollectedParticleSystemInfo.Instantiate(transform);
 			}
 			
 			m_CollectedParticleSystemInfo.m_PS.transform.position = this.transform.position;
