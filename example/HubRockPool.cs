@@ -54,7 +54,7 @@ public static class HubRockPool
         pool.m_GameCameraTarget = target;
         pool.m_Music = Clip("RockPoolMusic", 60f);
         Set(pool, "m_MagnifyingGlassPrefab", Prefab("MagnifyingGlass", g => Add<PoolMagnifyingGlass>(g)).GetComponent<PoolMagnifyingGlass>());
-        HubMinigames.Groups groups = HubMinigames.Minigame(hub, pool, kName, new Vector3(-5.5f, 0f, 12f), target);
+        HubMinigames.Groups groups = HubMinigames.Minigame(hub, pool, kName, new Vector3(4.5f, 0f, 13f), target);
 
         // The time left, and the warning that the label's looping tween shows.
         UILabel time = Add<UILabel>(Obj("RockPoolTimeLabel", groups.Game));

@@ -16,8 +16,11 @@ public static class HubScene
         HubContext hub = HubCore.Build();
         HubChooser.Build(hub);
         HubNavigation.Build(hub);
+        HubChallenges.Build(hub);
+        HubSettings.Build(hub);
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
+        HubLeafGrab.Build(hub);
         HubRockPool.Build(hub);
     }
 }
