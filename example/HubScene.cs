@@ -20,6 +20,8 @@ public static class HubScene
         HubSettings.Build(hub);
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
+        HubLeafGrab.Build(hub);
+        HubRockPool.Build(hub);
         HubChase.Build(hub);
     }
 }

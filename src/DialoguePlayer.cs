@@ -2,22 +2,22 @@ using UnityEngine;
 
 /// <summary>
 /// The dialogue box: shows a dialogue's localised line, and tells its stop receiver when the
-/// player presses it away.
+/// player presses it away; a line given with a portrait shows for a set time.
 /// </summary>
 public class DialoguePlayer : MonoBehaviour
 {
     /// <summary>
-    /// A line played without an asset: the speaker's portrait and the key of its text.
+    /// A line with no asset: the portrait's sprite name and the line (a key, or text as shown).
     /// </summary>
     public class Dialogue
     {
         public string m_Portrait;
-        public string m_Key;
+        public string m_Line;
 
-        public Dialogue(string p_Portrait, string p_Key)
+        public Dialogue(string p_Portrait, string p_Line)
         {
             m_Portrait = p_Portrait;
-            m_Key = p_Key;
+            m_Line = p_Line;
         }
     }
 
@@ -55,14 +55,14 @@ public class DialoguePlayer : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows the line with its portrait for the given seconds, then hides the box.
+    /// Shows the line with its portrait, and hides the box after the duration.
     /// </summary>
     public void Play(Dialogue p_Dialogue, float p_Duration)
     {
         gameObject.SetActive(true);
         if (m_Label != null)
         {
-            m_Label.text = Localization.Localize(p_Dialogue.m_Key);
+            m_Label.text = Localization.Localize(p_Dialogue.m_Line);
         }
         if (m_Portrait != null)
         {
