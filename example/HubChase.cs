@@ -15,7 +15,8 @@ using static SceneKit;
 /// chaser is a bear model with its scarf slot; the children's models get their wearable slots and
 /// footsteps; the camera gets its boom and a default shake. The game's labels, mistake pips and
 /// dialogue box show while it runs. The run prints the lanes, what is taken, the mistakes and
-/// stumbles, the environments and their ambience, the camera's shake, the state of the run, the closing fade, the door and the time run.
+/// stumbles, the environments and their ambience, the camera's shake, the state of the run, the
+/// door, the time run and the closing fade.
 /// </summary>
 public static class HubChase
 {
