@@ -45,7 +45,14 @@ namespace UnityEngine
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { return (int)Value(id); }
         public void SetBool(string name, bool value) { SetBool(StringToHash(name), value); }
-        public void SetBool(int id, bool value) { m_Values[id] = value ? 1f : 0f; }
+        public void SetBool(int id, bool value)
+        {
+            m_Values[id] = value ? 1f : 0f;
+            if (value && runtimeAnimatorController != null && runtimeAnimatorController.m_Triggers.Contains(id))
+            {
+                m_Triggers.Add(id);
+            }
+        }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { return Value(id) != 0f; }
         public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
@@ -121,6 +128,10 @@ namespace UnityEngine
         bool Holds(AnimatorControllerState s)
         {
             if (s.m_Parameter == null)
+            {
+                return false;
+            }
+            if (s.m_AndMode.HasValue && (Value(s.m_AndId) != 0f) != (s.m_AndMode == AnimatorConditionMode.If))
             {
                 return false;
             }

@@ -17,6 +17,8 @@ namespace UnityEngine
         internal AnimatorConditionMode m_Mode;
         internal float m_Threshold;
         internal string m_Next;
+        internal int m_AndId;
+        internal AnimatorConditionMode? m_AndMode;
 
         internal AnimatorControllerState(string name, float length, bool loop, Type[] behaviours)
         {
@@ -34,6 +36,14 @@ namespace UnityEngine
             m_ParameterId = Animator.StringToHash(parameter);
             m_Mode = mode;
             m_Threshold = threshold;
+            return this;
+        }
+
+        /// <summary>A second condition of the transition into the state, on a bool (If/IfNot), that must hold as well.</summary>
+        public AnimatorControllerState And(string parameter, AnimatorConditionMode mode = AnimatorConditionMode.If)
+        {
+            m_AndId = Animator.StringToHash(parameter);
+            m_AndMode = mode;
             return this;
         }
 

@@ -7,6 +7,7 @@ namespace UnityEngine
     public class RuntimeAnimatorController : Object
     {
         internal readonly List<AnimatorControllerState> m_States = new List<AnimatorControllerState>();
+        internal readonly HashSet<int> m_Triggers = new HashSet<int>();
 
         /// <summary>Host-only: adds a state as the missing asset holds it; the first added is the default state.
         /// e.g. c.AddState("GoodChore", 3f, false, typeof(AnimStateBehaviourGoodChoreState)).When("GoodChore").Then("BearShake");
@@ -17,6 +18,10 @@ namespace UnityEngine
             m_States.Add(state);
             return state;
         }
+
+        /// <summary>Host-only: declares a parameter of the asset a Trigger, so that SetBool(name, true) sets it as SetTrigger does
+        /// and the state it enters uses it up (Unity lets SetBool set a trigger).</summary>
+        public void AddTrigger(string name) { m_Triggers.Add(Animator.StringToHash(name)); }
 
         internal int IndexOf(string stateName) { return m_States.FindIndex(s => s.name == stateName); }
     }
