@@ -80,6 +80,12 @@ public static class HubCore
             GameObject body = Obj("BigBear", model);
             Add<SkinnedMeshRenderer>(Obj("Bear_Scarf_Mesh", body));
             Add<SkinnedMeshRenderer>(Obj("Honey_Mesh", body));
+            GameObject rig = Obj("BigBear_Rig", model);
+            foreach ((string bone, Vector3 at) in new[] { ("BigBear_Head", new Vector3(0f, 1.45f, 0.15f)), ("BigBear_Belly", new Vector3(0f, 0.8f, 0.35f)), ("BigBear_Back", new Vector3(0f, 1.1f, -0.3f)), ("BigBear_Bottom", new Vector3(0f, 0.35f, -0.1f)) })
+            {
+                Add<SphereCollider>(Obj(bone, rig)).radius = 0.15f;
+                rig.transform.Find(bone).localPosition = at;
+            }
         });
         EngineHost.RegisterResource("Scarf_01", Prefab("Scarf_01", go => Add<SkinnedMeshRenderer>(Obj("Scarf", go)).sharedMesh = new Mesh { name = "Scarf_01" }));
     }

@@ -1,7 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// On its animator state, calls the IAnimBehaviourCombChoreBadState object set on it.
+/// On its animator state, calls the IAnimBehaviourCombChoreBadState object set on it; a hook that
+/// returns true is done with it, so the object is let go and a later use of the state (in another
+/// activity) does not call it.
 /// </summary>
 public class AnimStateBehaviourCombChoreBad : StateMachineBehaviour
 {
@@ -9,9 +11,9 @@ public class AnimStateBehaviourCombChoreBad : StateMachineBehaviour
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (m_Object != null)
+        if (m_Object != null && m_Object.CombChoreBadOnStateExit())
         {
-            m_Object.CombChoreBadOnStateExit();
+            m_Object = null;
         }
     }
 }

@@ -1,7 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// On its animator state, calls the IAnimBehaviourStandHindScratchEar object set on it.
+/// On its animator state, calls the IAnimBehaviourStandHindScratchEar object set on it; a hook that
+/// returns true is done with it, so the object is let go and a later use of the state (in another
+/// activity) does not call it.
 /// </summary>
 public class AnimStateBehaviourStandHindScratchEar : StateMachineBehaviour
 {
@@ -9,17 +11,17 @@ public class AnimStateBehaviourStandHindScratchEar : StateMachineBehaviour
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (m_Object != null)
+        if (m_Object != null && m_Object.StandHindScratchEarOnStateEnter())
         {
-            m_Object.StandHindScratchEarOnStateEnter();
+            m_Object = null;
         }
     }
 
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (m_Object != null)
+        if (m_Object != null && m_Object.StandHindScratchEarOnStateExit())
         {
-            m_Object.StandHindScratchEarOnStateExit();
+            m_Object = null;
         }
     }
 }

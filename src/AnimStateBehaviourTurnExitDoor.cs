@@ -1,7 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// On its animator state, calls the IAnimBehaviourTurnExitDoor object set on it.
+/// On its animator state, calls the IAnimBehaviourTurnExitDoor object set on it; a hook that
+/// returns true is done with it, so the object is let go and a later use of the state (in another
+/// activity) does not call it.
 /// </summary>
 public class AnimStateBehaviourTurnExitDoor : StateMachineBehaviour
 {
@@ -9,9 +11,9 @@ public class AnimStateBehaviourTurnExitDoor : StateMachineBehaviour
 
     public override void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        if (m_Object != null)
+        if (m_Object != null && m_Object.TurnExitDoorOnStateEnter())
         {
-            m_Object.TurnExitDoorOnStateEnter();
+            m_Object = null;
         }
     }
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Pays the awards that a finished chore earns, the credit and XP that the current level gives
-/// each, and shows them on its label.
+/// each, and shows them on its label, one line an award.
 /// </summary>
 public class AwardFeed : MonoBehaviour
 {
@@ -25,16 +25,20 @@ public class AwardFeed : MonoBehaviour
         }
         int credit = 0;
         int xp = 0;
+        string shown = string.Empty;
         foreach (C_AwardInfo.C_AwardDef award in p_Awards)
         {
-            credit += levelData.GetAwardCreditValue(award.m_Type);
-            xp += levelData.GetAwardXPValue(award.m_Type);
+            int awardCredit = levelData.GetAwardCreditValue(award.m_Type);
+            int awardXP = levelData.GetAwardXPValue(award.m_Type);
+            credit += awardCredit;
+            xp += awardXP;
+            shown += (shown.Length > 0 ? "\n" : "") + award.m_Type + ": +" + awardCredit + " credit, +" + awardXP + " XP";
         }
         GameCredit.Instance.ChangeInGameCredit(credit);
         PlayerLevel.Instance.XP += xp;
         if (m_Label != null)
         {
-            m_Label.text = "+" + credit + " +" + xp + " XP";
+            m_Label.text = shown;
         }
     }
 }

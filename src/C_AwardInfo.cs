@@ -1,12 +1,16 @@
 using System;
 
 /// <summary>
-/// The kinds of award a player earns; the level table gives each its credit and XP.
+/// The kinds of award a player earns, by size; the level table ("AwardData") gives each its credit
+/// and XP at each level, and an activity lists the awards it grants.
 /// </summary>
 public class C_AwardInfo
 {
     public enum EAwardType
     {
+        Small,
+        Medium,
+        Large,
         Max
     }
 

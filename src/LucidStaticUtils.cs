@@ -62,6 +62,25 @@ public static class LucidStaticUtils
         }
     }
 
+    /// <summary>
+    /// Puts the destination where the source is: its position and rotation in the world (or local
+    /// ones when p_World is false) and its scale.
+    /// </summary>
+    public static void CopyTransform(Transform p_Source, Transform p_Destination, bool p_World)
+    {
+        if (p_World)
+        {
+            p_Destination.position = p_Source.position;
+            p_Destination.rotation = p_Source.rotation;
+        }
+        else
+        {
+            p_Destination.localPosition = p_Source.localPosition;
+            p_Destination.localRotation = p_Source.localRotation;
+        }
+        p_Destination.localScale = p_Source.localScale;
+    }
+
     public static TimeSpan TimeSpanLerp(TimeSpan p_From, TimeSpan p_To, float p_T)
     {
         return new TimeSpan(p_From.Ticks + (long)((p_To.Ticks - p_From.Ticks) * Mathf.Clamp01(p_T)));

@@ -77,6 +77,7 @@ public class PlayerLevel : SerializableObject
             m_MinChoreStartValue    = defaultData.m_MinChoreStartValue.Clone() as float[];
             m_MaxChoreStartValue    = defaultData.m_MaxChoreStartValue.Clone() as float[];
             m_RefusalValues         = defaultData.m_RefusalValues.Clone() as float[];
+            m_ChoreUseCap           = defaultData.m_ChoreUseCap.Clone() as float[];
 
             // Override the defaults with anything available in the JSON
             var choreDatas = rootNode["ChoreCounts"];
@@ -163,7 +164,7 @@ public class PlayerLevel : SerializableObject
         public int GetAwardCreditValue( C_AwardInfo.EAwardType type ) { return m_AwardCreditValues[(int)type]; }
         public int GetAwardXPValue( C_AwardInfo.EAwardType type ) { return m_AwardXPValues[(int)type]; }
 
-        public float GetRefusalValue( C_AwardInfo.EAwardType type ) { return m_RefusalValues[(int)type]; }
+        public float GetRefusalValue( ChoreObjectInfo.EChoreType type ) { return m_RefusalValues[(int)type]; }
         public float GetRefusalValue( int typeIdx ) { return m_RefusalValues[typeIdx]; }
 
         /// <summary>

@@ -1,0 +1,151 @@
+using System.Collections.Generic;
+using UnityEngine;
+using static SceneKit;
+
+/// <summary>
+/// The chores: each chore object in the hub (its inspect view and group with the use and back
+/// buttons), its main object on a chore area with the camera target and the bear's marker, its
+/// tools, effects and sounds, its GUI group with the tool widgets and the chore's back button; the
+/// groups the chores share, the award feed, the happiness bar, and the bear's animator states that
+/// the chores wait on. The run prints each step done, the bear's poses, the awards and happiness.
+/// </summary>
+public static class HubChores
+{
+    public static void Build(HubContext hub)
+    {
+        hub.Group("PrepareTask");
+        hub.Group("ActivityWaitOnPose");
+        foreach (GameObject receiver in new[] { Bath(hub) })
+        {
+            hub.Camera.GetComponent<MobileInput>().m_MessageReceivers.Add(receiver);
+        }
+
+        AwardFeed feed = Add<AwardFeed>(Obj("AwardFeed", hub.Gui.gameObject));
+        feed.m_Label = Add<UILabel>(Obj("AwardLabel", feed.gameObject));
+        WatchValue(() => feed != null && !string.IsNullOrEmpty(feed.m_Label.text) ? "Awards: " + feed.m_Label.text.Replace("\n", "; ") : null);
+        GameObject bar = Obj("HappinessBar", hub.Gui.gameObject);
+        hub.GroupObjects("Roaming").Add(bar);
+        UIFilledSprite fill = Add<UIFilledSprite>(bar);
+        fill.fillAmount = 0f;
+        Add<UIProgressBarSprite>(bar).m_InfoType = InspectableObjectManager.eGameInfoDataType.Happiness;
+        WatchValue(() => PlayerLevel.Instance != null ? "Level " + PlayerLevel.Instance.Level + ", XP " + PlayerLevel.Instance.XP + ", credit " + GameCredit.Instance.InGameCredit : null);
+        WatchValue(() => fill != null && fill.fillAmount > 0f ? "Happiness bar " + fill.fillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : null);
+
+        // The one-shot poses' parameters are triggers of the bear's controller asset: setting one
+        // plays its pose once, and a later chore plays it again.
+        RuntimeAnimatorController bear = hub.BearController;
+        foreach (string trigger in new[] { "NeedWash", "GoodChore", "BadChore" })
+        {
+            bear.AddTrigger(trigger);
+        }
+        bear.AddState("NeedWash", 2f, false, typeof(AnimStateBehaviourNeedWashState)).When("NeedWash").Then("Sit");
+        bear.AddState("GoodChore", 2f, false, typeof(AnimStateBehaviourGoodChoreState)).When("GoodChore").Then("BearShake");
+        bear.AddState("BadChore", 2f, false, typeof(AnimStateBehaviourBadChoreState)).When("BadChore").Then("BearShake");
+        bear.AddState("BearShake", 1.5f, false, typeof(AnimStateBehaviourBearShakeState));
+        foreach (string step in new[] { "Shower", "Lather", "Rinse" })
+        {
+            bear.AddState(step, 1f, true).When(step);
+        }
+        string[] poses = { "NeedWash", "GoodChore", "BadChore", "BearShake" };
+        WatchValue(() =>
+        {
+            if (!PetManager.HasMainPet)
+            {
+                return null;
+            }
+            AnimatorStateInfo state = PetManager.MainPet.GetAnimator.GetCurrentAnimatorStateInfo(0);
+            string pose = System.Array.Find(poses, p => state.IsName(p));
+            return pose != null ? "Bear pose " + pose : null;
+        });
+    }
+
+    /// <summary>The bath: shower, lather and rinse tools in turn, scrubbed over the bear at the bath.</summary>
+    static GameObject Bath(HubContext hub)
+    {
+        BathingChoreMain bath = Chore<BathingChoreMain>(hub, "Bath", new Vector3(-5.5f, 0f, 1f), new Vector3(-14f, 0f, 0f), "ChoreBathing", ChallengeManager.InteractionType.Bathe);
+        bath.m_ActivityType = PlayerStats.EActivityType.Bathing;
+        bath.m_Awards.Add(new C_AwardInfo.C_AwardDef { m_Type = C_AwardInfo.EAwardType.Medium });
+        bath.m_CompletionTrackingInfo = Tracker("BathingDone");
+        bath.m_PrepareAnimation = "NeedWash";
+        bath.m_ActivationVolume = Volume("BathVolume", bath.m_ChoreCameraTarget.m_PlayerMarker);
+        bath.m_ToolLookAtTrans = bath.m_ChoreCameraTarget.m_PlayerMarker.transform;
+        bath.m_ShakeWaterParticles = Add<ParticleSystem>(Obj("ShakeWater", bath.m_ActivationVolume.gameObject));
+        bath.m_ShakeWaterParticles.loop = false;
+        bath.m_ShakeWaterParticles.duration = 1.5f;
+        GameObject panel = hub.GroupObjects("ChoreBathing")[0];
+        foreach (BathingChoreMain.BathingStateData step in new[] { bath.m_ShowerData, bath.m_LatherData, bath.m_RinseData })
+        {
+            string name = step.Type.ToString();
+            step.m_Animation = name;
+            step.m_ActiveTime = 2f;
+            step.m_ToolUIAddress = name + "Tool";
+            Obj(step.m_ToolUIAddress, panel, false);
+            step.m_ToolPrefab = Prefab(name + "Head", go => Add<ParticleTrigger>(go).m_ParticleSystem = Add<ParticleSystem>(Obj(name + "Spray", go)));
+            step.m_ToolCreatedPrefab = Effect(name + "Appear");
+            step.m_ToolDestroyedPrefab = Effect(name + "Vanish");
+            step.m_ToolCreatedSound = HubContext.Sound(name + "AppearSound");
+            step.m_ToolDestroyedSound = HubContext.Sound(name + "VanishSound");
+            step.m_ActiveSound = HubContext.Sound(name + "Sound", 2f);
+            WatchValue(() => bath != null && step.Complete ? "Bath step " + name + " done" : null);
+        }
+        return bath.gameObject;
+    }
+
+    /// <summary>A chore of the given main type: the chore object in the hub with its inspect target and
+    /// group (title, use and back buttons), the main object with its chore target over the bear's
+    /// marker at the area, the return to the hub and the chore's own GUI group with its back button.</summary>
+    static T Chore<T>(HubContext hub, string name, Vector3 position, Vector3 area, string choreGroup, ChallengeManager.InteractionType type) where T : ChoreObjectMain
+    {
+        T main = Add<T>(Obj(name + "Chore", null));
+        main.transform.position = area;
+        main.m_ChoreGUI = choreGroup;
+        main.m_MinPoints = 0.1f;
+        main.m_Music = Clip(name + "Music", 60f);
+        main.m_ChoreCameraTarget = hub.Target(name + "ChoreTarget", area + new Vector3(0f, 1.2f, -3f), new Vector3(5f, 0f, 0f));
+        main.m_ChoreCameraTarget.m_PlayerMarker = HubContext.Marker(name + "BearMarker", area, 180f);
+        main.m_ReturnCameraTarget = hub.Targets["HubTarget"];
+
+        GameObject go = Obj("Chore_" + name);
+        go.transform.position = position;
+        Add<BoxCollider>(go).center = new Vector3(0f, 0.5f, 0f);
+        ChoreObjectInfo info = Add<ChoreObjectInfo>(go);
+        info.m_ChoreMain = main;
+        OTS_SetGUIGroupAndCameraTarget ots = Add<OTS_SetGUIGroupAndCameraTarget>(go);
+        ots.m_GroupName = "Inspect" + name;
+        ots.m_InteractionName = "Chore_" + name;
+        ots.m_LockedChallengeType = type;
+        ots.m_Target = hub.Target(name + "Target", position + new Vector3(0f, 2f, -5f), new Vector3(12f, 0f, 0f));
+        ots.m_Target.m_PlayerMarker = HubContext.Marker(name + "InspectMarker", position + new Vector3(1f, 0f, -1f), 180f);
+        ots.m_AllowInteractionAudioAsset = HubContext.Sound("AllowSound");
+
+        GameObject inspect = hub.Group(ots.m_GroupName);
+        Add<UILocalize>(Add<UILabel>(Obj(name + "ChoreTitleLabel", inspect)).gameObject).key = name + "ChoreTitle";
+        HubContext.Button("UseButton", inspect, go);
+        HubContext.Button("BackButton", inspect, go);
+        HubContext.Button("ChoreBackButton", hub.Group(choreGroup), go);
+        return main;
+    }
+
+    /// <summary>A box over the bear at its marker, that the chore's drags are tested against.</summary>
+    static Collider Volume(string name, CameraTargetMarker marker)
+    {
+        GameObject go = Obj(name);
+        go.transform.position = marker.transform.position;
+        BoxCollider box = Add<BoxCollider>(go);
+        box.center = new Vector3(0f, 0.8f, 0f);
+        box.size = new Vector3(1.2f, 1.6f, 1.2f);
+        return box;
+    }
+
+    static ParticleSystem Effect(string name)
+    {
+        return Prefab(name, go => { Add<MeshRenderer>(go); Add<ParticleSystem>(go); }).GetComponent<ParticleSystem>();
+    }
+
+    static TrackingInfo Tracker(string key)
+    {
+        TrackingInfo tracker = HubContext.Asset<TrackingInfo>(key);
+        tracker.m_Key = key;
+        return tracker;
+    }
+}
