@@ -15,7 +15,7 @@ public static class HubChores
     {
         hub.Group("PrepareTask");
         hub.Group("ActivityWaitOnPose");
-        foreach (GameObject receiver in new[] { Bath(hub) })
+        foreach (GameObject receiver in new[] { Bath(hub), Comb(hub) })
         {
             hub.Camera.GetComponent<MobileInput>().m_MessageReceivers.Add(receiver);
         }
@@ -34,7 +34,7 @@ public static class HubChores
         // The one-shot poses' parameters are triggers of the bear's controller asset: setting one
         // plays its pose once, and a later chore plays it again.
         RuntimeAnimatorController bear = hub.BearController;
-        foreach (string trigger in new[] { "NeedWash", "GoodChore", "BadChore" })
+        foreach (string trigger in new[] { "NeedWash", "GoodChore", "BadChore", "CombChore_Bad" })
         {
             bear.AddTrigger(trigger);
         }
@@ -42,11 +42,13 @@ public static class HubChores
         bear.AddState("GoodChore", 2f, false, typeof(AnimStateBehaviourGoodChoreState)).When("GoodChore").Then("BearShake");
         bear.AddState("BadChore", 2f, false, typeof(AnimStateBehaviourBadChoreState)).When("BadChore").Then("BearShake");
         bear.AddState("BearShake", 1.5f, false, typeof(AnimStateBehaviourBearShakeState));
-        foreach (string step in new[] { "Shower", "Lather", "Rinse" })
+        bear.AddState("CombChore_Bad", 2f, false, typeof(AnimStateBehaviourCombChoreBad)).When("CombChore_Bad");
+        bear.AddState("StandHindIdle", 1f, true, typeof(AnimStateBehaviourStandHindIdle)).When("StandOnHind");
+        foreach (string loop in new[] { "Shower", "Lather", "Rinse", "CombChore_Good" })
         {
-            bear.AddState(step, 1f, true).When(step);
+            bear.AddState(loop, 1f, true).When(loop);
         }
-        string[] poses = { "NeedWash", "GoodChore", "BadChore", "BearShake" };
+        string[] poses = { "NeedWash", "GoodChore", "BadChore", "BearShake", "CombChore_Bad", "Sit", "StandHindIdle" };
         WatchValue(() =>
         {
             if (!PetManager.HasMainPet)
@@ -89,6 +91,54 @@ public static class HubChores
             WatchValue(() => bath != null && step.Complete ? "Bath step " + name + " done" : null);
         }
         return bath.gameObject;
+    }
+
+    /// <summary>The combing: a sitting and a standing stage, each with its camera and its mistake camera,
+    /// combed by slow downward strokes over the bear; fast strokes make the bear throw a tantrum.</summary>
+    static GameObject Comb(HubContext hub)
+    {
+        BrushingChoreMain comb = Chore<BrushingChoreMain>(hub, "Comb", new Vector3(5.5f, 0f, 1f), new Vector3(14f, 0f, 0f), "ChoreBrushing", ChallengeManager.InteractionType.Comb);
+        comb.m_ActivityType = PlayerStats.EActivityType.Brushing;
+        comb.m_Awards.Add(new C_AwardInfo.C_AwardDef { m_Type = C_AwardInfo.EAwardType.Small });
+        comb.m_Awards.Add(new C_AwardInfo.C_AwardDef { m_Type = C_AwardInfo.EAwardType.Small });
+        comb.m_CompletionTrackingInfo = Tracker("BrushingDone");
+        Vector3 bear = comb.m_ChoreCameraTarget.m_PlayerMarker.transform.position;
+        comb.m_ActivationVolume = Volume("CombVolume", comb.m_ChoreCameraTarget.m_PlayerMarker);
+        foreach ((PetController.eAnimFlag pose, float height) in new[] { (PetController.eAnimFlag.Sit, 1.2f), (PetController.eAnimFlag.Stand, 1.6f) })
+        {
+            comb.m_ActiveStages.Add(new BrushingChoreMain.ActiveStage
+            {
+                m_ActiveAnimation = pose,
+                m_MinBrushingDistance = 0.15f,
+                m_CameraTarget = hub.Target("Comb" + pose + "Target", bear + new Vector3(0f, height, -2.5f), new Vector3(8f, 0f, 0f)),
+                m_MistakeCameraTarget = hub.Target("Comb" + pose + "MistakeTarget", bear + new Vector3(0f, height + 1f, -6f), new Vector3(10f, 0f, 0f)),
+                m_ToolDepth = 2f,
+                m_ToolScale = 0.2f,
+                m_OnSuccessVO = Voice("CombStageDone"),
+            });
+        }
+        Set(comb, "m_MistakeShakeReset", new Shake.C_ShakeInfo { m_XCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.1f), new Keyframe(1f, 0f)) });
+        comb.m_UIToolName = "CombTool";
+        Watch(Obj(comb.m_UIToolName, hub.GroupObjects("ChoreBrushing")[0]));
+        comb.m_ToolPrefab = Prefab("Comb", go => Add<MeshRenderer>(go));
+        comb.m_ToolCreatedPrefab = Effect("CombAppear");
+        comb.m_ToolDestroyedPrefab = Effect("CombVanish");
+        comb.m_ToolCreatedSound = HubContext.Sound("CombAppearSound");
+        comb.m_ToolDestroyedSound = HubContext.Sound("CombVanishSound");
+        comb.m_BrushingSound = HubContext.Sound("CombingSound", 2f);
+        comb.m_OnStartCharacterVO = Voice("CombStart");
+        comb.m_OnBadChoreCharacterVO = Voice("CombTantrum");
+        System.Reflection.FieldInfo stage = typeof(BrushingChoreMain).GetField("m_CurrentStage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+        WatchValue(() => comb != null && (int)stage.GetValue(comb) > 0 ? "Comb stage " + stage.GetValue(comb) + " done" : null);
+        return comb.gameObject;
+    }
+
+    /// <summary>A voice line asset: one sound for each child.</summary>
+    static CharacterAudioOptionAsset Voice(string name)
+    {
+        CharacterAudioOptionAsset voice = HubContext.Asset<CharacterAudioOptionAsset>(name);
+        Set(voice, "m_Characters", new[] { HubContext.Sound(name + "Max"), HubContext.Sound(name + "Rosie") });
+        return voice;
     }
 
     /// <summary>A chore of the given main type: the chore object in the hub with its inspect target and

@@ -66,7 +66,7 @@ public static class HubCore
         {
             controller.AddState("Idle", 1f, true);
             controller.AddState("Walk", 1f, true).When("Speed", AnimatorConditionMode.Greater, 0.1f);
-            controller.AddState("Sit", 1f, true).When("Sit");
+            controller.AddState("Sit", 1f, true, typeof(AnimStateBehaviourSitIdle)).When("Sit");
             controller.AddState("Wave", 1.5f, true).When("Wave");
             controller.AddState("Idle_LookAround", 2f).When("Idle_LookAround");
         }

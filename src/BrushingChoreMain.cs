@@ -611,11 +611,10 @@ public class BrushingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 
             Vector3 currentTouchPos = new Vector3(vTouchPos.x, vTouchPos.y);
             Vector3 dragVector = currentTouchPos - m_LastTouchPos;
-            // This is the absolute cosine between the drag and m_ValidDragVector, so up and down
-            // strokes count alike. With the default (0,-1,0) and 0.1, a drag passes when it is
-            // within about 84 degrees of vertical. A zero-length drag normalizes to zero and
-            // fails.
-            float dragAngle = Mathf.Abs(Vector3.Dot(dragVector.normalized, m_ValidDragVector));
+            // This is the cosine between the drag and m_ValidDragVector. With the default (0,-1,0)
+            // and 0.1, a downward drag within about 84 degrees of vertical is valid, and an upward
+            // one is only vertical. A zero-length drag normalizes to zero and fails.
+            float dragAngle = Vector3.Dot(dragVector.normalized, m_ValidDragVector);
 
             if (dragAngle >= m_DragVectorDeviationThreshold)
 			{
@@ -930,7 +929,9 @@ public class BrushingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 			UpdateTool();
 		}
 
-		base.ActiveUpdate();
+		// The last stage has already ended the chore in AdvanceStage.
+		if(IsActive)
+			base.ActiveUpdate();
 	}
 
 	private void CancelDrag()
