@@ -15,7 +15,7 @@ public static class HubChores
     {
         hub.Group("PrepareTask");
         hub.Group("ActivityWaitOnPose");
-        foreach (GameObject receiver in new[] { Bath(hub), Comb(hub) })
+        foreach (GameObject receiver in new[] { Bath(hub), Comb(hub), Swat(hub) })
         {
             hub.Camera.GetComponent<MobileInput>().m_MessageReceivers.Add(receiver);
         }
@@ -38,6 +38,9 @@ public static class HubChores
         {
             bear.AddTrigger(trigger);
         }
+        bear.AddState("StandGoodChore", 2f, false, typeof(AnimStateBehaviourStandGoodChoreState)).When("GoodChore").And("StandOnHind").Then("StandIdle");
+        bear.AddState("StandBadChore", 2f, false, typeof(AnimStateBehaviourStandBadChoreState)).When("BadChore").And("StandOnHind").Then("StandIdle");
+        bear.AddState("StandIdle", 1f, false, typeof(AnimStateBehaviourStandIdle));
         bear.AddState("NeedWash", 2f, false, typeof(AnimStateBehaviourNeedWashState)).When("NeedWash").Then("Sit");
         bear.AddState("GoodChore", 2f, false, typeof(AnimStateBehaviourGoodChoreState)).When("GoodChore").Then("BearShake");
         bear.AddState("BadChore", 2f, false, typeof(AnimStateBehaviourBadChoreState)).When("BadChore").Then("BearShake");
@@ -48,7 +51,7 @@ public static class HubChores
         {
             bear.AddState(loop, 1f, true).When(loop);
         }
-        string[] poses = { "NeedWash", "GoodChore", "BadChore", "BearShake", "CombChore_Bad", "Sit", "StandHindIdle" };
+        string[] poses = { "NeedWash", "GoodChore", "BadChore", "BearShake", "CombChore_Bad", "Sit", "StandHindIdle", "StandGoodChore", "StandBadChore", "StandIdle" };
         WatchValue(() =>
         {
             if (!PetManager.HasMainPet)
@@ -93,7 +96,7 @@ public static class HubChores
         return bath.gameObject;
     }
 
-    /// <summary>The combing: a sitting and a standing stage, each with its camera and its mistake camera,
+    /// <summary>The combing: sitting, standing and sitting stages, each with its camera and mistake camera,
     /// combed by slow downward strokes over the bear; fast strokes make the bear throw a tantrum.</summary>
     static GameObject Comb(HubContext hub)
     {
@@ -104,14 +107,14 @@ public static class HubChores
         comb.m_CompletionTrackingInfo = Tracker("BrushingDone");
         Vector3 bear = comb.m_ChoreCameraTarget.m_PlayerMarker.transform.position;
         comb.m_ActivationVolume = Volume("CombVolume", comb.m_ChoreCameraTarget.m_PlayerMarker);
-        foreach ((PetController.eAnimFlag pose, float height) in new[] { (PetController.eAnimFlag.Sit, 1.2f), (PetController.eAnimFlag.Stand, 1.6f) })
+        foreach ((PetController.eAnimFlag pose, float height, string name) in new[] { (PetController.eAnimFlag.Sit, 1.2f, "Sit"), (PetController.eAnimFlag.Stand, 1.6f, "Stand"), (PetController.eAnimFlag.Sit, 1f, "Back") })
         {
             comb.m_ActiveStages.Add(new BrushingChoreMain.ActiveStage
             {
                 m_ActiveAnimation = pose,
                 m_MinBrushingDistance = 0.15f,
-                m_CameraTarget = hub.Target("Comb" + pose + "Target", bear + new Vector3(0f, height, -2.5f), new Vector3(8f, 0f, 0f)),
-                m_MistakeCameraTarget = hub.Target("Comb" + pose + "MistakeTarget", bear + new Vector3(0f, height + 1f, -6f), new Vector3(10f, 0f, 0f)),
+                m_CameraTarget = hub.Target("Comb" + name + "Target", bear + new Vector3(0f, height, -2.5f), new Vector3(8f, 0f, 0f)),
+                m_MistakeCameraTarget = hub.Target("Comb" + name + "MistakeTarget", bear + new Vector3(0f, height + 1f, -6f), new Vector3(10f, 0f, 0f)),
                 m_ToolDepth = 2f,
                 m_ToolScale = 0.2f,
                 m_OnSuccessVO = Voice("CombStageDone"),
@@ -131,6 +134,87 @@ public static class HubChores
         System.Reflection.FieldInfo stage = typeof(BrushingChoreMain).GetField("m_CurrentStage", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
         WatchValue(() => comb != null && (int)stage.GetValue(comb) > 0 ? "Comb stage " + stage.GetValue(comb) + " done" : null);
         return comb.gameObject;
+    }
+
+    /// <summary>The bee-swatting: the swatter dropped on the bear starts it, the bees' swarm sits on one
+    /// of the bear's bones after another (the first, then the rest shuffled), and drags over it swat
+    /// it; the bear stands with honey on its face until the bees are gone.</summary>
+    static GameObject Swat(HubContext hub)
+    {
+        SwattingChoreMain swat = Chore<SwattingChoreMain>(hub, "Swat", new Vector3(2.5f, 0f, 6f), new Vector3(0f, 0f, -24f), "ChoreSwatting", ChallengeManager.InteractionType.BeeSwat);
+        swat.m_ActivityType = PlayerStats.EActivityType.Swatting;
+        swat.m_Awards.Add(new C_AwardInfo.C_AwardDef { m_Type = C_AwardInfo.EAwardType.Large });
+        swat.m_CompletionTrackingInfo = Tracker("SwattingDone");
+        CameraTargetMarker marker = swat.m_ChoreCameraTarget.m_PlayerMarker;
+        swat.m_PostPrepareCameraTarget = hub.Target("SwatCloseTarget", marker.transform.position + new Vector3(0f, 1.3f, -2.5f), new Vector3(5f, 0f, 0f));
+        swat.m_ActivationVolume = Volume("SwatVolume", marker);
+        HubContext.Button("ChoreBackButton", hub.Group("PrepSwattingChore"), GameObject.Find("Chore_Swat"));
+        GameObject swatter = Obj("Swatter");
+        swatter.transform.position = marker.transform.position + new Vector3(1.2f, 0.6f, -1.2f);
+        Add<BoxCollider>(swatter).size = new Vector3(0.3f, 0.6f, 0.1f);
+        swat.m_ActivationObject = Add<DragableObject>(swatter);
+        swat.m_ActivationObject.m_ActivationVolume = swat.m_ActivationVolume;
+        swat.m_ActivationObject.m_ObjectToNotify = swat.gameObject;
+        foreach (string bone in new[] { "BigBear_Head", "BigBear_Back", "BigBear_Bottom" })
+        {
+            swat.m_BoneAttachments.Add(new ChoreObjectMain.BoneAttachment { m_Name = bone, m_Radius = 0.35f, m_ScreenSpaceOffset = Vector3.zero, m_Animation = "Bees" + bone.Substring(8) });
+            swat.m_ActiveAreaSequence.Add(new SwattingChoreMain.ActiveArea { m_AttachmentName = bone, m_Time = 0.3f });
+        }
+        swat.m_AngryBees = Prefab("AngryBees", go =>
+        {
+            ParticleSystem.EmissionModule emission = Add<ParticleSystem>(go).emission;
+            emission.rate = 30f;
+            Add<ParticleEmitCountModifier>(go);
+        }).GetComponent<ParticleSystem>();
+        swat.m_SwattedBees = Effect("SwattedBees");
+        swat.m_OnStartParticleSystem = Effect("BeesArrive");
+        swat.m_AngryBeeExitPoint = Obj("BeeExit");
+        swat.m_AngryBeeExitPoint.transform.position = marker.transform.position + new Vector3(0.9f, 1f, 0f);
+        swat.m_UIToolName = "SwatTool";
+        Obj(swat.m_UIToolName, hub.GroupObjects("ChoreSwatting")[0]);
+        swat.m_ToolPrefab = Prefab("FlySwatter", go =>
+        {
+            InspectableObjectInfo tool = Add<InspectableObjectInfo>(go);
+            tool.Objects.Add(new InspectableObjectInfo.ObjectData(Obj("FlySwatterHead", go), 0, 1f));
+        });
+        swat.m_ToolInUsePrefab = Effect("SwatBurst");
+        swat.m_ToolInUsePrefab.loop = false;
+        swat.m_ToolInUsePrefab.duration = 0.2f;
+        swat.m_ToolCreatedPrefab = Effect("SwatterAppear");
+        swat.m_ToolDestroyedPrefab = Effect("SwatterVanish");
+        swat.m_ToolCreatedSound = HubContext.Sound("SwatterAppearSound");
+        swat.m_ToolDestroyedSound = HubContext.Sound("SwatterVanishSound");
+        swat.m_BrushingSound = HubContext.Sound("SwattingSound", 2f);
+        swat.m_BearStartAudio = HubContext.Sound("BearBuzzedSound");
+        swat.m_BearCompleteAudio = HubContext.Sound("BearRelievedSound");
+        swat.m_BearQuitAudio = HubContext.Sound("BearGrumbleSound");
+        swat.m_OnBearStandCharacterVO = Voice("SwatStand");
+        EngineHost.RegisterResource("Honey_01", Prefab("Honey_01", go => Add<SkinnedMeshRenderer>(Obj("Honey", go)).sharedMesh = new Mesh { name = "Honey_01" }));
+
+        System.Reflection.BindingFlags own = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+        System.Reflection.FieldInfo area = typeof(SwattingChoreMain).GetField("m_ActiveArea", own);
+        System.Reflection.FieldInfo areas = typeof(SwattingChoreMain).GetField("m_ActiveAreaSequenceInstance", own);
+        System.Reflection.FieldInfo swarm = typeof(SwattingChoreMain).GetField("m_AngryBessInstance", own);
+        WatchValue(() =>
+        {
+            var sequence = swat != null ? (List<SwattingChoreMain.ActiveArea>)areas.GetValue(swat) : null;
+            int at = swat != null ? (int)area.GetValue(swat) : 0;
+            if (sequence == null || sequence.Count == 0 || (at < sequence.Count && sequence[at].Attachment == null))
+            {
+                return null;
+            }
+            var bees = (ParticleSystem)swarm.GetValue(swat);
+            return at < sequence.Count ? "Bees on " + sequence[at].Attachment.m_Name + (bees != null ? " (" + bees.emission.rate.constant + " bees)" : "") : "Bees all swatted";
+        });
+        bool honeyShown = false;
+        WatchValue(() =>
+        {
+            Transform honey = PetManager.HasMainPet ? PetManager.MainPet.transform.Find("BearModel(Clone)/BigBear/Honey_Mesh") : null;
+            bool on = honey != null && honey.GetComponent<SkinnedMeshRenderer>().sharedMesh != null;
+            honeyShown |= on;
+            return on ? "Honey face on" : honeyShown ? "Honey face off" : null;
+        });
+        return swat.gameObject;
     }
 
     /// <summary>A voice line asset: one sound for each child.</summary>

@@ -12,10 +12,11 @@ public class CombTests : TestGame
     [Fact]
     public void DownwardStrokesCombEachStageAndTheBearEndsWithItsGoodPose()
     {
-        string[] lines = Run(kComb + kStroke + kStroke + "wait 4\nquit\n");
+        string[] lines = Run(kComb + kStroke + kStroke + kStroke + "wait 4\nquit\n");
 
         int first = Line(lines, "Comb stage 1 done");
         Assert.True(first < Line(lines, "Bear pose StandHindIdle") && Line(lines, "Camera at CombStandTarget") < Line(lines, "Comb stage 2 done"));
+        Assert.True(Line(lines, "Comb stage 2 done") < Line(lines, "Camera at CombBackTarget") && Line(lines, "Camera at CombBackTarget") < Line(lines, "Comb stage 3 done"));
         int good = Line(lines, "Bear pose GoodChore");
         Assert.True(Line(lines, "Bear pose BearShake") < Line(lines, "Awards: Small: +5 credit, +10 XP; Small: +5 credit, +10 XP"));
         Assert.True(good < Line(lines, "Happiness bar 0.25"));

@@ -84,7 +84,9 @@ namespace UnityEngine
             {
                 return value;
             }
-            object instance = Activator.CreateInstance(t, true);
+            // Unity's serializer makes a class without a parameterless constructor too.
+            object instance = t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
             Copy(value, instance, map);
             return instance;
         }
