@@ -278,8 +278,6 @@ public static class HubChores
 
     static TrackingInfo Tracker(string key)
     {
-        TrackingInfo tracker = HubContext.Asset<TrackingInfo>(key);
-        tracker.m_Key = key;
-        return tracker;
+        return Resources.Load<TrackingInfo>("Trackers/" + key);
     }
 }

@@ -17,5 +17,9 @@ public static class HubScene
         HubChooser.Build(hub);
         HubNavigation.Build(hub);
         HubChores.Build(hub);
+        HubChallenges.Build(hub);
+        HubSettings.Build(hub);
+        HubMinigames.Build(hub);
+        HubRunner.Build(hub);
     }
 }
