@@ -122,7 +122,7 @@ public static class HubChores
         }
         Set(comb, "m_MistakeShakeReset", new Shake.C_ShakeInfo { m_XCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 0.1f), new Keyframe(1f, 0f)) });
         comb.m_UIToolName = "CombTool";
-        Watch(Obj(comb.m_UIToolName, hub.GroupObjects("ChoreBrushing")[0]));
+        Obj(comb.m_UIToolName, hub.GroupObjects("ChoreBrushing")[0]);
         comb.m_ToolPrefab = Prefab("Comb", go => Add<MeshRenderer>(go));
         comb.m_ToolCreatedPrefab = Effect("CombAppear");
         comb.m_ToolDestroyedPrefab = Effect("CombVanish");

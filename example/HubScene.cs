@@ -17,6 +17,7 @@ public static class HubScene
         HubChooser.Build(hub);
         HubNavigation.Build(hub);
         HubChores.Build(hub);
+        HubTutorial.Build(hub);
         HubChallenges.Build(hub);
         HubSettings.Build(hub);
         HubMinigames.Build(hub);

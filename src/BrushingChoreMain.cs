@@ -230,6 +230,9 @@ public class BrushingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 	/// </summary>
 	public void SitIdleOnStateEnter()
 	{
+		// The callback stays set after the chore; a later sit (in another chore) is not this one's.
+		if(!m_bActive)
+			return;
 		if(m_bOnStartAnimFinished)
 		{
 			StateChangeComplete( PetController.eAnimFlag.Sit );

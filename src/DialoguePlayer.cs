@@ -1,15 +1,19 @@
 using UnityEngine;
 
 /// <summary>
-/// The dialogue box: shows a dialogue's localised line, and tells its stop receiver when the
-/// player presses it away.
+/// The dialogue box: shows a dialogue's localised line and plays its voice (the clip named after
+/// its key in the language's audio folder). A line with a duration is dismissed when it has shown
+/// that long, and its stop receiver is told (MESSAGE_OnDialogueStop); one the player presses away
+/// tells it MESSAGE_OnDialogueStopPress.
 /// </summary>
 public class DialoguePlayer : MonoBehaviour
 {
     public UILabel m_Label;
     public GameObject m_OnStopReceiver;
+    public AudioSource m_VoiceSource;
 
     private bool m_Playing = false;
+    private float m_TimeLeft = 0.0f;
 
     public bool HasOnStopReceiver
     {
@@ -31,10 +35,17 @@ public class DialoguePlayer : MonoBehaviour
             return;
         }
         gameObject.SetActive(true);
+        string key = string.IsNullOrEmpty(p_Key) ? p_Asset.m_DialogueKey : p_Key;
         if (m_Label != null)
         {
-            m_Label.text = Localization.Localize(string.IsNullOrEmpty(p_Key) ? p_Asset.m_DialogueKey : p_Key);
+            m_Label.text = Localization.Localize(key);
         }
+        if (m_VoiceSource != null)
+        {
+            m_VoiceSource.clip = Resources.Load<AudioClip>(LanguageSelector.GetAudioFolder() + "/" + key);
+            m_VoiceSource.Play();
+        }
+        m_TimeLeft = p_Asset.m_Duration;
         m_Playing = true;
     }
 
@@ -44,6 +55,10 @@ public class DialoguePlayer : MonoBehaviour
     public void Stop(bool p_Dismiss)
     {
         m_Playing = false;
+        if (m_VoiceSource != null)
+        {
+            m_VoiceSource.Stop();
+        }
         if (p_Dismiss)
         {
             Dismiss();
@@ -53,6 +68,22 @@ public class DialoguePlayer : MonoBehaviour
     public void Dismiss()
     {
         gameObject.SetActive(false);
+    }
+
+    void Update()
+    {
+        if (m_Playing && m_TimeLeft > 0.0f)
+        {
+            m_TimeLeft -= Time.deltaTime;
+            if (m_TimeLeft <= 0.0f)
+            {
+                Stop(true);
+                if (HasOnStopReceiver)
+                {
+                    m_OnStopReceiver.SendMessage("MESSAGE_OnDialogueStop", SendMessageOptions.DontRequireReceiver);
+                }
+            }
+        }
     }
 
     void OnClick()
