@@ -22,5 +22,6 @@ public static class HubScene
         HubSettings.Build(hub);
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
+        HubLeafGrab.Build(hub);
     }
 }
