@@ -16,6 +16,8 @@ public static class HubScene
         HubContext hub = HubCore.Build();
         HubChooser.Build(hub);
         HubNavigation.Build(hub);
+        HubChores.Build(hub);
+        HubTutorial.Build(hub);
         HubChallenges.Build(hub);
         HubSettings.Build(hub);
         HubMinigames.Build(hub);
