@@ -261,7 +261,7 @@ public static class HubChase
     }
 
     /// <summary>Adds to prefabs outside the scene.</summary>
-    static void InPrefab(Action build)
+    public static void InPrefab(Action build)
     {
         bool prefabMode = EngineHost.PrefabMode;
         EngineHost.PrefabMode = true;
@@ -275,8 +275,8 @@ public static class HubChase
         }
     }
 
-    /// <summary>A model's footsteps on the forest and the meadow.</summary>
-    static void Footsteps(GameObject model)
+    /// <summary>A model's footsteps on the forest and the meadow (on its "Footsteps" object).</summary>
+    public static void Footsteps(GameObject model)
     {
         var effects = new List<FootstepEffect>();
         foreach (EEnvironment surface in new[] { EEnvironment.Forest, EEnvironment.Meadow })
@@ -289,7 +289,7 @@ public static class HubChase
                 Sfx = HubContext.Sound(surface + "Step", 0.2f),
             });
         }
-        Set(Add<CharacterFootstepController>(model), "m_SurfaceEffects", effects.ToArray());
+        Set(Add<CharacterFootstepController>(Obj("Footsteps", model)), "m_SurfaceEffects", effects.ToArray());
     }
 
     /// <summary>A track piece whose path runs ahead from its start to its end connection (bending to the end's x), with its ground (a

@@ -43,7 +43,8 @@ public static class HubChores
         bear.AddState("StandIdle", 1f, false, typeof(AnimStateBehaviourStandIdle));
         bear.AddState("NeedWash", 2f, false, typeof(AnimStateBehaviourNeedWashState)).When("NeedWash").Then("Sit");
         bear.AddState("GoodChore", 2f, false, typeof(AnimStateBehaviourGoodChoreState)).When("GoodChore").Then("BearShake");
-        bear.AddState("BadChore", 2f, false, typeof(AnimStateBehaviourBadChoreState)).When("BadChore").Then("BearShake");
+        bear.AddState("BadChore", 2f, false, typeof(AnimStateBehaviourBadChoreState)).When("BadChore").Then("BearShake")
+            .Event(0f, "PlaySound", HubContext.Sound("BearGrowl", 1.5f)).Event(0.3f, "CameraShakeStart", 0).Event(1.5f, "CameraShakeStop", 0);
         bear.AddState("BearShake", 1.5f, false, typeof(AnimStateBehaviourBearShakeState));
         bear.AddState("CombChore_Bad", 2f, false, typeof(AnimStateBehaviourCombChoreBad)).When("CombChore_Bad");
         bear.AddState("StandHindIdle", 1f, true, typeof(AnimStateBehaviourStandHindIdle)).When("StandOnHind");

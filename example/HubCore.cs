@@ -65,7 +65,8 @@ public static class HubCore
         foreach (RuntimeAnimatorController controller in new[] { hub.BearController, hub.ChildController })
         {
             controller.AddState("Idle", 1f, true);
-            controller.AddState("Walk", 1f, true).When("Speed", AnimatorConditionMode.Greater, 0.1f);
+            controller.AddState("Walk", 1f, true).When("Speed", AnimatorConditionMode.Greater, 0.1f)
+                .Event(0.2f, "ShowObject", "LeftFoot").Event(0.4f, "HideObject", "LeftFoot").Event(0.7f, "ShowObject", "RightFoot").Event(0.9f, "HideObject", "RightFoot");
             controller.AddState("Sit", 1f, true, typeof(AnimStateBehaviourSitIdle)).When("Sit");
             controller.AddState("Wave", 1.5f, true).When("Wave");
             controller.AddState("Idle_LookAround", 2f).When("Idle_LookAround");

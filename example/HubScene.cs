@@ -25,5 +25,6 @@ public static class HubScene
         HubLeafGrab.Build(hub);
         HubRockPool.Build(hub);
         HubChase.Build(hub);
+        HubDetail.Build(hub);
     }
 }

@@ -50,11 +50,12 @@ public sealed class CharacterFootstepController : MonoBehaviour
 
     /// <summary>
     /// One-shot footstep: emits a burst and plays the sound where the colliding object is. Looping
-    /// surfaces are skipped because their emitter runs continuously.
+    /// surfaces are skipped because their emitter runs continuously, and so is a step within the
+    /// cooldown of the last.
     /// </summary>
     private void OnTriggerEnter(Collider col)
     {
-        if (m_CurrentSurface.IsLoopingEffect)
+        if (m_CurrentSurface.IsLoopingEffect || m_Cooldown > 0.0f)
         {
             return;
         }
@@ -114,7 +115,7 @@ public sealed class CharacterFootstepController : MonoBehaviour
 
                 if (m_Particles != null)
                 {
-                    Destroy( m_Particles );
+                    Destroy( m_Particles.gameObject );
                 }
 
                 if (effect.ParticlesPrefab != null)

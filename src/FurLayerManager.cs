@@ -169,7 +169,7 @@ public class FurLayerManager : MonoBehaviour
 
 	void OnDestroy()
 	{
-		DestroyImmediate( m_FurCamera );
+		DestroyImmediate( m_FurCamera.gameObject );
 
 		for ( int i = 0 ; i < m_Layers.Count ; ++i )
 		{

@@ -218,9 +218,11 @@ namespace UnityEngine
             }
             else if (to < 0)
             {
-                m_Time += deltaTime * speed;
-                Call(m_Current, (b, info) => b.OnStateUpdate(this, info, 0));
                 AnimatorControllerState s = states[m_Current];
+                float from = m_Time;
+                m_Time += deltaTime * speed;
+                Events(s, from, m_Time);
+                Call(m_Current, (b, info) => b.OnStateUpdate(this, info, 0));
                 to = Newly(m_Current);
                 if (to < 0 && m_Current != 0 && s.m_Parameter != null && !m_Triggers.Contains(s.m_ParameterId) && !Holds(s))
                 {
@@ -234,6 +236,25 @@ namespace UnityEngine
             if (to >= 0)
             {
                 Enter(to);
+            }
+        }
+
+        /// <summary>Sends the clip's events whose time, in each play of a looping clip, falls in [from, to).</summary>
+        void Events(AnimatorControllerState s, float from, float to)
+        {
+            foreach ((float time, string function, object parameter) e in s.m_Events)
+            {
+                for (float start = s.loop && s.length > 0f ? (float)Math.Floor(from / s.length) * s.length : 0f; start + e.time < to; start += s.length)
+                {
+                    if (start + e.time >= from)
+                    {
+                        gameObject.SendMessage(e.function, e.parameter);
+                    }
+                    if (!s.loop || s.length <= 0f)
+                    {
+                        break;
+                    }
+                }
             }
         }
 

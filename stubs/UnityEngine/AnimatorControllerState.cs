@@ -1,5 +1,6 @@
 // Stand-in for a state of the missing Animator Controller asset, as the host builds it: a clip length, what enters it, what follows it.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -19,6 +20,7 @@ namespace UnityEngine
         internal string m_Next;
         internal int m_AndId;
         internal AnimatorConditionMode? m_AndMode;
+        internal readonly List<(float time, string function, object parameter)> m_Events = new List<(float, string, object)>();
 
         internal AnimatorControllerState(string name, float length, bool loop, Type[] behaviours)
         {
@@ -44,6 +46,14 @@ namespace UnityEngine
         {
             m_AndId = Animator.StringToHash(parameter);
             m_AndMode = mode;
+            return this;
+        }
+
+        /// <summary>An event of the state's clip: at that time of each play of the clip, the function is called with the parameter
+        /// (a float, int, string or Object) on the scripts of the animator's object, as Unity's AnimationEvent.</summary>
+        public AnimatorControllerState Event(float time, string function, object parameter = null)
+        {
+            m_Events.Add((time, function, parameter));
             return this;
         }
 

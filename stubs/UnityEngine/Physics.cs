@@ -13,6 +13,16 @@ namespace UnityEngine
         /// <summary>The overlapping pairs that hold a trigger, by the colliders' instance ids.</summary>
         static Dictionary<(int, int), (Collider, Collider)> s_Touching = new Dictionary<(int, int), (Collider, Collider)>();
 
+        /// <summary>The layer collision matrix of the project's physics settings: a bit for each pair of layers that never meet.</summary>
+        static readonly int[] s_IgnoredLayers = new int[32];
+
+        /// <summary>Colliders on the two layers no longer meet (no trigger messages); rays are not affected, as Unity.</summary>
+        public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
+        {
+            s_IgnoredLayers[layer1] = ignore ? s_IgnoredLayers[layer1] | 1 << layer2 : s_IgnoredLayers[layer1] & ~(1 << layer2);
+            s_IgnoredLayers[layer2] = ignore ? s_IgnoredLayers[layer2] | 1 << layer1 : s_IgnoredLayers[layer2] & ~(1 << layer1);
+        }
+
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
         {
             return Cast(ray, 0f, out hitInfo, maxDistance, layerMask);
@@ -77,7 +87,7 @@ namespace UnityEngine
             {
                 for (int j = 0; live[i].isTrigger && j < live.Count; j++)
                 {
-                    if (j != i && !(live[j].isTrigger && j < i) && BoundsMeet(shapes[i].bounds, shapes[j].bounds) && shapes[i].Overlaps(shapes[j]))
+                    if (j != i && !(live[j].isTrigger && j < i) && (s_IgnoredLayers[live[i].gameObject.layer] & 1 << live[j].gameObject.layer) == 0 && BoundsMeet(shapes[i].bounds, shapes[j].bounds) && shapes[i].Overlaps(shapes[j]))
                     {
                         touching[(Math.Min(live[i].GetInstanceID(), live[j].GetInstanceID()), Math.Max(live[i].GetInstanceID(), live[j].GetInstanceID()))] = (live[i], live[j]);
                     }
