@@ -61,26 +61,26 @@ public sealed class CommandRunner
                 Wait(Seconds(args[1]));
                 break;
             case "tap":
-                Gesture(args[1], args[1], 0f);
+                Gesture(Name(args, 1, args.Length - 1), Name(args, 1, args.Length - 1), 0f);
                 break;
             case "drag":
-                Gesture(args[1], args[2], Seconds(args[3]));
+                Drag(Name(args, 1, args.Length - 3), args[args.Length - 2], Seconds(args[args.Length - 1]));
                 break;
             case "swipe":
                 Swipe(args[1]);
                 break;
             case "click":
-                GameObject go = GameObject.Find(args[1]);
+                GameObject go = GameObject.Find(Name(args, 1, args.Length - 1));
                 if (go == null)
                 {
-                    m_Output.WriteLine("click: no active object " + args[1]);
+                    m_Output.WriteLine("click: no active object " + Name(args, 1, args.Length - 1));
                     break;
                 }
                 UICamera.Click(go);
                 Frame();
                 break;
             case "show":
-                Show(args[1]);
+                Show(Name(args, 1, args.Length - 1));
                 break;
             case "quit":
                 EngineHost.Quit();
@@ -92,6 +92,16 @@ public sealed class CommandRunner
     }
 
     static float Seconds(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
+
+    /// <summary>An object's name from the command's words first to last (names may hold spaces).</summary>
+    static string Name(string[] args, int first, int last)
+    {
+        if (last < first)
+        {
+            throw new IndexOutOfRangeException();
+        }
+        return string.Join(" ", args, first, last - first + 1);
+    }
 
     void Wait(float seconds)
     {
@@ -165,6 +175,30 @@ public sealed class CommandRunner
         }
     }
 
+    /// <summary>An interface object (under a UIRoot) is dragged as NGUI drags it, at once, onto the interface
+    /// object B or onto what a touch at B's screen point hits; anything else is a touch moving from A to B.</summary>
+    void Drag(string from, string to, float seconds)
+    {
+        GameObject item = GameObject.Find(from);
+        if (item == null || NGUITools.FindInParents<UIRoot>(item) == null)
+        {
+            Gesture(from, to, seconds);
+            return;
+        }
+        GameObject onto = GameObject.Find(to);
+        if (onto == null || NGUITools.FindInParents<UIRoot>(onto) == null)
+        {
+            Vector2? b = ScreenPoint(to);
+            if (!b.HasValue)
+            {
+                return;
+            }
+            onto = Physics.Raycast(Camera.main.ScreenPointToRay(b.Value), out RaycastHit hit) ? hit.collider.gameObject : null;
+        }
+        UICamera.Drag(item, onto);
+        Frame();
+    }
+
     void Swipe(string direction)
     {
         var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
@@ -195,7 +229,8 @@ public sealed class CommandRunner
         Frame();
     }
 
-    /// <summary>Prints an object's active state, a label's text and an audio source's clip and volume (inactive objects are found too).</summary>
+    /// <summary>Prints an object's active state, a label's text and an audio source's clip and volume (inactive objects are found too),
+    /// and the labels of each row of a table or grid.</summary>
     void Show(string name)
     {
         foreach (GameObject go in EngineHost.SceneObjects)
@@ -206,6 +241,13 @@ public sealed class CommandRunner
                 AudioSource audio = go.GetComponent<AudioSource>();
                 m_Output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (label != null ? " \"" + label.text + "\"" : "")
                     + (audio != null ? " " + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped") + " at volume " + audio.volume.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+                if (go.GetComponent<UITable>() != null || go.GetComponent<UIGrid>() != null)
+                {
+                    foreach (Transform row in go.transform)
+                    {
+                        m_Output.WriteLine("  " + row.name + ":" + string.Concat(Array.ConvertAll(row.GetComponentsInChildren<UILabel>(), l => " \"" + l.text + "\"")));
+                    }
+                }
                 return;
             }
         }

@@ -16,5 +16,6 @@ public static class HubScene
         HubContext hub = HubCore.Build();
         HubChooser.Build(hub);
         HubNavigation.Build(hub);
+        HubShop.Build(hub);
     }
 }

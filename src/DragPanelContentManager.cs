@@ -130,7 +130,7 @@ public class DragPanelContentManager : SerializableObject
 	{
 		if( ItemsInfo != null )
 		{
-			foreach (KeyValuePair<string, DragPanelItemInfo> item in  m_ItemsInfo)
+			foreach (KeyValuePair<string, DragPanelItemInfo> item in ItemsInfo)
 			{
 				if (item.Value != null)
 				{

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The in-game currency wallet, kept in PlayerPrefs.
+/// The in-game currency wallet, kept in PlayerPrefs and in UserDataDistributor's InGameCredit ref,
+/// which the credit labels read.
 /// </summary>
 public class GameCredit : SingletonClass<GameCredit>
 {
@@ -19,5 +20,11 @@ public class GameCredit : SingletonClass<GameCredit>
     {
         PlayerPrefs.SetInt(kCreditKey, InGameCredit + p_Delta);
         PlayerPrefs.Save();
+        ShowCredit();
+    }
+
+    private void ShowCredit()
+    {
+        ((IFRef<float, int>)UserDataDistributor.GetRefOfType(UserDataDistributor.eUserDataType.InGameCredit)).Value = InGameCredit;
     }
 }

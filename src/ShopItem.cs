@@ -253,13 +253,13 @@ public class ShopItem : DragPanelItem, IShopStateChangeListener
         {
             if (!bTest)
             {
-                // Credit is taken and the flag set before the shop refreshes and is notified, so
-                // both see the item as bought; the flag is saved last.
+                // Credit is taken and the flag set and saved before the shop refreshes and is
+                // notified, so both see the item as bought.
                 GameCredit.Instance.ChangeInGameCredit(-Cost);
                 shopInfo.m_Purchased = true;
+                shopInfo.Save();
                 ShopMain.RefreshContents();
                 ShopMain.OnItemPurphased(this);
-                shopInfo.Save();
             }
             return true;
         }

@@ -233,6 +233,9 @@ public class ShopMain : UsableObjectMain
 			return false;
 		}
 		
+		// The shop opens on its first tabs: shopping, hats.
+		FunctionState = EFunctions.Shopping;
+		CategoryState = ECategories.Hats;
 		// Make sure that all content container shop items are refreshed. This is necessary
 		//  to cause paginators to resize themselves properly (especially from whatever they
 		//  might have been left as in another mode)
@@ -271,6 +274,13 @@ public class ShopMain : UsableObjectMain
     			if(hitObj != null) {
     				if( (shopItem = hitObj.GetComponent<ShopItem>()) != null ) {
     					OnClickedItem(shopItem);
+    				}
+    				// The function and category tabs are named after their state, e.g. "GiftingTab", "HatsTab".
+    				else if(hitObj.name == "ShoppingTab" || hitObj.name == "GiftingTab") {
+    					FunctionState = hitObj.name == "ShoppingTab" ? EFunctions.Shopping : EFunctions.Gifting;
+    				}
+    				else if(StringToECategories(hitObj.name.Replace("Tab", "")) != ECategories.Max) {
+    					CategoryState = StringToECategories(hitObj.name.Replace("Tab", ""));
     				}
     			}
     		} else {

@@ -1,14 +1,15 @@
 using UnityEngine;
 
 /// <summary>
-/// One of the shop's pop-ups. Its "ConfirmButton" buys the shop's active item and its
-/// "CancelButton" closes it.
+/// One of the shop's pop-ups. The ensure-purchase pop-up's "ConfirmButton" buys the shop's active
+/// item, or shows the no-funds pop-up when the credit is short; a "CancelButton" closes any of them.
 /// </summary>
 public class ShopPopup : MonoBehaviour
 {
     public enum EPopupType
     {
         Shopping_EnsurePurchase,
+        Shopping_NoFunds,
         Gifting_WrappingPaper,
         Gifting_SignUp
     }
@@ -21,11 +22,18 @@ public class ShopPopup : MonoBehaviour
         {
             return;
         }
-        if (p_Hit.name == "ConfirmButton" && ShopMain.ActiveShopItem != null)
+        if (p_Hit.name == "ConfirmButton" && m_Type == EPopupType.Shopping_EnsurePurchase && ShopMain.ActiveShopItem != null)
         {
-            ShopMain.ActiveShopItem.Purchase();
+            if (ShopMain.ActiveShopItem.Purchase())
+            {
+                p_Controller.HideAllPopups();
+            }
+            else
+            {
+                p_Controller.ShowPopupOfType(EPopupType.Shopping_NoFunds);
+            }
         }
-        if (p_Hit.name == "ConfirmButton" || p_Hit.name == "CancelButton")
+        else if (p_Hit.name == "CancelButton")
         {
             p_Controller.HideAllPopups();
         }

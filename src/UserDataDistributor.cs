@@ -44,6 +44,7 @@ public sealed class UserDataDistributor : MonoBehaviour
 		{
 			m_Instance = this;
 		}
+		m_rInGameCredit.Value = GameCredit.Instance.InGameCredit;
 	}
 
 	public static Ref GetRefOfType(eUserDataType type)

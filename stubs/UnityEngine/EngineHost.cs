@@ -1,6 +1,7 @@
 // Stand-in for the Unity player's main loop, the one member Unity has not: scene registry, frame step, reset and quit.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -156,7 +157,16 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>The project's script execution order (Unity's setting): scripts of a lower value get Start, the updates
+        /// and messages to all before the others (0 for a script not listed), each in creation order.</summary>
+        public static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
         static IEnumerable<MonoBehaviour> Behaviours()
+        {
+            return ExecutionOrder.Count == 0 ? AllBehaviours() : AllBehaviours().OrderBy(mb => ExecutionOrder.TryGetValue(mb.GetType(), out int order) ? order : 0);
+        }
+
+        static IEnumerable<MonoBehaviour> AllBehaviours()
         {
             foreach (GameObject go in s_Objects.ToArray())
             {
@@ -335,6 +345,7 @@ namespace UnityEngine
             s_Loads.Clear();
             s_Destroys.Clear();
             s_Building = 0;
+            ExecutionOrder.Clear();
             s_Time = s_Unscaled = s_Fixed = 0;
             PrefabMode = false;
             HasQuit = false;
