@@ -255,8 +255,24 @@ public sealed class CommandRunner
         Frame();
     }
 
-    /// <summary>Prints an object's active state, a label's text and an audio source's clip and volume (inactive objects are found too),
-    /// and the labels of each row of a table or grid.</summary>
+    /// <summary>A skinned mesh renderer's mesh and the textures set on a renderer's materials.</summary>
+    static string Wearing(Renderer renderer)
+    {
+        if (renderer == null)
+        {
+            return "";
+        }
+        SkinnedMeshRenderer skinned = renderer as SkinnedMeshRenderer;
+        string text = skinned != null ? " mesh " + (skinned.sharedMesh != null ? skinned.sharedMesh.name : "none") : "";
+        foreach (Material material in renderer.sharedMaterials)
+        {
+            text += material != null && material.mainTexture != null ? " " + material.name + " " + material.mainTexture.name : "";
+        }
+        return text;
+    }
+
+    /// <summary>Prints an object's active state, a label's text, an audio source's clip and volume and what a renderer shows
+    /// (inactive objects are found too), and the labels of each row of a table or grid.</summary>
     void Show(string name)
     {
         foreach (GameObject go in EngineHost.SceneObjects)
@@ -266,7 +282,8 @@ public sealed class CommandRunner
                 UILabel label = go.GetComponent<UILabel>();
                 AudioSource audio = go.GetComponent<AudioSource>();
                 m_Output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (label != null ? " \"" + label.text + "\"" : "")
-                    + (audio != null ? " " + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped") + " at volume " + audio.volume.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+                    + (audio != null ? " " + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped") + " at volume " + audio.volume.ToString("0.##", CultureInfo.InvariantCulture) : "")
+                    + Wearing(go.GetComponent<Renderer>()));
                 if (go.GetComponent<UITable>() != null || go.GetComponent<UIGrid>() != null)
                 {
                     foreach (Transform row in go.transform)

@@ -19,5 +19,6 @@ public static class HubScene
         HubChallenges.Build(hub);
         HubSettings.Build(hub);
         HubShop.Build(hub);
+        HubCloset.Build(hub);
     }
 }

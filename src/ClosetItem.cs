@@ -230,13 +230,14 @@ public class ClosetItem : DragPanelItem
 	}
 
 	/// <summary>
-	/// Shows the item only in the current category and only if it has no owner or its owner is the
-	/// secondary pet. Hidden items skip the display update.
+	/// Shows the item only in the current category, only if it is owned or always shown in the
+	/// closet, and only if it has no owner or its owner is the secondary pet. Hidden items skip the
+	/// display update.
 	/// </summary>
 	public override void Refresh()
 	{
 		//only display my self if i belong to the current category
-		bool show = (ClosetMain.CategoryState == (Info as ShopItem.ShopItemInfo).m_Type);
+		bool show = (ClosetMain.CategoryState == (Info as ShopItem.ShopItemInfo).m_Type) && (ClosetInfo.m_Purchased || ClosetInfo.m_bAlwaysShowInCloset);
 
 		//and my owner needs to match or be equal to null (i.e. everyone can wear it)
 		string owner = (Info as ShopItem.ShopItemInfo).m_Owner;
@@ -309,14 +310,14 @@ public class ClosetItem : DragPanelItem
 	}
 	
 	/// <summary>
-	/// The offset is applied from the stored origin, so repeated calls do not drift. The scale is
-	/// multiplied into the current scale, so each call compounds it: two calls with 2 give four
-	/// times the size.
+	/// The offset is applied from the stored origin and the scale to the sprite's own size, so
+	/// repeated calls do not drift.
 	/// </summary>
 	public static void FormatThumbnail(UISprite thmubnail, Vector3 originalPosition, ShopItem.ShopItemInfo info)
 	{
 		//Update our thumbnail
 		thmubnail.spriteName = info.m_SpriteName;
+		thmubnail.MakePixelPerfect();
 		Vector3 xyOffset = new Vector3(info.m_SpriteOffset.x, info.m_SpriteOffset.y, 0.0f);
 		thmubnail.transform.localPosition = originalPosition + xyOffset;
 		thmubnail.transform.localScale *= info.m_SpriteScale;

@@ -124,6 +124,8 @@ public class ClosetMain : UsableObjectMain, IAnimBehaviourStandIdleState
 
 		if (res)
 		{
+			// The closet opens on its first tab.
+			CategoryState = ShopMain.ECategories.Hats;
 			GUIController.SwitchToGroup ("ActivityWaitOnPose");
 		}
 
@@ -304,6 +306,12 @@ public class ClosetMain : UsableObjectMain, IAnimBehaviourStandIdleState
 			//Clear the clothes
 			OnClearButtonClick();
 		}
+
+		//Check if its a category tab, named after its category, e.g. "HatsTab"
+		if (ShopMain.StringToECategories(hitObject.name.Replace("Tab", "")) != ShopMain.ECategories.Max)
+		{
+			CategoryState = ShopMain.StringToECategories(hitObject.name.Replace("Tab", ""));
+		}
 	}
 
 	private void OnClearButtonClick()
@@ -318,15 +326,12 @@ public class ClosetMain : UsableObjectMain, IAnimBehaviourStandIdleState
 		RefreshContents();
 	}
 	
-	/// <summary>
-	/// Currently the same as clearing: it removes only the current category's wearable.
-	/// </summary>
 	private void OnResetButtonClick()
 	{
 		//Reset everything to base value
-		if (PetManager.HasSecondaryPet)
+		for (ShopMain.ECategories category = ShopMain.ECategories.Hats; PetManager.HasSecondaryPet && category < ShopMain.ECategories.Max; ++category)
 		{
-			PetManager.SecondaryPet.SetWearable((GameObject)null, CategoryState);
+			PetManager.SecondaryPet.SetWearable((GameObject)null, category);
 		}
 
 		//Force a refresh

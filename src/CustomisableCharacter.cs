@@ -83,9 +83,7 @@ public class CustomisableCharacter : MonoBehaviour
 				//The prefab does not exist on base pet use, so nothing to warn about.
 				if (m_WearableRenderers[(int)m_EquipedItems[i].m_Type] == null)
 				{
-					// This is a break, not a continue, so every later slot in the loop is also
-					// left unapplied.
-					break;
+					continue;
 				}
 				
 				//Cache all of our wearable fabs
