@@ -18,7 +18,7 @@ public static class HubCloset
     {
         GameObject mainObject = Obj("ClosetMain");
         ClosetMain closet = Add<ClosetMain>(mainObject);
-        GameObject closetObject = HubShop.Usable(hub, closet, "Closet", new Vector3(6f, 0f, 6f), "InspectCloset");
+        GameObject closetObject = HubShop.Usable(hub, closet, "Closet", new Vector3(-5.5f, 0f, 0f), "InspectCloset");
         closet.m_Music = Clip("ClosetMusic", 60f);
         closet.m_UsableGUI = "Closet";
         mainObject.transform.position = closet.m_UsableCameraTarget.m_SecondaryPlayerMarker.transform.position;

@@ -18,6 +18,8 @@ public static class HubScene
         HubNavigation.Build(hub);
         HubChallenges.Build(hub);
         HubSettings.Build(hub);
+        HubMinigames.Build(hub);
+        HubRunner.Build(hub);
         HubShop.Build(hub);
         HubCloset.Build(hub);
     }
