@@ -20,6 +20,7 @@ public static class HubScene
         HubSettings.Build(hub);
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
+        HubLeafGrab.Build(hub);
         HubShop.Build(hub);
         HubCloset.Build(hub);
     }

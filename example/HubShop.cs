@@ -20,7 +20,7 @@ public static class HubShop
 
         GameObject mainObject = Obj("ShopMain");
         ShopMain shop = Add<ShopMain>(mainObject);
-        GameObject shopObject = Usable(hub, shop, "Shop", new Vector3(-6f, 0f, 6f), "Shop");
+        GameObject shopObject = Usable(hub, shop, "Shop", new Vector3(-8f, 0f, 6f), "Shop");
         shop.m_Music = Clip("ShopMusic", 60f);
         shop.m_WorldIcon = Watch(Obj("ShopIcon", shopObject));
         shop.m_WorldNotificationIcon = Watch(Obj("ShopNewIcon", shopObject));

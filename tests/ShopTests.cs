@@ -33,7 +33,7 @@ public class ShopTests : TestGame
 
         Assert.True(Line(lines, "SwitchToGroup : 'Shop'") < Line(lines, "Camera at ShopInsideTarget"));
         Line(lines, "Music: active ShopMusic playing");
-        Assert.True(Vector3.Distance(new Vector3(-6f, 0f, 5f), GameObject.FindWithTag("Child").transform.position) < 0.5f);
+        Assert.True(Vector3.Distance(GameObject.Find("ShopChildMarker").transform.position, GameObject.FindWithTag("Child").transform.position) < 0.5f);
         Assert.True(Line(lines, "PopupEnsurePurchase shown") < Line(lines, "PopupEnsurePurchase hidden"));
         Line(lines, "CreditLabel: active \"Credits: 50\"");
         Line(lines, kBeret + ": \"Bought\"");
