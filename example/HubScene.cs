@@ -21,6 +21,7 @@ public static class HubScene
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
         HubLeafGrab.Build(hub);
+        HubRockPool.Build(hub);
         HubShop.Build(hub);
         HubCloset.Build(hub);
     }
