@@ -16,12 +16,15 @@ public static class HubScene
         HubContext hub = HubCore.Build();
         HubChooser.Build(hub);
         HubNavigation.Build(hub);
+        HubChores.Build(hub);
+        HubTutorial.Build(hub);
         HubChallenges.Build(hub);
         HubSettings.Build(hub);
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
         HubLeafGrab.Build(hub);
         HubRockPool.Build(hub);
+        HubChase.Build(hub);
         HubShop.Build(hub);
         HubCloset.Build(hub);
     }

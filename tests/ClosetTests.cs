@@ -32,7 +32,7 @@ public class ClosetTests : TestGame
         Assert.Equal("Hat_Cap", PlayerPrefs.GetString("Max_Equipped_Hats"));
         int quit = Line(lines, "> click QuitButton");
         Assert.Contains("SwitchToGroup : 'Roaming'", lines[quit + 1]);
-        Assert.Contains("Camera at HubTarget", lines[quit + 3]);
+        Assert.True(System.Array.FindIndex(lines, quit, l => l.Contains("Camera at HubTarget")) > quit);
         Assert.Equal(25f, PlayerStats.Instance.ActualHappiness);
 
         ShopTests.ResetShop();

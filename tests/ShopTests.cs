@@ -46,7 +46,7 @@ public class ShopTests : TestGame
         Line(lines, "CreditLabel: active \"Credits: 50\"");
         int quit = Line(lines, "> click QuitButton");
         Assert.Contains("SwitchToGroup : 'Roaming'", lines[quit + 1]);
-        Assert.Contains("Camera at HubTarget", lines[quit + 3]);
+        Assert.True(System.Array.FindIndex(lines, quit, l => l.Contains("Camera at HubTarget")) > quit);
         Line(lines, "Music: active HubMusic playing");
     }
 
