@@ -139,7 +139,7 @@ public sealed class CommandRunner
         {
             return new Vector2(Seconds(xy[0]), Seconds(xy[1]));
         }
-        GameObject go = GameObject.Find(arg);
+        GameObject go = Touchable(arg) ?? GameObject.Find(arg);
         if (go == null || Camera.main == null)
         {
             m_Output.WriteLine(go == null ? "no active object " + arg : "no main camera to find " + arg + " on the screen");
@@ -153,6 +153,21 @@ public sealed class CommandRunner
             return null;
         }
         return new Vector2(p.x, p.y);
+    }
+
+    /// <summary>Of the active objects of that name (pooled copies share one), the first whose collider is on and on the screen.</summary>
+    static GameObject Touchable(string name)
+    {
+        foreach (GameObject go in EngineHost.SceneObjects)
+        {
+            Collider collider = go.name == name && go.activeInHierarchy && Camera.main != null ? go.GetComponent<Collider>() : null;
+            Vector3 p = collider != null && collider.enabled ? Camera.main.WorldToScreenPoint(collider.bounds.center) : -Vector3.one;
+            if (p.z > 0f && p.x >= 0f && p.y >= 0f && p.x <= Screen.width && p.y <= Screen.height)
+            {
+                return go;
+            }
+        }
+        return null;
     }
 
     /// <summary>A touch down at A, moved over the given seconds, up at B; the mouse follows it.</summary>

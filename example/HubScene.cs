@@ -18,5 +18,6 @@ public static class HubScene
         HubNavigation.Build(hub);
         HubMinigames.Build(hub);
         HubRunner.Build(hub);
+        HubBugHunt.Build(hub);
     }
 }

@@ -737,7 +737,7 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 
 		if(m_TimeAddedPanel != null && reward != null && reward.hasScoreReward)
 		{
-			UILabel label = m_TimeAddedPanel.GetComponentInChildren(typeof(UILabel)) as UILabel;
+			UILabel label = m_TimeAddedPanel.GetComponentInChildren(typeof(UILabel), true) as UILabel;
 
 			if(label != null)
 			{

@@ -61,6 +61,7 @@ public sealed class MiniGameTaskPanel : MonoBehaviour
             m_IconSprite.spriteName = p_Info.m_SpriteName;
             m_Label.gameObject.SetActive(true);
             m_CompletedSprite.gameObject.SetActive(false);
+            m_CurrentCount = -1;
             UpdateCount(0, p_TargetCount);
 
 
