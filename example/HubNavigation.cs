@@ -21,9 +21,6 @@ public static class HubNavigation
         Set(meadow, "m_LeftNeighbour", hubTarget);
 
         hub.Gui.gameObject.AddComponent<UIRoot>();
-        ChallengeToaster toaster = Add<ChallengeToaster>(Obj("ChallengeToaster", hub.Gui.gameObject));
-        Set(toaster, "m_ShowTweens", new UITweener[0]);
-        Set(toaster, "m_HideTweens", new UITweener[0]);
         GameObject mapButton = Add<MapMain>(Obj("MapButton", hub.Gui.gameObject)).gameObject;
         hub.GroupObjects("Roaming").Add(mapButton);
         hub.Group("MapScreen");
@@ -77,8 +74,7 @@ public static class HubNavigation
         cave.GetComponent<OTS_SetGUIGroupAndCameraTarget>().m_InteractionName = "Chore_Cave";
         hub.Managers.GetComponent<TutorialContext>().m_DisabledInspections.Add("LocationCave");
 
-        var acorns = HubContext.Asset<TrackingInfo>("AcornsCollected");
-        acorns.m_Key = "AcornsCollected";
+        TrackingInfo acorns = Resources.Load<TrackingInfo>("Trackers/AcornsCollected");
         for (int i = 1; i <= 2; ++i)
         {
             GameObject acorn = Obj("Acorn" + i);
