@@ -25,6 +25,17 @@ public sealed class MiniGameTaskPanelManager : MonoBehaviour
 		m_TaskManager.OnTaskDirtied += OnTaskDirtied;
 	}
 
+	/// <summary>
+	/// Hiding this object (the game's pause) stops the panels coming in: they come in again.
+	/// </summary>
+	private void OnEnable()
+	{
+		if (m_ShowingPanels != null)
+		{
+			m_ShowingPanels = StartCoroutine(ShowPanels());
+		}
+	}
+
 	private void OnTasksReceived()
 	{
 		for (int i = 0; i < m_Panels.size; ++i)
