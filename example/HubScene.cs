@@ -24,6 +24,7 @@ public static class HubScene
         HubRunner.Build(hub);
         HubLeafGrab.Build(hub);
         HubRockPool.Build(hub);
+        HubChase.Build(hub);
         HubBugHunt.Build(hub);
     }
 }
