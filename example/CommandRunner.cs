@@ -179,20 +179,20 @@ public sealed class CommandRunner
         {
             return new Vector2(Seconds(xy[0]), Seconds(xy[1]));
         }
-        GameObject go = GameObject.Find(arg);
+        GameObject go = Touchable(arg) ?? GameObject.Find(arg);
         if (go == null || Camera.main == null)
         {
             m_Output.WriteLine(go == null ? "no active object " + arg : "no main camera to find " + arg + " on the screen");
             return null;
         }
-        // Of the active objects of that name (a pool's clones share one), the first on the screen.
+        // Of the active objects of that name (a pool's clones share one), the first on the screen, one whose collider is on first.
         foreach (GameObject named in EngineHost.SceneObjects)
         {
-            if (named != go && (named.name != arg || !named.activeInHierarchy))
+            Collider collider = named.GetComponent<Collider>();
+            if (named != go && (named.name != arg || !named.activeInHierarchy || (collider != null && !collider.enabled)))
             {
                 continue;
             }
-            Collider collider = named.GetComponent<Collider>();
             Vector3 p = Camera.main.WorldToScreenPoint(collider != null ? collider.bounds.center : named.transform.position);
             if (p.z > 0f && p.x >= 0f && p.y >= 0f && p.x <= Screen.width && p.y <= Screen.height)
             {
@@ -200,6 +200,21 @@ public sealed class CommandRunner
             }
         }
         m_Output.WriteLine(arg + " is not on the screen");
+        return null;
+    }
+
+    /// <summary>Of the active objects of that name (pooled copies share one), the first whose collider is on and on the screen.</summary>
+    static GameObject Touchable(string name)
+    {
+        foreach (GameObject go in EngineHost.SceneObjects)
+        {
+            Collider collider = go.name == name && go.activeInHierarchy && Camera.main != null ? go.GetComponent<Collider>() : null;
+            Vector3 p = collider != null && collider.enabled ? Camera.main.WorldToScreenPoint(collider.bounds.center) : -Vector3.one;
+            if (p.z > 0f && p.x >= 0f && p.y >= 0f && p.x <= Screen.width && p.y <= Screen.height)
+            {
+                return go;
+            }
+        }
         return null;
     }
 

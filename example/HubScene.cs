@@ -25,6 +25,7 @@ public static class HubScene
         HubLeafGrab.Build(hub);
         HubRockPool.Build(hub);
         HubChase.Build(hub);
+        HubBugHunt.Build(hub);
         HubShop.Build(hub);
         HubCloset.Build(hub);
     }
