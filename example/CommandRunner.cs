@@ -63,19 +63,21 @@ public sealed class CommandRunner
                 Wait(Seconds(args[1]));
                 break;
             case "tap":
-                Gesture(args[1], args[1], 0f);
+                Gesture(Name(args, 1, args.Length - 1), Name(args, 1, args.Length - 1), 0f);
                 break;
             case "drag":
-                Gesture(args[1], args[2], Seconds(args[3]), args.Length > 4 && args[4] == "hold");
+                bool hold = args[args.Length - 1] == "hold";
+                int last = hold ? args.Length - 2 : args.Length - 1;
+                Drag(Name(args, 1, last - 2), args[last - 1], Seconds(args[last]), hold);
                 break;
             case "swipe":
                 Swipe(args[1]);
                 break;
             case "click":
-                GameObject go = GameObject.Find(args[1]);
+                GameObject go = GameObject.Find(Name(args, 1, args.Length - 1));
                 if (go == null)
                 {
-                    m_Output.WriteLine("click: no active object " + args[1]);
+                    m_Output.WriteLine("click: no active object " + Name(args, 1, args.Length - 1));
                     break;
                 }
                 UICamera.Click(go);
@@ -85,7 +87,7 @@ public sealed class CommandRunner
                 Slide(args[1], Seconds(args[2]));
                 break;
             case "show":
-                Show(args[1]);
+                Show(Name(args, 1, args.Length - 1));
                 break;
             case "pause":
             case "resume":
@@ -102,6 +104,16 @@ public sealed class CommandRunner
     }
 
     static float Seconds(string text) { return float.Parse(text, CultureInfo.InvariantCulture); }
+
+    /// <summary>An object's name from the command's words first to last (names may hold spaces).</summary>
+    static string Name(string[] args, int first, int last)
+    {
+        if (last < first)
+        {
+            throw new IndexOutOfRangeException();
+        }
+        return string.Join(" ", args, first, last - first + 1);
+    }
 
     void Wait(float seconds)
     {
@@ -216,6 +228,30 @@ public sealed class CommandRunner
         }
     }
 
+    /// <summary>An interface object (under a UIRoot) is dragged as NGUI drags it, at once, onto the interface
+    /// object B or onto what a touch at B's screen point hits; anything else is a touch moving from A to B.</summary>
+    void Drag(string from, string to, float seconds, bool hold)
+    {
+        GameObject item = GameObject.Find(from);
+        if (item == null || NGUITools.FindInParents<UIRoot>(item) == null)
+        {
+            Gesture(from, to, seconds, hold);
+            return;
+        }
+        GameObject onto = GameObject.Find(to);
+        if (onto == null || NGUITools.FindInParents<UIRoot>(onto) == null)
+        {
+            Vector2? b = ScreenPoint(to);
+            if (!b.HasValue)
+            {
+                return;
+            }
+            onto = Physics.Raycast(Camera.main.ScreenPointToRay(b.Value), out RaycastHit hit) ? hit.collider.gameObject : null;
+        }
+        UICamera.Drag(item, onto);
+        Frame();
+    }
+
     void Swipe(string direction)
     {
         var center = new Vector2(Screen.width / 2f, Screen.height / 2f);
@@ -258,8 +294,24 @@ public sealed class CommandRunner
         Frame();
     }
 
-    /// <summary>Prints an object's active state, a label's text and an audio source's clip and volume (inactive objects are found too),
-    /// and the labels of each row of a table or grid.</summary>
+    /// <summary>A skinned mesh renderer's mesh and the textures set on a renderer's materials.</summary>
+    static string Wearing(Renderer renderer)
+    {
+        if (renderer == null)
+        {
+            return "";
+        }
+        SkinnedMeshRenderer skinned = renderer as SkinnedMeshRenderer;
+        string text = skinned != null ? " mesh " + (skinned.sharedMesh != null ? skinned.sharedMesh.name : "none") : "";
+        foreach (Material material in renderer.sharedMaterials)
+        {
+            text += material != null && material.mainTexture != null ? " " + material.name + " " + material.mainTexture.name : "";
+        }
+        return text;
+    }
+
+    /// <summary>Prints an object's active state, a label's text, an audio source's clip and volume and what a renderer shows
+    /// (inactive objects are found too), and the labels of each row of a table or grid.</summary>
     void Show(string name)
     {
         foreach (GameObject go in EngineHost.SceneObjects)
@@ -269,7 +321,8 @@ public sealed class CommandRunner
                 UILabel label = go.GetComponent<UILabel>();
                 AudioSource audio = go.GetComponent<AudioSource>();
                 m_Output.WriteLine(name + ": " + (go.activeInHierarchy ? "active" : "inactive") + (label != null ? " \"" + label.text + "\"" : "")
-                    + (audio != null ? " " + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped") + " at volume " + audio.volume.ToString("0.##", CultureInfo.InvariantCulture) : ""));
+                    + (audio != null ? " " + (audio.clip != null ? audio.clip.name : "no clip") + (audio.isPlaying ? " playing" : " stopped") + " at volume " + audio.volume.ToString("0.##", CultureInfo.InvariantCulture) : "")
+                    + Wearing(go.GetComponent<Renderer>()));
                 if (go.GetComponent<UITable>() != null || go.GetComponent<UIGrid>() != null)
                 {
                     foreach (Transform row in go.transform)

@@ -26,5 +26,7 @@ public static class HubScene
         HubRockPool.Build(hub);
         HubChase.Build(hub);
         HubBugHunt.Build(hub);
+        HubShop.Build(hub);
+        HubCloset.Build(hub);
     }
 }
