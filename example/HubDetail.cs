@@ -10,7 +10,7 @@ using static SceneKit;
 /// trigger under each foot bone that the walk clip's events show as the foot lands, meeting the
 /// footstep controller's ground box under the model, on the layer that only feet meet), the bear's
 /// clip events (its shake's sound and the camera's shake), and the camera's sway. The run prints
-/// the pets' footsteps and the fur pre-pass's order.
+/// the pets' footsteps and the fur objects in the pre-pass.
 /// </summary>
 public static class HubDetail
 {
@@ -96,8 +96,8 @@ public static class HubDetail
         ground.size = new Vector3(1f, 0.1f, 1f);
     }
 
-    /// <summary>Each pet's footstep as it lands (its surface and where its particles are), and the fur objects in the pre-pass's
-    /// depth order with the depth index and the alpha texture each was handed.</summary>
+    /// <summary>Each pet's footstep as it lands (its surface and where its particles are), and the fur objects that the pre-pass
+    /// handed an alpha texture, with their layers.</summary>
     static void Watches()
     {
         const BindingFlags kPrivate = BindingFlags.Instance | BindingFlags.NonPublic;
@@ -124,13 +124,8 @@ public static class HubDetail
         {
             var furs = new List<FurShader>(Object.FindObjectsOfType<FurShader>());
             furs.RemoveAll(f => !(f.GetComponent<Renderer>().sharedMaterial.GetTexture(FurShader.kAlphaTextureName) is RenderTexture));
-            furs.Sort((a, b) => a.Depth.CompareTo(b.Depth));
-            return furs.Count == 0 ? null : "Fur pre-pass: " + string.Join(", ", furs.ConvertAll(f =>
-            {
-                Material material = f.GetComponent<Renderer>().sharedMaterial;
-                Texture alpha = material.GetTexture(FurShader.kAlphaTextureName);
-                return f.name + " (layer " + f.Index.GetIndex() + ", depth index " + material.GetFloat(FurShader.kDepthIndexName) + ", alpha " + alpha.width + "x" + alpha.height + ")";
-            }));
+            furs.Sort((a, b) => a.Index.GetIndex().CompareTo(b.Index.GetIndex()));
+            return furs.Count == 0 ? null : "Fur pre-pass: " + string.Join(", ", furs.ConvertAll(f => f.name + " in layer " + f.Index.GetIndex()));
         });
     }
 }

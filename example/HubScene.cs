@@ -26,5 +26,8 @@ public static class HubScene
         HubRockPool.Build(hub);
         HubChase.Build(hub);
         HubDetail.Build(hub);
+        HubBugHunt.Build(hub);
+        HubShop.Build(hub);
+        HubCloset.Build(hub);
     }
 }

@@ -20,7 +20,7 @@ public class NavigationTests : TestGame
         System.Action counted = () => changes++;
         InspectableObjectManager.OnActiveInfoChanged += counted;
         File.WriteAllText(Path.Combine(m_Folder, "playerprefs.json"), "{\"int\": {\"TreehouseLevel\": 1}, \"float\": {}, \"string\": {}}");
-        string[] lines = Run(kRoaming + "tap Treehouse\nwait 3\nshow TreehouseTitleLabel\nshow TreehouseLevelLabel\nclick BackButton\nwait 3\nquit\n");
+        string[] lines = System.Array.FindAll(Run(kRoaming + "tap Treehouse\nwait 3\nshow TreehouseTitleLabel\nshow TreehouseLevelLabel\nclick BackButton\nwait 3\nquit\n"), l => !l.Contains(" footstep on "));
         InspectableObjectManager.OnActiveInfoChanged -= counted;
 
         int group = Line(lines, "SwitchToGroup : 'InspectTreehouse'");
@@ -120,6 +120,7 @@ public class NavigationTests : TestGame
         Step(25);
         Assert.NotEqual(ScreenFade.eFadeState.None, fadeState.GetValue(ScreenFade.Instance));
 
+        Camera.main.GetComponent<Sway>().enabled = false;
         Step(30);
         Vector3 rest = Camera.main.transform.position;
         GameObject bear = GameObject.Find("BearModel(Clone)");
