@@ -8,7 +8,8 @@ using static SceneKit;
 /// The pets' details: their fur in the camera's alpha pre-pass (the bear's and each child's at its
 /// own layer index and height, the bear's scarf masking it), their blinking eyes, their feet (a
 /// trigger under each foot bone that the walk clip's events show as the foot lands, meeting the
-/// footstep controller's ground box under the model, on the layer that only feet meet), the bear's
+/// footstep controller's ground box under the model, on the layer that only feet meet; the chase's
+/// bear has them too), the bear's
 /// clip events (its shake's sound and the camera's shake), and the camera's sway. The run prints
 /// the pets' footsteps and the fur objects in the pre-pass.
 /// </summary>
@@ -58,11 +59,14 @@ public static class HubDetail
             GameObject model = choice.m_CharacterPrefab.GetComponent<Pet>().m_ModelPrefab;
             HubChase.InPrefab(() => Model(model, choice.m_Name, 1, 0.5f, prePass, contact));
         }
+        // The chase's bear runs the same walk clip.
+        FieldInfo chaser = typeof(RunnerJigsawMain).GetField("m_ChaserPrefab", BindingFlags.Instance | BindingFlags.NonPublic);
+        HubChase.InPrefab(() => Feet(((Transform)chaser.GetValue(GameObject.Find("Chase").GetComponent<RunnerJigsawMain>())).gameObject, "BigBear", contact));
 
         Watches();
     }
 
-    /// <summary>A pet model's fur, eyes and feet, and the footstep trigger on its footstep controller's object.</summary>
+    /// <summary>A pet model's fur, eyes and feet.</summary>
     static void Model(GameObject model, string name, int furIndex, float height, Material prePass, GameObject contact)
     {
         GameObject fur = Obj(name + "_Fur", model);
@@ -77,7 +81,12 @@ public static class HubDetail
         CharacterTextureBlink blink = Add<CharacterTextureBlink>(eyes);
         Set(blink, "m_NormalFace", new Texture2D(1, 1) { name = name + "_EyesOpen" });
         Set(blink, "m_BlinkFace", new Texture2D(1, 1) { name = name + "_EyesShut" });
+        Feet(model, name, contact);
+    }
 
+    /// <summary>A model's feet, and the footstep trigger on its footstep controller's object.</summary>
+    static void Feet(GameObject model, string name, GameObject contact)
+    {
         Transform rig = model.transform.Find(name + "_Rig") ?? Obj(name + "_Rig", model).transform;
         foreach ((string foot, float x) in new[] { ("LeftFoot", -0.15f), ("RightFoot", 0.15f) })
         {
