@@ -9,9 +9,8 @@ using static SceneKit;
 /// own layer index and height, the bear's scarf masking it), their blinking eyes, their feet (a
 /// trigger under each foot bone that the walk clip's events show as the foot lands, meeting the
 /// footstep controller's ground box under the model, on the layer that only feet meet; the chase's
-/// bear has them too), the bear's
-/// clip events (its shake's sound and the camera's shake), and the camera's sway. The run prints
-/// the pets' footsteps and the fur objects in the pre-pass.
+/// bear has them too), the bear's clip events (its shake's sound and the camera's shake), and the
+/// camera's sway. The run prints the pets' footsteps and the fur objects in the pre-pass.
 /// </summary>
 public static class HubDetail
 {

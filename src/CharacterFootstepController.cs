@@ -50,8 +50,7 @@ public sealed class CharacterFootstepController : MonoBehaviour
 
     /// <summary>
     /// One-shot footstep: emits a burst and plays the sound where the colliding object is. Looping
-    /// surfaces are skipped because their emitter runs continuously, and so is a step within the
-    /// cooldown of the last.
+    /// surfaces are skipped because their emitter runs continuously.
     /// </summary>
     private void OnTriggerEnter(Collider col)
     {

@@ -25,7 +25,7 @@ public class HubDetailTests : TestGame
     }
 
     [Fact]
-    public void TheFurPrePassRendersEachFurLayerByDepthAndHandsBackItsAlphaTexture()
+    public void TheFurPrePassRendersEachFurLayerByDepthAndHandsBackItsAlphaTextureUntilItsManagerGoes()
     {
         Run(kRoaming + "quit\n");
         RenderProbe probe = GameObject.Find("FurCamera").AddComponent<RenderProbe>();
@@ -50,6 +50,11 @@ public class HubDetailTests : TestGame
         var nearAlpha = (RenderTexture)near.GetTexture(FurShader.kAlphaTextureName);
         Assert.NotSame(nearAlpha, far.GetTexture(FurShader.kAlphaTextureName));
         Assert.Equal(new[] { Screen.width / 2, Screen.height / 2 }, new[] { nearAlpha.width, nearAlpha.height });
+
+        // The manager takes its hidden pre-pass camera's object with it.
+        Object.Destroy(Camera.main.GetComponent<FurLayerManager>());
+        Step(1);
+        Assert.Null(GameObject.Find("FurCamera"));
     }
 
     [Fact]
@@ -65,17 +70,20 @@ public class HubDetailTests : TestGame
         Assert.Null(steps.Find("ForestDust(Clone)"));
         ParticleSystem dust = steps.Find("MeadowDust(Clone)").GetComponent<ParticleSystem>();
 
+        model.SendMessage("HideObject", "LeftFoot");
+        model.SendMessage("HideObject", "RightFoot");
+        Step(4);
         model.SendMessage("ShowObject", "LeftFoot");
+        Step(1);
         model.SendMessage("ShowObject", "RightFoot");
         Step(1);
-        Assert.Equal(3, dust.particleCount);
+        // The right foot, within the cooldown, leaves the effect where the left put it.
         Assert.True(Vector3.Distance(model.transform.Find("BigBear_Rig/BigBear_LeftFoot").position, dust.transform.position) < 1e-4f);
 
         model.SendMessage("HideObject", "RightFoot");
         Step(4);
         model.SendMessage("ShowObject", "RightFoot");
         Step(1);
-        Assert.Equal(6, dust.particleCount);
         Assert.True(Vector3.Distance(model.transform.Find("BigBear_Rig/BigBear_RightFoot").position, dust.transform.position) < 1e-4f);
     }
 

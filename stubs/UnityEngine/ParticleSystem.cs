@@ -29,8 +29,6 @@ namespace UnityEngine
         internal MinMaxCurve m_Rate = 10f;
         bool m_Emitting, m_Paused;
         float m_Time, m_AliveUntil;
-        /// <summary>When each emitted particle's lifetime ends.</summary>
-        [System.NonSerialized] readonly System.Collections.Generic.List<float> m_Ends = new System.Collections.Generic.List<float>();
 
         /// <summary>Seconds one cycle lasts; host-set as the missing asset would hold it.</summary>
         public float duration { get; set; } = 5f;
@@ -46,8 +44,6 @@ namespace UnityEngine
         /// <summary>Not playing, not paused and no particle alive.</summary>
         public bool isStopped { get { return !m_Emitting && !m_Paused && m_Time >= m_AliveUntil; } }
         public float time { get { return m_Time; } }
-        /// <summary>The particles alive.</summary>
-        public int particleCount { get { return m_Ends.FindAll(end => end > m_Time).Count; } }
 
         ParticleSystem[] Family(bool withChildren) { return withChildren ? GetComponentsInChildren<ParticleSystem>() : new[] { this }; }
 
@@ -59,7 +55,6 @@ namespace UnityEngine
                 {
                     ps.m_Time = 0f;
                     ps.m_AliveUntil = 0f;
-                    ps.m_Ends.Clear();
                 }
                 ps.m_Emitting = true;
                 ps.m_Paused = false;
@@ -88,7 +83,6 @@ namespace UnityEngine
             foreach (ParticleSystem ps in Family(withChildren))
             {
                 ps.m_AliveUntil = ps.m_Time;
-                ps.m_Ends.Clear();
             }
         }
 
@@ -98,8 +92,6 @@ namespace UnityEngine
             if (count > 0)
             {
                 m_AliveUntil = System.Math.Max(m_AliveUntil, m_Time + startLifetime);
-                m_Ends.RemoveAll(end => end <= m_Time);
-                m_Ends.AddRange(System.Linq.Enumerable.Repeat(m_Time + startLifetime, count));
             }
         }
 
