@@ -54,7 +54,7 @@ public sealed class CharacterFootstepController : MonoBehaviour
     /// </summary>
     private void OnTriggerEnter(Collider col)
     {
-        if (m_CurrentSurface.IsLoopingEffect)
+        if (m_CurrentSurface.IsLoopingEffect || m_Cooldown > 0.0f)
         {
             return;
         }
@@ -114,7 +114,7 @@ public sealed class CharacterFootstepController : MonoBehaviour
 
                 if (m_Particles != null)
                 {
-                    Destroy( m_Particles );
+                    Destroy( m_Particles.gameObject );
                 }
 
                 if (effect.ParticlesPrefab != null)

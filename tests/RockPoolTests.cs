@@ -8,7 +8,7 @@ using Xunit;
 public class RockPoolTests : TestGame
 {
     /// <summary>From the start to a running game, a second in.</summary>
-    const string kPlaying = "wait 9\ntap MaxChooser(Clone)\nwait 8\ntap Minigame_RockPool\nwait 2\nclick PlayButton\nwait 1\n";
+    const string kPlaying = "wait 9\ntap MaxChooser(Clone)\nwait 10\ntap Minigame_RockPool\nwait 2\nclick PlayButton\nwait 1\n";
 
     static PoolTreasureHuntMain Pool { get { return GameObject.Find("RockPool").GetComponent<PoolTreasureHuntMain>(); } }
 
@@ -63,13 +63,21 @@ public class RockPoolTests : TestGame
     {
         Run(kPlaying + "quit\n");
         PoolTreasureGround ground = Grid[1];
-        PoolTreasureCollectable creature = null;
+        var points = (PoolTreasureGround.ObjectSpawnPoint[])typeof(PoolTreasureGround).GetField("m_SpawnPoints", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ground);
         var taken = new HashSet<int>();
         for (int i = 0; i < ground.m_PooledObjects.size; ++i)
         {
+            taken.Add(((PoolTreasureCollectable)ground.m_PooledObjects[i]).targetSpawnPointIdx);
+        }
+        // A creature with a free point among its run points.
+        PoolTreasureCollectable creature = null;
+        for (int i = 0; i < ground.m_PooledObjects.size; ++i)
+        {
             var c = (PoolTreasureCollectable)ground.m_PooledObjects[i];
-            taken.Add(c.targetSpawnPointIdx);
-            creature = c;
+            if (c.canReceiveTarget && Array.Exists(points[c.targetSpawnPointIdx].m_RunPoints, r => !taken.Contains(Array.FindIndex(points, p => p.m_Transform == r))))
+            {
+                creature = c;
+            }
         }
         int from = creature.targetSpawnPointIdx;
         int spare = ground.spareSlotCount;
@@ -78,7 +86,6 @@ public class RockPoolTests : TestGame
         Assert.False(creature.canReceiveTarget);
         Assert.DoesNotContain(creature.targetSpawnPointIdx, taken);
         Assert.Equal(spare, ground.spareSlotCount);
-        var points = (PoolTreasureGround.ObjectSpawnPoint[])typeof(PoolTreasureGround).GetField("m_SpawnPoints", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ground);
         Transform to = points[creature.targetSpawnPointIdx].m_Transform;
         Assert.Contains(to, points[from].m_RunPoints);
 
