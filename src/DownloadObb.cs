@@ -119,7 +119,6 @@ public class DownloadObb : MonoBehaviour
 			if (m_ExpPath == null)
 			{
 				Log("-->WARNING: GooglePlayDownloader.GetExpansionFilePath() returned null!");
-				GUI.Label(new Rect(10, 10, Screen.width-10, 20), "External storage is not available!");
 			}
 			else
 			{
@@ -202,6 +201,15 @@ public class DownloadObb : MonoBehaviour
 		}
     }
 	
+	void OnGUI()
+	{
+		// GUI calls only work from OnGUI, so the warning that Update logs is drawn here.
+		if (m_IsActive && m_CurrentState == eDownloaderState.Default && m_ExpPath == null)
+		{
+			GUI.Label(new Rect(10, 10, Screen.width-10, 20), "External storage is not available!");
+		}
+	}
+	
 	public void OnDownloadButtonClick()
 	{
 		Log("----Downloader starting fetching the OBB!");
@@ -258,10 +266,12 @@ public class DownloadObb : MonoBehaviour
 				yield return null;
 			}
 			
-			// On error the state stays LoadingOBB and nothing further happens.
+			// On error the state becomes Error and the splash shows its error screen.
 			if (!string.IsNullOrEmpty(www.error))
 			{
 				Log("---www error: " + www.error);
+				m_CurrentState = eDownloaderState.Error;
+				ShowErrorInSplash("ERROR");
 			}
 			else
 			{

@@ -206,10 +206,10 @@ public sealed class SplashScreen : MonoBehaviour
 		}
 
 		// Test for load complete
-		if(m_LoadingState == EState.Complete && m_LoadTick <= 0.0f)
+		if(m_LoadingState == EState.Complete && m_SplashState == EState.Complete && m_LoadTick <= 0.0f)
 		{
 			// This covers a load that finished before the minimum load time ran out. Once the
-			// timer expires, activation happens here.
+			// timer expires and the splashes have finished, activation happens here.
 			FinishAsyncOperation();
 		}
 	}
@@ -401,12 +401,14 @@ public sealed class SplashScreen : MonoBehaviour
 	/// </summary>
 	public void Reset()
 	{
-		// Every entry must have an assigned object, because this loop calls SetActive without a
-		// null check.
+		// Entries with no object are skipped, as Enable and ShowSplashObjects skip them.
 		for (int i = 0; i < m_Objects.Length; ++i)
 		{
 			// Reset all of the game objects
-			m_Objects[i].m_Object.SetActive(false);
+			if (m_Objects[i].m_Object != null)
+			{
+				m_Objects[i].m_Object.SetActive(false);
+			}
 		}
 
 		if(m_ErrorGUI != null)

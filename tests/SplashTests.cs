@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -62,6 +64,45 @@ public class SplashTests : IDisposable
         Assert.True(Line(lines, "> click DownloadButton") < Line(lines, "-->3. Starting to load the OBB: file://" + Path.Combine(m_Folder, "obb")));
         Assert.True(Line(lines, "-->4.Starting to load the main level!") < Line(lines, "Loaded scene " + HubScene.kName));
         Assert.DoesNotContain(lines, l => l.Contains("www error"));
+    }
+
+    [Fact]
+    public void SplashesLongerThanTheLoadTimeFinishBeforeTheHubAndAnEntryWithNoObjectIsSkipped()
+    {
+        PlaceExpansionFile();
+        string[] lines = Run("wait 12\nquit\n", () =>
+        {
+            foreach (SplashScreen.C_SplashObject splash in GameObject.Find("Splash").GetComponent<SplashScreen>().m_Objects)
+            {
+                splash.m_DisplayTime = 5f;
+            }
+        });
+        Assert.True(Line(lines, "[10.03] Finished displaying splash screens") < Line(lines, "Loaded scene " + HubScene.kName));
+
+        GameObject go = new GameObject("EmptySplash");
+        go.SetActive(false);
+        SplashScreen screen = go.AddComponent<SplashScreen>();
+        screen.m_Objects = new[] { new SplashScreen.C_SplashObject() };
+        screen.m_ErrorGUI = new GameObject("EmptySplashError");
+        go.SetActive(true);
+        Assert.False(screen.m_ErrorGUI.activeSelf);
+    }
+
+    [Fact]
+    public void AnExpansionFileThatFailsToLoadShowsTheErrorScreen()
+    {
+        // The stand-in's load fails only for a file that is missing when it starts, so the load is
+        // started here on a path with no file, as the splash would start it on a file it cannot read.
+        string[] lines = Run("wait 0.5\nshow ErrorLabel\nshow OBBLoadingGUI\nquit\n", () =>
+        {
+            DownloadObb obb = GameObject.Find("Splash").GetComponent<DownloadObb>();
+            obb.m_ActivateOnStart = false;
+            typeof(DownloadObb).GetField("m_MainPath", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(obb, Path.Combine(m_Folder, "unreadable.obb"));
+            obb.StartCoroutine((IEnumerator)typeof(DownloadObb).GetMethod("LoadOBB", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(obb, null));
+        });
+
+        Assert.True(Line(lines, "---www error") < Line(lines, "ErrorLabel: active \"ERROR\""));
+        Line(lines, "OBBLoadingGUI: inactive");
     }
 
     [Fact]
