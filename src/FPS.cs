@@ -105,9 +105,8 @@ public class FPS : MonoBehaviour
 			
 			m_CurrentSampleIndex = 0;
 		}
-		
 		// With one sample the index stays at 0 and the label refreshes every frame.
-		if (m_SamplesPerUpdate > 1)
+		else if (m_SamplesPerUpdate > 1)
 		{
 			++m_CurrentSampleIndex;
 		}

@@ -171,7 +171,7 @@ public class GUIButtonCallbacks : MonoBehaviour
 	/// <summary>
 	/// Takes a float and fires OnScrollCallbacks.
 	/// </summary>
-	void OnSubmit(float delta)		
+	void OnScroll(float delta)		
 	{ 
 		for (int i = 0; i < OnScrollCallbacks.Count; ++i)
 		{

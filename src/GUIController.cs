@@ -136,12 +136,17 @@ public class GUIController : MonoBehaviour
 		
 		public DialoguePlayer GetDialoguePlayer()
 		{
-			// Searched only once, so a DialoguePlayer added later is never found. A null entry in
-			// m_GUIObjects makes this loop throw.
+			// Searched only once, so a DialoguePlayer added later is never found. Null entries in
+			// m_GUIObjects are skipped.
 			if( m_DialoguePlayer == null && !m_bSearchedForDialoguePlayer )
 			{
 				for( int i = 0; i < m_GUIObjects.Count ; ++i )
 				{
+					if(m_GUIObjects[i] == null)
+					{
+						continue;
+					}
+					
 					m_DialoguePlayer = m_GUIObjects[i].GetComponentInChildren<DialoguePlayer>();
 					if( m_DialoguePlayer != null )
 					{

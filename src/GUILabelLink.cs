@@ -37,7 +37,7 @@ public class GUILabelLink : MonoBehaviour
 	
 	/// <summary>
 	/// Visibility counts are balanced with OnEnable and OnDisable: a link added while the component
-	/// is enabled is counted now, because OnEnable has already run.
+	/// is enabled on an active object is counted now, because OnEnable has already run.
 	/// </summary>
 	void AddLink( C_Link link, bool isKeyLink = false )
 	{
@@ -54,7 +54,7 @@ public class GUILabelLink : MonoBehaviour
 		{
 			m_LinkData.Add( link );
 		}
-		if( enabled )
+		if( isActiveAndEnabled )
 		{
 			link.m_rObject.IncrementVisibleCount();
 		}
