@@ -97,14 +97,14 @@ public class DragRotation : MonoBehaviour
 
             if (Mathf.Abs(m_TotalRotation.x + rCurrentRotation.x) > m_MaxYAngle)
             {
-                // Trims the step so the total lands exactly on the limit, e.g. total 40, limit 45,
-                // step 10 gives a step of 5.
-                rCurrentRotation.x = (m_MaxYAngle - Mathf.Abs(m_TotalRotation.x)) * (rCurrentRotation.x > 0.0f ? 1.0f : -1.0f);
+                // Trims the step so the total lands exactly on the limit it passed, e.g. total 40,
+                // limit 45, step 10 gives a step of 5, and total 45, step -100 gives -90.
+                rCurrentRotation.x = Mathf.Clamp(m_TotalRotation.x + rCurrentRotation.x, -m_MaxYAngle, m_MaxYAngle) - m_TotalRotation.x;
             }
 
             if (Mathf.Abs(m_TotalRotation.y + rCurrentRotation.y) > m_MaxXAngle)
             {
-                rCurrentRotation.y = (m_MaxXAngle - Mathf.Abs(m_TotalRotation.y)) * (rCurrentRotation.y > 0.0f ? 1.0f : -1.0f);
+                rCurrentRotation.y = Mathf.Clamp(m_TotalRotation.y + rCurrentRotation.y, -m_MaxXAngle, m_MaxXAngle) - m_TotalRotation.y;
             }
 
             // Done draggging so invalidate the touch object

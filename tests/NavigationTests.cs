@@ -51,6 +51,21 @@ public class NavigationTests : TestGame
     }
 
     [Fact]
+    public void AQuickFlickBackFromTheTiltLimitTiltsToTheOtherLimit()
+    {
+        new CommandRunner(TextWriter.Null);
+        DragRotation tilt = new GameObject("Tilt").AddComponent<DragRotation>();
+        tilt.m_MaxXAngle = 10f;
+        var touch = new MobileInput.C_TouchExtended { phase = TouchPhase.Moved, averageDeltaPosition = new Vector3(0.3f, 0f, 0f) };
+        tilt.SendMessage("MESSAGE_OnDrag", touch);
+        Step(1);
+        Assert.Equal(10f, tilt.GetComponent<TransformOffset>().PrevRotationalOffset.y, 3);
+        touch.averageDeltaPosition = new Vector3(-0.5f, 0f, 0f);
+        Step(1);
+        Assert.Equal(-10f, tilt.GetComponent<TransformOffset>().PrevRotationalOffset.y, 3);
+    }
+
+    [Fact]
     public void TheMapButtonTogglesTheMapAndClosingItUnpauses()
     {
         string[] lines = Run(kRoaming + "click MapButton\nshow MapScreenPanel\nclick MapButton\nquit\n");
