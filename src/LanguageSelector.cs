@@ -140,16 +140,24 @@ public class LanguageSelector : MonoBehaviour
 		string systemLanguage = null;
 		string systemCountry = null;
 		
-		// Reads java.util.Locale directly through Android JNI, so this path depends on the Android
-		// player.
-		AndroidJavaClass javaLocaleClass = new AndroidJavaClass("java/util/Locale");
-		AndroidJavaObject defaultLocale = javaLocaleClass.CallStatic<AndroidJavaObject>("getDefault");
-		string language = defaultLocale.Call<string>("getLanguage");
-		string country  = defaultLocale.Call<string>("getCountry");
-		Debug.Log("LANGUAGE: locale.Call<string>(\"getLanguage\") = " + language + " country = " + country);
-		
-		systemLanguage = language;
-		systemCountry = country;
+		// Reads java.util.Locale directly through Android JNI on the Android player; elsewhere
+		// (the editor, other players) Unity's system language gives the language and no country.
+		if (Application.platform == RuntimePlatform.Android)
+		{
+			AndroidJavaClass javaLocaleClass = new AndroidJavaClass("java/util/Locale");
+			AndroidJavaObject defaultLocale = javaLocaleClass.CallStatic<AndroidJavaObject>("getDefault");
+			string language = defaultLocale.Call<string>("getLanguage");
+			string country  = defaultLocale.Call<string>("getCountry");
+			Debug.Log("LANGUAGE: locale.Call<string>(\"getLanguage\") = " + language + " country = " + country);
+			
+			systemLanguage = language;
+			systemCountry = country;
+		}
+		else
+		{
+			systemLanguage = SystemLanguageToLanguageCode();
+			systemCountry = string.Empty;
+		}
                 
             //Write to player prefs so that the language code is available to the rest of the game
       		PlayerPrefs.SetString("deviceLanguage", systemLanguage);

@@ -28,14 +28,13 @@ public sealed class UIPlatformSwitcher : MonoBehaviour
     {
 	    if(m_Sprite != null)
         {
-            // The Android entries are always applied, and the iOS entries are not read by this
-            // code.
-            m_Sprite.spriteName = m_AndroidSpriteName;
+            // The iOS entries are applied on the iOS player, the Android entries everywhere else.
+            m_Sprite.spriteName = Application.platform == RuntimePlatform.IPhonePlayer ? m_iosSpriteName : m_AndroidSpriteName;
         }
 
         if(m_Label != null)
         {
-            m_Label.text = Localization.Localize(m_AndroidLabelKey);
+            m_Label.text = Localization.Localize(Application.platform == RuntimePlatform.IPhonePlayer ? m_IosLabelKey : m_AndroidLabelKey);
         }
 	}
 }

@@ -17,6 +17,7 @@ namespace UnityEngine
 
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
+        public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 
         /// <summary>From the machine's locale (LANG, e.g. fr_FR.UTF-8).</summary>
         public static SystemLanguage systemLanguage
