@@ -30,7 +30,7 @@ public class PopUpPanel : MonoBehaviour
     public void SetActive(bool p_Active)
     {
         gameObject.SetActive(p_Active);
-        UISprite[] sprites = GetComponentsInChildren<UISprite>();
+        UISprite[] sprites = GetComponentsInChildren<UISprite>(true);
         for (int i = 0; i < sprites.Length; i++)
         {
             sprites[i].enabled = p_Active;

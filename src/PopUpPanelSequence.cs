@@ -75,7 +75,7 @@ public class PopUpPanelSequence : MonoBehaviour
                 PopUpPanel nextPopUp = m_Items[m_CurrentItem + 1];
                 // When the next panel lists the current panel's first sprite as a linger sprite,
                 // the current panel is left showing so the sprite stays visible across the change.
-                if (nextPopUp.HasLingerSprite(CurrentItem.GetComponentInChildren<UISprite>()))
+                if (nextPopUp != null && nextPopUp.HasLingerSprite(CurrentItem.GetComponentInChildren<UISprite>()))
                 {
                     setItemInactive = false;
                 }

@@ -176,7 +176,10 @@ public class VolumeController : SerializableObject
 			m_ActualSfxVolume = m_SfxRef.Value;
 		}
 
-		m_MusicAudioSource.enabled = true;
+		if( m_MusicAudioSource != null )
+		{
+			m_MusicAudioSource.enabled = true;
+		}
 	}
 	
 	protected virtual void Update()
