@@ -408,12 +408,14 @@ public abstract class PetController : MonoBehaviour
 		SetState(eState.Idle);
 		if (inInformNavigationListeners)
 		{
-			// Listeners are one-shot: each is told once and the list is cleared afterwards.
-			foreach (var listener in m_NextStopListeners)
+			// Listeners are one-shot: each is told once, from a copy of the list cleared first, so
+			// one that registers again or sends the pet on waits for the next stop.
+			List<NavigationListener> listeners = new List<NavigationListener>(m_NextStopListeners);
+			m_NextStopListeners.Clear();
+			foreach (var listener in listeners)
 			{
 				listener.OnNavigationStop(gameObject);
 			}
-			m_NextStopListeners.Clear();
 		}
 	}
 

@@ -26,7 +26,8 @@ public class PetControllerControlledMotion : PetController
 	
 	private void SlowToStop()
 	{
-		// Speed is clamped to 0..1, so OnReachedTarget fires once, on the frame speed reaches 0.
+		// Speed is clamped to 0..1, so OnReachedTarget fires once, on the frame speed reaches 0 or
+		// at once when it is already 0.
 		if (m_Speed > 0.0f)
 		{
 			m_Speed = Mathf.Clamp01(m_Speed - m_Deceleration * Time.deltaTime);
@@ -37,6 +38,10 @@ public class PetControllerControlledMotion : PetController
 				m_Speed = 0.0f;
 				OnReachedTarget();
 			}
+		}
+		else
+		{
+			OnReachedTarget();
 		}
 	}
 	

@@ -84,6 +84,11 @@ public class PetControllerRootMotion : PetController
 				OnReachedTarget();
 			}
 		}
+		else
+		{
+			// A pet already at rest has reached the target at once.
+			OnReachedTarget();
+		}
 	}
 
 	private void UpdateWalking()

@@ -105,6 +105,52 @@ public class NavigationTests : TestGame
         Assert.Equal("The Treehouse", InspectableObjectManager.GetRefOfType(InspectableObjectManager.eGameInfoDataType.Title).ToString());
     }
 
+    class StopListener : NavigationListener
+    {
+        public int m_Stops;
+        public PetController m_WaitAgainOn;
+        public void OnNavigationStop(GameObject target) { m_Stops++; if (m_WaitAgainOn != null) m_WaitAgainOn.AddNextStopListener(this); }
+    }
+
+    [Fact]
+    public void AStopTellsEachListenerOnceAndAPetAtRestStopsAtATargetAboveIt()
+    {
+        Run(kRoaming + "tap Treehouse\nwait 8\nquit\n");
+        PetController bear = PetManager.MainPetController;
+        var again = new StopListener { m_WaitAgainOn = bear };
+        var once = new StopListener();
+        bear.AddNextStopListener(again);
+        bear.AddNextStopListener(once);
+        GameObject target = new GameObject("Target");
+        target.transform.position = bear.Position;
+        bear.GoToTarget(target);
+        Assert.Equal(new[] { 1, 1 }, new[] { again.m_Stops, once.m_Stops });
+
+        // A target on a step above the resting pet is out of reach but needs no walk.
+        target.transform.position = bear.Position + Vector3.up;
+        bear.GoToTarget(target);
+        Step(2);
+        Assert.Equal(new[] { 2, 1 }, new[] { again.m_Stops, once.m_Stops });
+
+        // The same for a pet moved by its animation's root motion, at rest after a short path.
+        GameObject pet = new GameObject("RootMotionPet");
+        PetControllerRootMotion root = pet.AddComponent<PetControllerRootMotion>();
+        root.Animator = pet.AddComponent<Animator>();
+        root.Target = pet;
+        BezierSpline path = new GameObject("ShortPath").AddComponent<BezierSpline>();
+        path.Reset();
+        path.m_Points = new[] { Vector3.zero, new Vector3(0f, 0f, 0.03f), new Vector3(0f, 0f, 0.06f), new Vector3(0f, 0f, 0.09f) };
+        var stops = new StopListener { m_WaitAgainOn = root };
+        root.AddNextStopListener(stops);
+        root.GoToTarget(path);
+        Step(30);
+        Assert.Equal(1, stops.m_Stops);
+        target.transform.position = new Vector3(0f, 1f, 0.09f);
+        root.GoToTarget(target);
+        Step(2);
+        Assert.Equal(2, stops.m_Stops);
+    }
+
     [Fact]
     public void AForcedFinishLeavesTheNextTransitionWholeAndAStoppedShakeStops()
     {
