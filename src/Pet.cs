@@ -343,7 +343,7 @@ public class Pet : SerializableObject
 		if (string.IsNullOrEmpty(itemInfo.m_TextureReplace))
 		{
 	        GameObject tmpObj = Resources.Load(itemName, typeof(GameObject)) as GameObject;
-			success = SetWearable(tmpObj, itemInfo.m_Type);
+			success = tmpObj != null && SetWearable(tmpObj, itemInfo.m_Type);
 		}
 		else
 		{
