@@ -15,9 +15,9 @@ public class AnimationEventListener : MonoBehaviour
       {
         return;
       }
-      // The previous sound is stopped only when the new one's interrupt flag matches the last
-      // one's and both use the same mixer group.
-      if(m_LastPlayedAsset != null && audio.m_CanInterupt == m_LastPlayedAsset.m_Interuptable && audio.MixerGroup == m_LastPlayedAsset.MixerGroup)
+      // The previous sound is stopped only when the new one can interrupt, the last one is
+      // interruptible and both use the same mixer group.
+      if(m_LastPlayedAsset != null && audio.m_CanInterupt && m_LastPlayedAsset.m_Interuptable && audio.MixerGroup == m_LastPlayedAsset.MixerGroup)
       {
         StopSound();
       }

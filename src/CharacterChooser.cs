@@ -46,11 +46,10 @@ public class CharacterChooser : MonoBehaviour, IAnimBehaviourTurnExitDoor
                 return;
             }
 
-            // Without a marker the character appears at the world origin with the default
-            // rotation.
+            // Without a marker the character appears at the world origin with no rotation.
             if( m_Position == null )
             {
-                m_PrefabInstance = Instantiate( m_ChooserPrefab, new Vector3( 0, 0, 0 ), default( Quaternion ) ) as GameObject;
+                m_PrefabInstance = Instantiate( m_ChooserPrefab, new Vector3( 0, 0, 0 ), Quaternion.identity ) as GameObject;
             }
             else
             {

@@ -125,7 +125,7 @@ public class PetManager : MonoBehaviour
 
         if (m_SpawnMarker == null)
         {
-            m_MainPetObj = Instantiate(m_MainPetPrefab, new Vector3(0.0f, 0.0f, 0.0f), new Quaternion()) as GameObject;
+            m_MainPetObj = Instantiate(m_MainPetPrefab, new Vector3(0.0f, 0.0f, 0.0f), Quaternion.identity) as GameObject;
         }
         else
         {
@@ -177,7 +177,7 @@ public class PetManager : MonoBehaviour
 
         if ( m_SpawnMarker == null )
         {
-            m_SecondaryPetObj = Instantiate( p_Prefab, new Vector3( 0.0f, 0.0f, 0.0f ), new Quaternion() ) as GameObject;
+            m_SecondaryPetObj = Instantiate( p_Prefab, new Vector3( 0.0f, 0.0f, 0.0f ), Quaternion.identity ) as GameObject;
         }
         else
         {
