@@ -317,9 +317,10 @@ public class PlayerLevel : SerializableObject
                         targetLevel += levelInc;
                     }
 
-                    // XP moves by a fraction of the remaining gap each frame, so the motion eases
-                    // out as it closes in.
-                    float xpInc = ( targetXP - m_rXP.Value ) * m_AnimateSpeed * Time.deltaTime;
+                    // XP moves by a fraction of the remaining gap, plus one XP, each frame, so the
+                    // motion eases out as it closes in and still reaches the target. The increment
+                    // is negative when the target is below the displayed value.
+                    float xpInc = ( targetXP - m_rXP.Value + Mathf.Sign( targetXP - m_rXP.Value ) ) * m_AnimateSpeed * Time.deltaTime;
                     if ( m_rLevel.Value < m_TargetLevel || ( m_rLevel.Value == m_TargetLevel && m_rXP.Value < m_TargetXP ) )
                     {
                         // The value is clamped only on the final level, so it never overshoots the
@@ -329,8 +330,8 @@ public class PlayerLevel : SerializableObject
                     }
                     else
                     {
-                        m_rXP.Value = ( m_rLevel.Value == m_TargetLevel ) ? Mathf.Max( m_rXP.Value - xpInc, m_TargetXP )
-                                                                          : ( m_rXP.Value - xpInc );
+                        m_rXP.Value = ( m_rLevel.Value == m_TargetLevel ) ? Mathf.Max( m_rXP.Value + xpInc, m_TargetXP )
+                                                                          : ( m_rXP.Value + xpInc );
                     }
 
                     if ( m_iPrevXP != (int)m_rXP.Value )
