@@ -121,6 +121,11 @@ public class ChoreObjectInfo : InspectableObjectInfo, NavigationListener
                 OnNavigationStop((m_DstCameraTarget.m_PlayerMarker != null) ? m_DstCameraTarget.m_PlayerMarker.gameObject : null);
             }
         }
+        else
+        {
+            // No marker to walk the pet to, so the intro starts at once.
+            OnNavigationStop(null);
+        }
     }
 
     /// <summary>

@@ -319,8 +319,13 @@ public sealed class InspectableObjectManager : MonoBehaviour
             averageAwardModifier += m_InspectableInfos[i].AwardModifier;
         }
         
-        // With no monitored objects this divides by zero, and float division gives NaN. Objects at
-        // level -1 add -1 to the sum.
+        // With no monitored objects the neutral modifier of 1 is given. Objects at level -1 add -1
+        // to the sum.
+        if( m_InspectableInfos.Count == 0 )
+        {
+            return 1.0f;
+        }
+        
         averageAwardModifier /= m_InspectableInfos.Count;
         
         return averageAwardModifier;

@@ -67,8 +67,9 @@ public class OTS_SetGUIGroupAndCameraTarget : MonoBehaviour
 		}
 		
         bool bSuccess = true;
+        bool bLocked = !ChallengeManager.Instance.CanInteract(m_LockedChallengeType);
 
-        // The camera is queued before the challenge lock check, so a locked interaction still
+        // The camera is queued before the challenge lock is acted on, so a locked interaction still
         // moves the camera; only the menu switch and allow audio are withheld.
         bSuccess = false;
 
@@ -79,8 +80,8 @@ public class OTS_SetGUIGroupAndCameraTarget : MonoBehaviour
         else if (m_Target.transitionToTarget != null)
         {
 		    // With a transition object, Activate runs from the completion callback instead of
-		    // immediately, so the menu switches once the camera arrives.
-		    bSuccess = m_Controller.QueueTarget(m_Target, m_TrasitionType, null, new CameraTargetController.CameraTargetInfo.TransitionCompleteFoo(Activate));
+		    // immediately, so the menu switches once the camera arrives; a locked one queues none.
+		    bSuccess = m_Controller.QueueTarget(m_Target, m_TrasitionType, null, bLocked ? null : new CameraTargetController.CameraTargetInfo.TransitionCompleteFoo(Activate));
         }
         else
         {
@@ -88,7 +89,7 @@ public class OTS_SetGUIGroupAndCameraTarget : MonoBehaviour
         }
 		
 		// check challenge if needed
-		if (!ChallengeManager.Instance.CanInteract(m_LockedChallengeType))
+		if (bLocked)
 		{
 			ChallengeManager.Instance.ShowLockedInfo(m_LockedChallengeType);
 			

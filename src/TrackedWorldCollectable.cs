@@ -41,8 +41,8 @@ public sealed class TrackedWorldCollectable : MonoBehaviour
 	{
 		if (m_Action != null) // we are going to track something...
 		{
-			// Each touch adds one and saves immediately. Nothing prevents repeated touches
-			// counting again.
+			// The touch adds one and saves immediately; the colliders are turned off below, so the
+			// collectable counts once.
 			PlayerStats.Instance.IncreaseTrackableValue(m_Action, 1);
 
 			PlayerStats.Instance.Save();
@@ -59,10 +59,14 @@ public sealed class TrackedWorldCollectable : MonoBehaviour
 		{
 			for (int i=0; i<m_HideOnCollection.Length; i++)
 			{
-				// Only the renderers are hidden; the object and its colliders stay active, so it
-				// can still receive touches.
 				m_HideOnCollection[i].enabled = false;
 			}
+		}
+		
+		// The object stays active, but its colliders no longer receive touches.
+		foreach (Collider c in GetComponents<Collider>())
+		{
+			c.enabled = false;
 		}
 	}
 	

@@ -75,13 +75,34 @@ public class NavigationTests : TestGame
         File.WriteAllText(Path.Combine(m_Folder, "playerprefs.json"), "{\"int\": {\"ChaseUnlocked\": 1}, \"float\": {}, \"string\": {}}");
         lines = Run(kRoaming + "tap Minigame_Chase\nquit\n");
         Line(lines, "SwitchToGroup : 'InspectMinigame_Chase'");
+
+        // A locked object whose camera target chains on to another opens no menu when the camera arrives.
+        File.Delete(Path.Combine(m_Folder, "playerprefs.json"));
+        Run(kRoaming + "quit\n");
+        GameObject chase = GameObject.Find("Minigame_Chase");
+        chase.GetComponent<OTS_SetGUIGroupAndCameraTarget>().m_Target.m_TransitionTo = GameObject.Find("HubTarget").GetComponent<CameraTarget>();
+        chase.SendMessage("MESSAGE_OnTouch");
+        Step(90);
+        Assert.Equal("ChallengeLocked", GUIController.ActiveGroup.m_Name);
+    }
+
+    [Fact]
+    public void AChoreWithAnIntroAndNoBearMarkerStillBeginsItsInspection()
+    {
+        Run(kRoaming + "quit\n");
+        ChoreObjectInfo bath = GameObject.Find("Chore_Bath").GetComponent<ChoreObjectInfo>();
+        bath.m_IntoInspect = new AnimationClip();
+        bath.GetComponent<OTS_SetGUIGroupAndCameraTarget>().m_Target.m_PlayerMarker = null;
+        bath.MESSAGE_OnTouch();
+        Assert.True(bath.InspectionActive);
     }
 
     [Fact]
     public void WorldCollectablesAreCountedSavedAndGoneOnceTheTargetIsReached()
     {
-        Run(kRoaming + "tap Acorn1\nwait 0.5\nshow Acorn1\nquit\n");
+        Run(kRoaming + "tap Acorn1\nwait 0.5\ntap Acorn1\nwait 0.5\nshow Acorn1\nquit\n");
         Assert.NotNull(GameObject.Find("Acorn1"));
+        Assert.Equal(1, PlayerStats.Instance.GetTrackedData("AcornsCollected").value);
         Assert.False(GameObject.Find("Acorn1").GetComponent<MeshRenderer>().enabled);
 
         Run(kRoaming + "tap Acorn1\ntap Acorn2\nwait 0.5\nquit\n");
@@ -103,6 +124,13 @@ public class NavigationTests : TestGame
         Run("wait 9\nquit\n");
         InspectableObjectManager.ActiveInfo = GameObject.Find("Treehouse").GetComponent<InspectableObjectInfo>();
         Assert.Equal("The Treehouse", InspectableObjectManager.GetRefOfType(InspectableObjectManager.eGameInfoDataType.Title).ToString());
+
+        // With no object monitored the average award modifier is the neutral 1.
+        foreach (InspectableObjectInfo info in Object.FindObjectsOfType<InspectableObjectInfo>())
+        {
+            InspectableObjectManager.instance.UnMonitor(info);
+        }
+        Assert.Equal(1f, InspectableObjectManager.AverageAwardModifier);
     }
 
     [Fact]
