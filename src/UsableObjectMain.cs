@@ -92,7 +92,7 @@ NavigationListener
             m_bNavNextStopListenerAdded = true;
             m_bNavigationStopped = false;
 
-            if (m_UsableCameraTarget.m_SecondaryPlayerMarker != null && PetManager.SecondaryPet.Controller != null)
+            if (m_UsableCameraTarget != null && m_UsableCameraTarget.m_SecondaryPlayerMarker != null && PetManager.SecondaryPet.Controller != null)
             {
                 m_NavigationTarget = m_UsableCameraTarget.m_SecondaryPlayerMarker.gameObject;
                 PetManager.SecondaryPet.Controller.AddNextStopListener(this);

@@ -94,6 +94,15 @@ public class ShopTests : TestGame
     }
 
     [Fact]
+    public void UsingAShopWithNoCameraTargetOpensItWhereTheCameraIs()
+    {
+        Run("wait 9\ntap MaxChooser(Clone)\nwait 8\ntap Shop\nwait 3\nquit\n");
+        GameObject.Find("ShopMain").GetComponent<ShopMain>().m_UsableCameraTarget = null;
+        UICamera.Click(GameObject.Find("UseButton"));
+        Assert.Equal(ShopMain.EFunctions.Shopping, ShopMain.FunctionState);
+    }
+
+    [Fact]
     public void ALevelChangeShowsTheNewItemsBadges()
     {
         Prefs("\"Hat_RedInspectedPrePurchase\": 1, \"Lower_ShortsInspectedPrePurchase\": 1");
