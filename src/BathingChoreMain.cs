@@ -365,7 +365,8 @@ public class BathingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IAn
 				// Make sure we don't have one lying around
 				if (m_ToolDestroyedEffect != null && m_ToolDestroyedEffect != m_CurrentData.m_ToolDestroyedPrefab)
 				{
-					UnityEngine.Object.Destroy(m_ToolDestroyedEffect);
+					UnityEngine.Object.Destroy(m_ToolDestroyedEffect.gameObject);
+					m_ToolDestroyedEffect = null;
 				}
 				
 				if (m_ToolDestroyedEffect == null)
@@ -801,7 +802,7 @@ public class BathingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IAn
 		
 		Vector3 worldPos = Camera.main.ScreenToWorldPoint(screenPos);
 		
-		m_ToolObject.transform.localPosition = worldPos;
+		m_ToolObject.transform.position = worldPos;
 		
 		if( m_ToolLookAtTrans != null )
 		{

@@ -1156,8 +1156,8 @@ public class BrushingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 			return;
 		}
 		
-		m_ToolObject.transform.localPosition = CalculateToolWorldPosition();		
-		m_PreviousToolPosition = m_ToolObject.transform.localPosition;
+		m_ToolObject.transform.position = CalculateToolWorldPosition();		
+		m_PreviousToolPosition = m_ToolObject.transform.position;
 				
 		Vector3 petPos = new Vector3();				
 		petPos = PetManager.MainPet.transform.position;

@@ -743,7 +743,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         Vector3 screenPosition = localPosition * (float) (1.0 / ((Object) m_UIRoot != (Object) null ? m_UIRoot.pixelSizeAdjustment : 1.0));
         screenPosition.z += m_ToolObjectDepth;
         Vector3 position = Camera.main.ScreenToWorldPoint(screenPosition);
-        m_ToolObject.transform.localPosition = position;
+        m_ToolObject.transform.position = position;
         Vector3 lookTarget = PetManager.MainPet.transform.position + m_ToolObjectOrientationOffset;
         Vector3 lookDirection = lookTarget - m_ToolObject.transform.position;
         // The tool faces away from the point near the pet, so its front side points at the pet.

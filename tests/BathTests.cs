@@ -27,6 +27,9 @@ public class BathTests : TestGame
         Assert.Equal("Roaming", GUIController.ActiveGroup.m_Name);
         Assert.Equal(25f, PlayerPrefs.GetFloat("Happiness"));
         Assert.Equal(1, PlayerStats.Instance.GetTrackedData("BathingDone").value);
+        // Each step's vanish effect takes the place of the one before.
+        Assert.True(GameObject.Find("ShowerVanish(Clone)") == null && GameObject.Find("LatherVanish(Clone)") == null);
+        Assert.NotNull(GameObject.Find("RinseVanish(Clone)"));
 
         lines = Run("wait 9\ntap MaxChooser(Clone)\nwait 8\nquit\n");
         Line(lines, "Level 1, XP 25, credit 10");
@@ -40,6 +43,9 @@ public class BathTests : TestGame
         GameObject tool = GameObject.Find("ShowerHead(Clone)");
         Assert.True(tool.GetComponentInChildren<ParticleSystem>().isPlaying);
         Assert.True(tool.GetComponent<AudioSource>().isPlaying);
+        // The tool sits by the finger's tool widget, though the chore's object is away from the world's origin.
+        Vector3 widget = GameObject.Find("ShowerTool").transform.localPosition / Object.FindObjectOfType<UIRoot>().pixelSizeAdjustment;
+        Assert.True(((Vector2)widget - (Vector2)Camera.main.WorldToScreenPoint(tool.transform.position)).magnitude < 10f);
 
         UICamera.Click(GameObject.Find("ChoreBackButton"));
         Step(10);

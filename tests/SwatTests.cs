@@ -36,5 +36,9 @@ public class SwatTests : TestGame
         lines = Run(kSwat + kDrop + "drag AngryBees(Clone) BeeExit 0.5\nquit\n");
         Assert.DoesNotContain(lines, l => l.Contains("(25 bees)"));
         Assert.False(GameObject.Find("SwattedBees(Clone)").GetComponent<ParticleSystem>().isStopped);
+
+        // The swatter sits by the finger's tool widget, though the chore's object is away from the world's origin.
+        Vector3 widget = GameObject.Find("SwatTool").transform.localPosition / Object.FindObjectOfType<UIRoot>().pixelSizeAdjustment;
+        Assert.True(((Vector2)widget - (Vector2)Camera.main.WorldToScreenPoint(GameObject.Find("FlySwatter(Clone)").transform.position)).magnitude < 10f);
     }
 }
