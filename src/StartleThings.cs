@@ -10,9 +10,8 @@ public class StartleThings : MonoBehaviour {
 	
 	public void Startle() {
 		for (int i = 0; i < m_TouchableParticles.Length; ++i) {
-			// Inactive or disabled particles are skipped. A destroyed entry would still be indexed
-			// here.
-			if (m_TouchableParticles[i].isActiveAndEnabled) {
+			// Destroyed, inactive or disabled particles are skipped.
+			if (m_TouchableParticles[i] != null && m_TouchableParticles[i].isActiveAndEnabled) {
 				m_TouchableParticles[i].ApplyTouchedAction(false);
 			}
 		}
