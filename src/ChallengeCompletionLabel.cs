@@ -33,6 +33,14 @@ public sealed class ChallengeCompletionLabel : MonoBehaviour
         }
     }
 
+    private void OnDestroy()
+    {
+        for(int i = GameChallenges.instance.m_Actions.Length, j = 0; j < i; ++j)
+        {
+            GameChallenges.instance.m_Actions[j].OnProgressChange -= UpdateTargetProgress;
+        }
+    }
+
     private void Update()
     {
         if(m_CurrentValue < m_TargetValue)

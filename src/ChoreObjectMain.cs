@@ -210,7 +210,7 @@ public abstract class ChoreObjectMain : MonoBehaviour, NavigationListener
 	/// <summary>
 	/// Limit the allocatable points, taking into account what the current player level allows.
 	/// </summary>
-	protected float MaxAvaliablePoints { get { return Mathf.Min(1.0f - m_ChoreStartValue, Mathf.Max(m_UseCap, m_AllowanceStartValue)); } }
+	protected float MaxAvaliablePoints { get { return Mathf.Min(1.0f - m_ChoreStartValue, Mathf.Min(m_UseCap, m_AllowanceStartValue)); } }
 
 	public virtual void Start ()
 	{
