@@ -147,6 +147,14 @@ public abstract class ObjectCollectable : MinigameCollectable
         m_IdleParticleSystemInfo.OnDestroy();
         m_CollectedParticleSystemInfo.OnDestroy();
 	}
+
+	/// <summary>
+	/// Deactivation stops a pending delayed unspawn, so its handle is cleared for the next one.
+	/// </summary>
+	protected virtual void OnDisable()
+	{
+        m_DelayCoroutine = null;
+	}
 	#endregion
 
 	#region Public

@@ -63,8 +63,8 @@ public class PoolComponent : MonoBehaviour
     private static Dictionary<int, PooledPrefab> s_poolableCache = new Dictionary<int, PooledPrefab>();
 
     /// <summary>
-    /// True while the instance sits in its pool stack. It stops a second Unspawn from pushing the
-    /// same instance twice.
+    /// True from the start of Unspawn and while the instance sits in its pool stack. It stops a
+    /// second Unspawn from pushing the same instance twice.
     /// </summary>
     private bool m_Pooled = false;
 
@@ -93,6 +93,9 @@ public class PoolComponent : MonoBehaviour
         PooledPrefab tempPrefab = null;
         if (s_poolableCache.TryGetValue(m_PrefabId, out tempPrefab))
         {
+            // Set before the hooks run, so an Unspawn from a hook or OnDisable returns at once.
+            m_Pooled = true;
+
             // Hooks run while the object is still active, before it is disabled and returned to
             // the stack.
             OnUnspawn();
@@ -104,8 +107,6 @@ public class PoolComponent : MonoBehaviour
 
             gameObject.SetActive(false);
             tempPrefab.poolStack.Push(this);
-
-            m_Pooled = true;
         }
         else
         {
