@@ -533,8 +533,8 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		//spawn a character from the prefab
 		GameObject newCharacter = m_Settings.playerCharacterPrefab;
 		
-		// The secondary pet's model replaces the default prefab when it has a Pet component.
-		Pet pet = PetManager.SecondaryPet.GetComponent<Pet>();
+		// The secondary pet's model replaces the default prefab when there is a secondary pet.
+		Pet pet = PetManager.SecondaryPet;
 		if( pet != null )
 		{
 			newCharacter = pet.m_ModelPrefab;
@@ -545,9 +545,9 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		m_Character = character.AddComponent<MinigameCharacter>();
 		
 		CustomisableCharacter t_CustomisableCharacter = character.AddComponent<CustomisableCharacter>();
-		if(t_CustomisableCharacter != null)
+		if(t_CustomisableCharacter != null && pet != null)
 		{
-			t_CustomisableCharacter.ApplyWearables(PetManager.SecondaryPet.m_PetName );
+			t_CustomisableCharacter.ApplyWearables( pet.m_PetName );
 		}
 
 		//when in portrait mode, apply the outline to the character
@@ -632,6 +632,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		// Ignores the callback if the start was not set as delaying, such as after a reset.
 		if ( m_DelayingStart )
 		{
+			m_DelayingStart = false;
 			m_bGamePaused = false;
 			m_Character.animator.SetBool( k_ScaredWalkHash, true );
 			m_Character.animator.SetBool( k_FinishedIdleHash, false );
@@ -735,6 +736,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		m_Character.animator.SetBool( k_FinishedIdleHash, false );
 
 		m_GameEnding = false;
+		m_DelayingStart = false;
 		m_bGamePaused = false;
 		m_PawCollectionStartTime = m_Settings.pawCollectableSpawnWait.value;
 	}

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Leaf grab: a game from the hub, then bad and bonus leaves, a leaf tapped twice, the bonus leaf by the time left, MinMaxCurve's modes.</summary>
+/// <summary>Leaf grab: a game from the hub, then bad and bonus leaves, a leaf tapped twice, the bonus leaf by the time left, a second game, a leaf's pooling, MinMaxCurve's modes.</summary>
 public class LeafGrabTests : TestGame
 {
     /// <summary>From the start to a running game (it runs once the camera has reached the game, a second after play).</summary>
@@ -102,6 +102,48 @@ public class LeafGrabTests : TestGame
         }
         Assert.NotNull(GameObject.Find("GoldAcorn(Clone)"));
         Assert.Null(GameObject.Find("FreezeLeaf(Clone)"));
+    }
+
+    [Fact]
+    public void AGameStartsAgainWithoutTheStartCameraTargetAndWithoutAChild()
+    {
+        Run(kPlaying + "quit\n");
+        Game.OnQuitButton();
+        for (int i = 0; i < 90; ++i) EngineHost.Step();
+        const BindingFlags kField = BindingFlags.Instance | BindingFlags.NonPublic;
+        typeof(ClickCollectBasicWorld).GetField("m_StartCameraTarget", kField).SetValue(Game, null);
+        typeof(ClickCollectBasicSettings).GetField("m_PlayerCharacterPrefab", kField).SetValue(Game.miniGameSettings, PetManager.SecondaryPet.m_ModelPrefab);
+        PetManager.Instance.DespawnChild();
+        for (int n = 0; n < 120; ++n)
+        {
+            if (n % 60 == 0) Game.OnPlayButtonClick();
+            EngineHost.Step();
+        }
+        float before = TimeLeft;
+        EngineHost.Step();
+        Assert.True(TimeLeft < before, "the second game does not run");
+    }
+
+    [Fact]
+    public void ALeafUnspawnedFromItsOwnHookPoolsOnceAndADelayedUnspawnWorksAfterADisable()
+    {
+        Run(kPlaying + "quit\n");
+        int id = GameObject.Find("BasicLeaf(Clone)").GetComponent<PoolComponent>().prefabId;
+        var leaf = (ClickCollectCollectable)PoolComponent.Spawn(id);
+        Action again = null;
+        again = () => { leaf.OnUnspawnEvent -= again; leaf.Unspawn(); };
+        leaf.OnUnspawnEvent += again;
+        leaf.Unspawn();
+        Assert.NotSame(PoolComponent.Spawn(id), PoolComponent.Spawn(id));
+
+        leaf = (ClickCollectCollectable)PoolComponent.Spawn(id);
+        leaf.Unspawn(1f);
+        leaf.gameObject.SetActive(false);
+        EngineHost.Step();
+        leaf.gameObject.SetActive(true);
+        leaf.Unspawn(0.2f);
+        for (int i = 0; i < 10; ++i) EngineHost.Step();
+        Assert.False(leaf.gameObject.activeSelf);
     }
 
     [Fact]
