@@ -210,13 +210,13 @@ public class DodgeAndCollectMain<SettingsType> : MiniGameMain<SettingsType> wher
             return false;
         }
 
-        if (m_XMLDoc.HasChildNodes && m_XMLDoc.FirstChild.HasChildNodes)
+        if (m_XMLDoc.HasChildNodes && m_XMLDoc.DocumentElement.HasChildNodes)
         {
             // The root's first three children hold the start, middle and impossible groups, in
             // that order; the counts are read by position.
-            m_StartPatternCount = m_XMLDoc.FirstChild.ChildNodes[0].ChildNodes.Count;
-            m_MiddlePatternCount = m_XMLDoc.FirstChild.ChildNodes[1].ChildNodes.Count;
-            m_ImpossiblePatternCount = m_XMLDoc.FirstChild.ChildNodes[2].ChildNodes.Count;
+            m_StartPatternCount = m_XMLDoc.DocumentElement.ChildNodes[0].ChildNodes.Count;
+            m_MiddlePatternCount = m_XMLDoc.DocumentElement.ChildNodes[1].ChildNodes.Count;
+            m_ImpossiblePatternCount = m_XMLDoc.DocumentElement.ChildNodes[2].ChildNodes.Count;
         }
         else
         {
@@ -232,21 +232,21 @@ public class DodgeAndCollectMain<SettingsType> : MiniGameMain<SettingsType> wher
     {
         string _name = "error";
         // Exactly three groups are needed, one for each creation state.
-        if (m_XMLDoc.HasChildNodes && m_XMLDoc.FirstChild.HasChildNodes && m_XMLDoc.FirstChild.ChildNodes.Count == 3)
+        if (m_XMLDoc.HasChildNodes && m_XMLDoc.DocumentElement.HasChildNodes && m_XMLDoc.DocumentElement.ChildNodes.Count == 3)
         {
             XmlNode p = null;
             switch (m_CreationState)
             {
                 case eCollectableCreationState.Start:
-                    p = m_XMLDoc.FirstChild.ChildNodes[0].ChildNodes[Random.Range(0, m_StartPatternCount)];
+                    p = m_XMLDoc.DocumentElement.ChildNodes[0].ChildNodes[Random.Range(0, m_StartPatternCount)];
                     break;
 
                 case eCollectableCreationState.Middle:
-                    p = m_XMLDoc.FirstChild.ChildNodes[1].ChildNodes[Random.Range(0, m_MiddlePatternCount)];
+                    p = m_XMLDoc.DocumentElement.ChildNodes[1].ChildNodes[Random.Range(0, m_MiddlePatternCount)];
                     break;
 
                 case eCollectableCreationState.ImpossibleLoop:
-                    p = m_XMLDoc.FirstChild.ChildNodes[2].ChildNodes[Random.Range(0, m_ImpossiblePatternCount)];
+                    p = m_XMLDoc.DocumentElement.ChildNodes[2].ChildNodes[Random.Range(0, m_ImpossiblePatternCount)];
                     break;
             }
             if (p == null)

@@ -88,7 +88,7 @@ public sealed class PatternData : ICollectablePatternData
     {
         // Each child of the root element is one difficulty, and that difficulty's children are its
         // patterns.
-        get{ return m_Document.FirstChild.ChildNodes[m_DifficultyIndex].ChildNodes; }
+        get{ return m_Document.DocumentElement.ChildNodes[m_DifficultyIndex].ChildNodes; }
     }
 
     /// <summary>
@@ -135,16 +135,16 @@ public sealed class PatternData : ICollectablePatternData
 		        m_Document.LoadXml(textAsset.text);
 	        
 			        bool isValidDoc = m_Document.HasChildNodes;
-			        bool hasDoc = isValidDoc && m_Document.ChildNodes[0].HasChildNodes;
+			        bool hasDoc = isValidDoc && m_Document.DocumentElement.HasChildNodes;
 			
 			        if(hasDoc)
 			        {
 				        // Sized from the number of difficulty elements under the root.
-				        m_PatternCountInDifficulty = new int[m_Document.FirstChild.ChildNodes.Count];
+				        m_PatternCountInDifficulty = new int[m_Document.DocumentElement.ChildNodes.Count];
 				        for(int i = 0, iMax = difficultyCount; i < iMax; ++i)
 				        {
 					        // Counts the children of each difficulty element's first child.
-					        int patternCount = m_Document.FirstChild.ChildNodes[i].FirstChild.ChildNodes.Count;
+					        int patternCount = m_Document.DocumentElement.ChildNodes[i].FirstChild.ChildNodes.Count;
 					        m_PatternCountInDifficulty[i] = patternCount;
 				        }
 			        }
@@ -179,15 +179,13 @@ public sealed class PatternData : ICollectablePatternData
 
     /// <summary>
     /// Increment the pattern row being used. If the row currently pointed
-    /// at is the last row of the pattern generate a new pattern
+    /// at is past the last row of the pattern generate a new pattern
     /// </summary>
     public int IncrementDataRow()
     {
         // Returns the row as it was before the increment. For example, an index of 2 returns 2 and
         // moves on to 3.
         int resultRow = m_CurrentDataRowIndex;
-
-        m_CurrentDataRowIndex++;
 
         // If we have run out of rows in this pattern, load a new pattern
         if(finished)
@@ -206,6 +204,8 @@ public sealed class PatternData : ICollectablePatternData
             // After a new pattern loads, row 0 is returned instead of the out-of-range row.
             resultRow = m_CurrentDataRowIndex;
         }
+
+        m_CurrentDataRowIndex++;
 
         return resultRow;
     }

@@ -35,6 +35,8 @@ public class RunnerCollectable : DodgeAndCollectCollectable
         {
             //if instance of different type, destroy and create another
             Destroy(m_CollectableInstance);
+            // Its particles go with it, so they are looked up again on the new instance.
+            m_Particles = null;
             // The old instance is replaced only when the type changes; a reset with the same type
             // reuses it and ignores the new prefab.
             m_CollectableInstance = Instantiate(inCollectablePrefab, Vector3.zero, Quaternion.identity) as GameObject;
@@ -52,8 +54,7 @@ public class RunnerCollectable : DodgeAndCollectCollectable
         //get and set particles
         if(m_CollectableSettings.m_OnCollectedShowParticles && m_Particles == null)
         {
-            // Particles are looked up only once. After a type swap the cached system may still
-            // belong to the destroyed instance.
+            // Particles are looked up once per instance.
             m_Particles = m_CollectableInstance.GetComponentInChildren<ParticleSystem>();
             if(m_Particles == null)
                 Debug.LogWarning(this + " could not find " + typeof(ParticleSystem) + " Component!");

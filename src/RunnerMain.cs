@@ -988,17 +988,17 @@ public class RunnerMain : DodgeAndCollectMain<RunnerSettings>, NavigationListene
             }
 
             // The 1x1 texture is only rewritten when alpha moved more than 0.01 since the last
-            // draw, which avoids an Apply on every OnGUI pass. While the state is Full, alpha
+            // rewrite, which avoids an Apply on every OnGUI pass. While the state is Full, alpha
             // stays near 1 and the last colour is reused.
             if(Mathf.Abs(m_CurrentFadeAlpha - m_LastFadeAlpha) > 0.01f)
             {
                 m_FadeRectTexture.SetPixel(0, 0, usedColor);
                 m_FadeRectTexture.Apply();
                 m_FadeRectStyle.normal.background = m_FadeRectTexture;
+                m_LastFadeAlpha = m_CurrentFadeAlpha;
             }
 
             GUI.Box (new Rect(0, 0, Screen.width, Screen.height), GUIContent.none, m_FadeRectStyle);
-            m_LastFadeAlpha = m_CurrentFadeAlpha;
         }
     }
 

@@ -1,8 +1,11 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The minigame shell through the orbit runner: a run from the hub, pause, restart, modifiers, swipes and patterns.</summary>
+/// <summary>The minigame shell through the orbit runner: a run from the hub, pause, restart, modifiers, swipes, patterns and the white fade.</summary>
 public class RunnerTests : TestGame
 {
     /// <summary>From the start to a running game (the run starts about four seconds after play).</summary>
@@ -121,6 +124,50 @@ public class RunnerTests : TestGame
         }
         // The start group's rows 100, 100, 200, then the middle group's 102.
         Assert.Equal(new[] { "Reward@0", "Reward@0", "DodgeObstacle@0", "Reward@0", "DodgeObstacle@2" }, spawned);
+    }
+
+    [Fact]
+    public void ASlowWhiteFadeDrawsItsRisingAlpha()
+    {
+        Run(kRunning + "quit\n");
+        RunnerMain runner = Runner;
+        runner.m_FadeInDuration = 5f;
+        runner.SendMessage("StartFadeToWhite");
+        Step(30);
+        var texture = (Texture2D)typeof(RunnerMain).GetField("m_FadeRectTexture", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(runner);
+        Assert.InRange(texture.GetPixel(0, 0).a, 0.18f, 0.21f);
+    }
+
+    [Fact]
+    public void APatternFileWithAnXmlDeclarationLoadsAndEveryRowOfAPatternComesInTurn()
+    {
+        string file = Path.Combine(AppContext.BaseDirectory, "Resources", "DeclaredPatterns.xml");
+        const string kGroup = "<p pattern=\"steps\" laneCount=\"3\"><rows><r>1</r><r>2</r><r>3</r></rows></p>";
+        File.WriteAllText(file, "<?xml version=\"1.0\" encoding=\"utf-8\"?>\n<patterns><start>" + kGroup + "</start><middle>" + kGroup + "</middle><impossible>" + kGroup + "</impossible></patterns>");
+        try
+        {
+            var data = new PatternData();
+            data.Load("DeclaredPatterns");
+            data.SetDifficulty(0, true);
+            var rows = new List<int>();
+            for (int i = 0; i < 7; ++i)
+            {
+                rows.Add(data[data.IncrementDataRow(), 0]);
+            }
+            Assert.Equal(new[] { 1, 2, 3, 1, 2, 3, 1 }, rows);
+
+            Run("wait 9\nquit\n");
+            const BindingFlags kMethod = BindingFlags.Instance | BindingFlags.NonPublic;
+            foreach (string load in new[] { "CreateCollectableData", "LoadNextCollectablesPattern" })
+            {
+                MethodInfo method = typeof(DodgeAndCollectMain<RunnerSettings>).GetMethod(load, kMethod);
+                Assert.True((bool)method.Invoke(Runner, load == "LoadNextCollectablesPattern" ? null : new object[] { "DeclaredPatterns" }), load);
+            }
+        }
+        finally
+        {
+            File.Delete(file);
+        }
     }
 
     static List<RunnerCollectable> Alive()
