@@ -127,6 +127,13 @@ public sealed class PoolTreasureGround : PoolParentComponent
     /// <returns>If we have space on the ground for the Collectable</returns>
     public bool AddCollectable(PoolTreasureCollectable p_Collectable, PoolTreasureHuntMain p_MiniGame)
     {
+        // A failed spawn or cast gives null: there is nothing to place or return to the pool.
+        if (p_Collectable == null)
+        {
+            Debug.Log("Failed to spawn collectable - skipping to avoid crash!");
+            return false;
+        }
+
         // The slot is reserved before the collectable is positioned so the next call cannot choose
         // the same index.
         int idx = FindEmptySlotIdx(p_Collectable.spawnType);

@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rock pool: a game from the hub, the hover that finds, a creature's swim, the rare creature's timing.</summary>
+/// <summary>The rock pool: a game from the hub, the hover that finds, a creature's swim, a failed spawn, the rare creature's timing.</summary>
 public class RockPoolTests : TestGame
 {
     /// <summary>From the start to a running game, a second in.</summary>
@@ -92,6 +92,15 @@ public class RockPoolTests : TestGame
         Step(200);
         Assert.Equal(to.position, creature.transform.position);
         Assert.True(creature.canReceiveTarget);
+    }
+
+    [Fact]
+    public void ACollectableThatFailedToSpawnIsSkippedAndTakesNoSlot()
+    {
+        Run(kPlaying + "quit\n");
+        int spare = Grid[2].spareSlotCount;
+        Assert.False(Grid[2].AddCollectable(null, Pool));
+        Assert.Equal(spare, Grid[2].spareSlotCount);
     }
 
     [Fact]
