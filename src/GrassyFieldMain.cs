@@ -410,6 +410,7 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 		GameInfo.Score = 0;
 		m_CurrentDifficulty = 0;
 		m_CurrentDifficultyMultiplier = 0;
+		m_CurrentTaskSetCompleteCount = 0;
 
 		m_PawCollectableStartTime = m_Settings.bearCollectableStartTime.value;
 		m_PawTimeTillNextSpawn = -1.0f;
@@ -444,6 +445,7 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 
 		m_CurrentDifficulty = 0;
 		m_CurrentDifficultyMultiplier = 0;
+		m_CurrentTaskSetCompleteCount = 0;
 
 		enabled = true;
 		m_bGameRunning = true;
