@@ -143,8 +143,8 @@ public class BezierSpline: MonoBehaviour {
         int l_ModeIndex = (p_Index + 1) / 3;
         BezierControlPointMode l_Mode = m_Modes[l_ModeIndex];
         
-        // Free joints and the two end joints are never constrained here.
-        if (l_Mode == BezierControlPointMode.Free || l_ModeIndex == 0 || l_ModeIndex == m_Modes.Length - 1) {
+        // Free joints and, unless looping, the two end joints are never constrained here.
+        if (l_Mode == BezierControlPointMode.Free || (!m_Loop && (l_ModeIndex == 0 || l_ModeIndex == m_Modes.Length - 1))) {
             return;
         }
                     
@@ -246,9 +246,9 @@ public class BezierSpline: MonoBehaviour {
 
         System.Array.Resize(ref m_Modes, m_Modes.Length + 1);
         m_Modes[m_Modes.Length - 1] = m_Modes[m_Modes.Length - 2];
-        // Index Length - 3 maps to the old end joint's mode. This keeps the new first handle fixed
-        // and rewrites the old curve's last handle.
-        EnforceMode(m_Points.Length - 3);
+        // Enforcing at the old end joint keeps the old curve's last handle fixed and rewrites the
+        // new first handle.
+        EnforceMode(m_Points.Length - 4);
 
         // When looping, the new end point is snapped back onto point 0 and takes its mode.
         if (m_Loop) {

@@ -543,9 +543,11 @@ public sealed class CameraTargetController : MonoBehaviour
 
                     // Chained targets go through QueueTarget, so the tutorial override and the max
                     // queue size both apply. A transitionDurationScale of 0 on the current target
-                    // makes the chained step a snap.
+                    // makes the chained step a snap. The fade is copied, as in QueueTarget, so the
+                    // target's own fade stays enabled for the next time the chain runs.
+                    ScreenFade.ScreenFadeParams fade = m_CurrentTarget.transitionToTarget.m_ScreenFade;
                     QueueTarget(m_CurrentTarget.transitionToTarget,
-                        m_CurrentTarget.transitionToTarget.m_ScreenFade,
+                        (fade != null && fade.m_Enable) ? new ScreenFade.ScreenFadeParams(fade.m_FadeInDuration, fade.m_FadeOutDuration, fade.m_FullyOccludedDuration, fade.m_FadeToColor) : null,
                         m_CurrentTarget.transitionDurationScale == 0.0f ? ETransitionType.ETT_Snap : ETransitionType.ETT_Lerp);
                 }
             }

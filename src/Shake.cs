@@ -279,6 +279,8 @@ public class Shake : MonoBehaviour
             bFirst = false;
         }
 
+        int infoCount = m_Infos.Count;
+
         if (bRemoveFinishedInfos)
         {
             for (int i = 0; i < haveBeenPlayedList.Count; ++i)
@@ -288,7 +290,7 @@ public class Shake : MonoBehaviour
         }
 
         // Counted before removals, so this holds only once every entry finished or was skipped.
-        if (completedCount == m_Infos.Count)
+        if (completedCount == infoCount)
         {
             Stop();
         }

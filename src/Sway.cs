@@ -25,11 +25,10 @@ public class Sway : MonoBehaviour
         {
             m_Track += m_Speed * Time.deltaTime;
 
-            // Wrapping at 360 is not a whole number of sine periods in radians, so the phase jumps
-            // slightly at each wrap.
-            if (m_Track > 360.0f)
+            // Wraps at one whole sine period in radians, so the phase carries on unbroken.
+            if (m_Track > Mathf.PI * 2.0f)
             {
-                m_Track -= 360.0f;
+                m_Track -= Mathf.PI * 2.0f;
             }
         }
 

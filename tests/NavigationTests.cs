@@ -134,4 +134,69 @@ public class NavigationTests : TestGame
             Assert.Equal(rest, Camera.main.transform.position);
         }
     }
+
+    [Fact]
+    public void AChainedTargetFadesEachTimeItsChainRuns()
+    {
+        Run(kRoaming + "quit\n");
+        FieldInfo fadeState = typeof(ScreenFade).GetField("m_FadeState", BindingFlags.NonPublic | BindingFlags.Instance);
+        CameraTarget treehouse = GameObject.Find("TreehouseTarget").GetComponent<CameraTarget>(), hub = GameObject.Find("HubTarget").GetComponent<CameraTarget>();
+        treehouse.m_TransitionTo = hub;
+        hub.m_ScreenFade = new ScreenFade.ScreenFadeParams(0.3f, 0.3f, 0.1f, Color.white);
+        for (int run = 0; run < 2; ++run)
+        {
+            Assert.True(Controller.QueueTarget(treehouse));
+            bool faded = false;
+            for (int i = 0; i < 90; ++i)
+            {
+                Step(1);
+                faded |= Controller.CurrentTarget == treehouse && ScreenFade.eFadeState.FadingIn.Equals(fadeState.GetValue(ScreenFade.Instance));
+            }
+            // The chained step to the hub fades in on its way.
+            Assert.True(faded && Controller.CurrentTarget == hub, "run " + run);
+        }
+    }
+
+    [Fact]
+    public void AShakeStopsAsItsLastEntryEndsSoTheNextPlaysAndALongSwayRunsOnSmoothly()
+    {
+        Run(kRoaming + "quit\n");
+        Camera.main.GetComponent<Sway>().enabled = false;
+        Step(30);
+        Vector3 rest = Camera.main.transform.position;
+        Shake shake = Camera.main.GetComponent<Shake>();
+        AnimationCurve none = AnimationCurve.Linear(0f, 0f, 0.05f, 0f);
+        shake.Play(new Shake.C_ShakeInfo { m_XCurve = AnimationCurve.Linear(0f, 0.1f, 0.05f, 0.1f), m_YCurve = none, m_ZCurve = none });
+        Step(3);
+        shake.Play(new Shake.C_ShakeInfo { m_XCurve = AnimationCurve.Linear(0f, 0.2f, 0.05f, 0.2f), m_YCurve = none, m_ZCurve = none });
+        Step(1);
+        Assert.True(Vector3.Distance(rest, Camera.main.transform.position) > 0.1f);
+
+        var axis = new Sway.C_SwayAxisVariables { m_Speed = 3f };
+        float last = axis.SwayOffset, jump = 0f;
+        for (int i = 0; i < 4000; ++i)
+        {
+            axis.UpdateTrack();
+            jump = Mathf.Max(jump, Mathf.Abs(axis.SwayOffset - last));
+            last = axis.SwayOffset;
+        }
+        Assert.True(jump < 0.11f, "jump " + jump);
+    }
+
+    [Fact]
+    public void ANewCurveLeavesThePathBeforeItAndALoopedPathMirrorsAcrossItsJoin()
+    {
+        BezierSpline path = new GameObject("Path").AddComponent<BezierSpline>();
+        path.Reset();
+        path.SetControlPoint(2, new Vector3(3f, 1f, 0f));
+        path.SetControlPointMode(3, BezierControlPointMode.Mirrored);
+        path.AddCurve();
+        Assert.Equal(new Vector3(3f, 1f, 0f), path.GetControlPoint(2));
+        Assert.Equal(new Vector3(5f, -1f, 0f), path.GetControlPoint(4));
+
+        path.SetControlPointMode(0, BezierControlPointMode.Mirrored);
+        path.Loop = true;
+        path.SetControlPoint(1, new Vector3(1f, 1f, 0f));
+        Assert.Equal(new Vector3(1f, -1f, 0f), path.GetControlPoint(path.ControlPointCount - 2));
+    }
 }
