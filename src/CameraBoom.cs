@@ -105,7 +105,7 @@ public sealed class CameraBoom : MonoBehaviour
 
 		
 		// The component disables itself here when no target transform is assigned.
-		SetTarget(m_TargetTransform, true);
+		SetTarget(m_TargetTransform, m_UseTargetTransformPosition);
 	}	
 
 	private void LateUpdate()
@@ -244,7 +244,8 @@ public sealed class CameraBoom : MonoBehaviour
 		enabled = m_TargetTransform != null;
 		m_UseTargetTransformPosition = bUseTargetPosition;
 
-		if(bSnap)
+		// A null target disables the component, and the snap is skipped as in ApplySettings.
+		if(bSnap && enabled)
 		{
 			UpdatePosition(true);
 			UpdateRotation(true);

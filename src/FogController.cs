@@ -125,6 +125,12 @@ public class FogController : MonoBehaviour
 
 		m_BlendTime = p_Time;
 		m_BlendDuration = p_Time;
+
+		// Update blends only while time is left, so a zero time switches at once.
+		if (p_Time <= 0.0f)
+		{
+			m_Current.Copy( p_Target );
+		}
 	}
 
 	public void Blend( FogSettings p_Source, FogSettings p_Target, float p_Time )
@@ -138,6 +144,12 @@ public class FogController : MonoBehaviour
 		// The current values snap to the given source at once instead of starting from what was
 		// showing.
 		m_Current.Copy( p_Source );
+
+		// Update blends only while time is left, so a zero time switches at once.
+		if (p_Time <= 0.0f)
+		{
+			m_Current.Copy( p_Target );
+		}
 	}
 
 	[Serializable]

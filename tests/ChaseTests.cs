@@ -107,6 +107,25 @@ public class ChaseTests : TestGame
         Assert.Equal(-6f * 1.5f, Chaser().m_TargetDistanceFromTarget, 3);
     }
 
+    [Fact]
+    public void ABoomKeepsItsFixedPositionAndLetsGoOfItsTargetAndAFogBlendOfNoTimeSwitchesAtOnce()
+    {
+        Run("wait 9\nquit\n");
+        Transform target = new GameObject("BoomTarget").transform;
+        GameObject prefab = SceneKit.Prefab("Boom", go => SceneKit.Set(SceneKit.Set(SceneKit.Add<CameraBoom>(go), "m_TargetTransform", target), "m_bSnapToTarget", true));
+        CameraBoom boom = Object.Instantiate(prefab).GetComponent<CameraBoom>();
+        boom.SetTarget(new Vector3(0f, 3f, -4f));
+        Step(1);
+        Assert.Equal(new Vector3(0f, 3f, -4f), boom.transform.position);
+        boom.SetTarget(null, true, true);
+        Assert.False(boom.enabled);
+
+        FogController.Instance.Blend(new FogController.FogSettings { m_Colour = Color.red, m_Intensity = 0.5f }, 0f);
+        Step(1);
+        Assert.Equal(0.5f, FogController.Instance.Current.m_Intensity);
+        Assert.Equal(Color.red, Camera.main.backgroundColor);
+    }
+
     static RunnerJigsawSettings.EnvironmentInfo Environment()
     {
         FieldInfo environment = typeof(RunnerJigsawMain).GetField("m_CurrentEnvironment", BindingFlags.Instance | BindingFlags.NonPublic);
