@@ -118,8 +118,8 @@ public class Bezier2D : ICurve                                                  
         float hyp = (p3-p0).magnitude;
         // t comes from the straight p0 to p3 length, not the arc length, so on a bowed curve the
         // point is not inDistance along it. With p0 and p3 10 apart, a distance of 5 gives t =
-        // 0.5.
-        float t = Mathf.Clamp(inDistance / hyp, 0, 1);            
+        // 0.5. Coincident ends give t = 0.
+        float t = (hyp > 0.0f) ? Mathf.Clamp(inDistance / hyp, 0, 1) : 0.0f;
         return Evaluate(t);
     }
 
@@ -180,8 +180,9 @@ public class Bezier2D : ICurve                                                  
 
         // use DrawLineFrequency to determine how many debug lines we draw.
         float dist = Vector3.Distance(p0, p3);
-        // Truncated toward zero, so a distance of 7.9 at frequency 1 gives 7 divisions.
-        int divisions = (int)(dist * m_DrawLineFrequency);
+        // Truncated toward zero, so a distance of 7.9 at frequency 1 gives 7 divisions, but never
+        // fewer than one.
+        int divisions = Mathf.Max(1, (int)(dist * m_DrawLineFrequency));
         float time = 1.0f / divisions;
 
         p0l = p0;        

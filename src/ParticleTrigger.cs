@@ -52,7 +52,7 @@ public class ParticleTrigger : MonoBehaviour {
 		if(!m_bStarted)
 			Start();	
 		// Play is skipped if the system is already playing.
-		if(!m_ParticleSystem.isPlaying)
+		if(m_ParticleSystem!=null && !m_ParticleSystem.isPlaying)
 			Activate();
 	}
 
@@ -60,7 +60,7 @@ public class ParticleTrigger : MonoBehaviour {
 	{
 		if(!m_bStarted)
 			Start();	
-		if(m_ParticleSystem.isPlaying)
+		if(m_ParticleSystem!=null && m_ParticleSystem.isPlaying)
 			Deactivate();
 	}
 
