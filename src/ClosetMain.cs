@@ -319,7 +319,7 @@ public class ClosetMain : UsableObjectMain, IAnimBehaviourStandIdleState
 		//Clear the clothes
 		if (PetManager.HasSecondaryPet)
 		{
-			PetManager.SecondaryPet.SetWearable((GameObject)null, CategoryState);
+			PetManager.SecondaryPet.SetWearable(null, CategoryState);
 		}
 
 		//Force a refresh
@@ -331,7 +331,7 @@ public class ClosetMain : UsableObjectMain, IAnimBehaviourStandIdleState
 		//Reset everything to base value
 		for (ShopMain.ECategories category = ShopMain.ECategories.Hats; PetManager.HasSecondaryPet && category < ShopMain.ECategories.Max; ++category)
 		{
-			PetManager.SecondaryPet.SetWearable((GameObject)null, category);
+			PetManager.SecondaryPet.SetWearable(null, category);
 		}
 
 		//Force a refresh
@@ -386,7 +386,7 @@ public class ClosetMain : UsableObjectMain, IAnimBehaviourStandIdleState
 		ShopItem.ShopItemInfo prevItem = PetManager.SecondaryPet.PreviouslyEquipedItems[(int)m_ActiveItem.ClosetInfo.m_Type];
 		if (prevItem == null)
 		{
-			PetManager.SecondaryPet.SetWearable((GameObject)null, m_ActiveItem.ClosetInfo.m_Type);
+			PetManager.SecondaryPet.SetWearable(null, m_ActiveItem.ClosetInfo.m_Type);
 		}
 		else
 		{

@@ -28,7 +28,7 @@ public class NonInteractiveSlider : MonoBehaviour
             return;
 
         float sliderTotal = m_Background.localScale.x - (m_Padding * 2f);
-        float step = sliderTotal / (float)m_Steps;
+        float step = sliderTotal / m_Steps;
         stepValue = Mathf.Clamp(stepValue, 0, m_Steps);
         Vector3 pos = m_Thumb.localPosition;
         pos.y = m_Padding + (step * stepValue);

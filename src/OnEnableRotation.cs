@@ -17,15 +17,15 @@ public sealed class OnEnableRotation : MonoBehaviour
 
     [MinMaxLimitAttribute( MinMaxLimitAttribute.ELimitBy.OnlyConstants )]
     [SerializeField]
-    private MinMaxCurve m_xRotation = (MinMaxCurve)0.0f;
+    private MinMaxCurve m_xRotation = 0.0f;
 
     [MinMaxLimitAttribute( MinMaxLimitAttribute.ELimitBy.OnlyConstants )]
     [SerializeField]
-    private MinMaxCurve m_yRotation = (MinMaxCurve)0.0f;
+    private MinMaxCurve m_yRotation = 0.0f;
 
     [MinMaxLimitAttribute( MinMaxLimitAttribute.ELimitBy.OnlyConstants )]
     [SerializeField]
-    private MinMaxCurve m_zRotation = (MinMaxCurve)0.0f;
+    private MinMaxCurve m_zRotation = 0.0f;
 
     void OnEnable()
     {
