@@ -39,7 +39,7 @@ public class CustomLog : SingletonClass<CustomLog> {
     {
         // Static so callers need no instance check. Messages are dropped when no instance exists
         // or logging is off.
-        if (SingletonClass<CustomLog>.Instance != null && SingletonClass<CustomLog>.Instance.m_LogEnabled)
+        if (Instance != null && Instance.m_LogEnabled)
         {
             Debug.Log(inMessage);
         }
@@ -47,7 +47,7 @@ public class CustomLog : SingletonClass<CustomLog> {
 
     public static void Warn(string inMessage)
     {
-        if (SingletonClass<CustomLog>.Instance != null && SingletonClass<CustomLog>.Instance.m_LogEnabled)
+        if (Instance != null && Instance.m_LogEnabled)
         {
             Debug.LogWarning(inMessage);
         }
@@ -60,21 +60,21 @@ public class CustomLog : SingletonClass<CustomLog> {
     /// <param name="inColor">color of message</param>
     public static void LogAnim(string inMessage, Color? inColor = null)
     {
-        if(SingletonClass<CustomLog>.Instance != null && SingletonClass<CustomLog>.Instance.m_AnimLogEnabled)
+        if(Instance != null && Instance.m_AnimLogEnabled)
         {
             sAnimMessage msg;
             // Prefix is the game time to two decimals, for example "12.35s:" followed by two tabs.
             msg.messageString = string.Empty + Time.time.ToString("F2") + "s:\t\t " + inMessage;
             msg.messageColor  =  inColor.HasValue ? inColor.Value : Color.white;
 
-            SingletonClass<CustomLog>.Instance.m_AnimMessages.Add(msg);
+            Instance.m_AnimMessages.Add(msg);
 
-            SingletonClass<CustomLog>.Instance.m_PendingAnimMessagesCount ++;
+            Instance.m_PendingAnimMessagesCount ++;
 
             // Keeps at most MAX_ANIM_MESSAGES; after 129 adds the first one is gone.
-            if (SingletonClass<CustomLog>.Instance.m_AnimMessages.Count > MAX_ANIM_MESSAGES)
+            if (Instance.m_AnimMessages.Count > MAX_ANIM_MESSAGES)
             {
-                SingletonClass<CustomLog>.Instance.m_AnimMessages.RemoveAt(0);      // remove the oldest message
+                Instance.m_AnimMessages.RemoveAt(0);      // remove the oldest message
             }
         }
     }
@@ -84,21 +84,21 @@ public class CustomLog : SingletonClass<CustomLog> {
     /// </summary>
     public static List<sAnimMessage> GetPendingAnimMessages()
     {
-        if (SingletonClass<CustomLog>.Instance != null && SingletonClass<CustomLog>.Instance.m_PendingAnimMessagesCount != 0)
+        if (Instance != null && Instance.m_PendingAnimMessagesCount != 0)
         {
             // Some pending messages were trimmed before being fetched, so everything is cleared
             // and this call returns an empty list. For example, 130 messages between fetches
             // leaves 128 in the list and a pending count of 130.
-            if(SingletonClass<CustomLog>.Instance.m_PendingAnimMessagesCount > SingletonClass<CustomLog>.Instance.m_AnimMessages.Count)
+            if(Instance.m_PendingAnimMessagesCount > Instance.m_AnimMessages.Count)
             {
                 ClearAnimMessages();        // at least 1 pending message was dropped from the list, clear all cached messages and start again
             }
 
             // Pending messages are always the newest ones, returned in the order they were logged.
-            List<sAnimMessage> lastMessages = SingletonClass<CustomLog>.Instance.m_AnimMessages.GetRange(SingletonClass<CustomLog>.Instance.m_AnimMessages.Count - SingletonClass<CustomLog>.Instance.m_PendingAnimMessagesCount,
-                SingletonClass<CustomLog>.Instance.m_PendingAnimMessagesCount);
+            List<sAnimMessage> lastMessages = Instance.m_AnimMessages.GetRange(Instance.m_AnimMessages.Count - Instance.m_PendingAnimMessagesCount,
+                Instance.m_PendingAnimMessagesCount);
 
-            SingletonClass<CustomLog>.Instance.m_PendingAnimMessagesCount = 0;                              // we have taken the messages, no pending messages exist now.
+            Instance.m_PendingAnimMessagesCount = 0;                              // we have taken the messages, no pending messages exist now.
 
             return lastMessages;
         }
@@ -108,42 +108,42 @@ public class CustomLog : SingletonClass<CustomLog> {
 
     public static int GetAnimMessagesCount()
     {
-        if (SingletonClass<CustomLog>.Instance != null)
+        if (Instance != null)
         {
-            return SingletonClass<CustomLog>.Instance.m_AnimMessages.Count;
+            return Instance.m_AnimMessages.Count;
         }
         return 0;
     }
 
     public static void ClearAnimMessages()
     {
-        if (SingletonClass<CustomLog>.Instance != null)
+        if (Instance != null)
         {
-            SingletonClass<CustomLog>.Instance.m_AnimMessages.Clear();
-            SingletonClass<CustomLog>.Instance.m_PendingAnimMessagesCount = 0;
+            Instance.m_AnimMessages.Clear();
+            Instance.m_PendingAnimMessagesCount = 0;
         }
     }
 
     public static void ToggleExpandState(string inStateName)
     {
-        if (SingletonClass<CustomLog>.Instance != null)
+        if (Instance != null)
         {
-            if (SingletonClass<CustomLog>.Instance.m_ExpandedStates.Contains(inStateName))
+            if (Instance.m_ExpandedStates.Contains(inStateName))
             {
-                SingletonClass<CustomLog>.Instance.m_ExpandedStates.Remove(inStateName);
+                Instance.m_ExpandedStates.Remove(inStateName);
             }
             else
             {
-                SingletonClass<CustomLog>.Instance.m_ExpandedStates.Add(inStateName);
+                Instance.m_ExpandedStates.Add(inStateName);
             }
         }
     }
 
     public static bool IsExpandedState(string inStateName)
     {
-        if (SingletonClass<CustomLog>.Instance != null)
+        if (Instance != null)
         {
-            return SingletonClass<CustomLog>.Instance.m_ExpandedStates.Contains(inStateName);
+            return Instance.m_ExpandedStates.Contains(inStateName);
         }
 
         return false;
