@@ -252,39 +252,39 @@ public class DragPanelContentManager : SerializableObject
 		Vector3 pos			= Vector3.zero;
 		Quaternion rotation	= Quaternion.identity;
 		Vector3 scale		= Vector3.one;
-		GameObject obj = null;
+		GameObject itemObject = null;
 		DragPanelItem item = null;
 		UIDragPanelContents dragPanel = null;
 
 		foreach(KeyValuePair<string, DragPanelItemInfo> itemPair in ItemsInfo)
 		{
-			obj = UnityEngine.Object.Instantiate( ItemPrefab ) as GameObject;
+			itemObject = UnityEngine.Object.Instantiate( ItemPrefab ) as GameObject;
 
-			if( obj != null )
+			if( itemObject != null )
 			{
 				//need to do this to prevent scene size bloat in the editor
-				obj.hideFlags = HideFlags.DontSave;
+				itemObject.hideFlags = HideFlags.DontSave;
 
-				obj.name = itemPair.Value.GenerateName();
+				itemObject.name = itemPair.Value.GenerateName();
 
 				// Keep the prefab's local transform, so reparenting under the grid does not change
 				// its placement or scale.
-				pos			= obj.transform.localPosition;
-				rotation	= obj.transform.localRotation;
-				scale		= obj.transform.localScale;
+				pos			= itemObject.transform.localPosition;
+				rotation	= itemObject.transform.localRotation;
+				scale		= itemObject.transform.localScale;
 
-				obj.transform.parent			= m_Grid.gameObject.transform;
-				obj.transform.localPosition		= pos;
-				obj.transform.localRotation		= rotation;
-				obj.transform.localScale		= scale;
+				itemObject.transform.parent			= m_Grid.gameObject.transform;
+				itemObject.transform.localPosition		= pos;
+				itemObject.transform.localRotation		= rotation;
+				itemObject.transform.localScale		= scale;
 				
-				item = obj.GetComponent<DragPanelItem>();	//Settings script
+				item = itemObject.GetComponent<DragPanelItem>();	//Settings script
 				if( item != null )
 				{
 					item.Initialise( itemPair.Value );
 				}
 				
-				dragPanel = obj.GetComponent< UIDragPanelContents >();	//Drag Panel scripts must be unique per object
+				dragPanel = itemObject.GetComponent< UIDragPanelContents >();	//Drag Panel scripts must be unique per object
 				if( dragPanel != null )
 				{
 					dragPanel.draggablePanel = m_DragPannel;
