@@ -318,8 +318,7 @@ public class DownloadObb : MonoBehaviour
 		string expPath = GooglePlayDownloader.GetExpansionFilePath();
 		if (expPath != null)
 		{
-			string mainPath = null;
-			mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
+			string mainPath = GooglePlayDownloader.GetMainOBBPath(expPath);
 			
 			if (mainPath != null)
 			{
@@ -338,8 +337,7 @@ public class DownloadObb : MonoBehaviour
 		}
 		
 		// Only the object named exactly DownloadButton starts the download.
-		GameObject tmpObj = UICamera.lastHit.transform.gameObject;
-		switch(tmpObj.name)
+		switch(UICamera.lastHit.transform.gameObject.name)
 		{
 			case "DownloadButton":
 				OnDownloadButtonClick();
