@@ -72,18 +72,18 @@ public class TouchGUIEffect : MonoBehaviour, IWorldTouchListener
             return;
         }
 
-        float gs = 1.0f;
+        float pixelSizeAdjustment = 1.0f;
 
         if (m_EffectRoot != null)
         {
             // Screen pixel coordinates are scaled into the UI root's space so the effect appears
             // under the touch.
-            gs = UIRoot.GetPixelSizeAdjustment(m_EffectRoot);
+            pixelSizeAdjustment = UIRoot.GetPixelSizeAdjustment(m_EffectRoot);
         }
 
         GameObject go = Object.Instantiate(m_EffectPrefab) as GameObject;
         go.transform.parent = m_EffectRoot.transform;
-        go.transform.localPosition = pos * gs;
+        go.transform.localPosition = pos * pixelSizeAdjustment;
 
         UISprite sprite = go.GetComponent<UISprite>();
 
