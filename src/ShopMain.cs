@@ -58,10 +58,10 @@ public class ShopMain : UsableObjectMain
 		}
 		
 		//Avoid garbage collection calling 'hello != null'
-		bool bD = m_NewShopItemCount > 0;
+		bool bShowIcon = m_NewShopItemCount > 0;
 		
 		if (m_ShopNotifyIcon != null) {
-			m_ShopNotifyIcon.SetActive(bD);
+			m_ShopNotifyIcon.SetActive(bShowIcon);
 		}
 	}
 	
@@ -70,10 +70,10 @@ public class ShopMain : UsableObjectMain
 		// or less hides the badge.
 		--m_NewShopItemCount;
 		//Avoid garbage collection calling 'hello != null'
-		bool bD = m_NewShopItemCount > 0;
+		bool bShowIcon = m_NewShopItemCount > 0;
 		
 		if (m_ShopNotifyIcon != null) {
-			m_ShopNotifyIcon.SetActive(bD);
+			m_ShopNotifyIcon.SetActive(bShowIcon);
 		}
 	}
 	
@@ -88,20 +88,20 @@ public class ShopMain : UsableObjectMain
 		}
 
 		//Avoid garbage collection calling 'hello != null'
-		bool bD = m_NewGiftItemCount > 0;
+		bool bShowIcon = m_NewGiftItemCount > 0;
 		
 		if (m_GiftNotifyIcon != null) {
-			m_GiftNotifyIcon.SetActive(bD);
+			m_GiftNotifyIcon.SetActive(bShowIcon);
 		}
 	}
 	
 	public void UnMarkNewGiftItem(ShopItem item) {
 		--m_NewGiftItemCount;
 		//Avoid garbage collection calling 'hello != null'
-		bool bD = m_NewGiftItemCount > 0;
+		bool bShowIcon = m_NewGiftItemCount > 0;
 		
 		if (m_GiftNotifyIcon != null) {
-			m_GiftNotifyIcon.SetActive(bD);
+			m_GiftNotifyIcon.SetActive(bShowIcon);
 		}
 	}
 
