@@ -54,12 +54,12 @@ public class GUIController : MonoBehaviour
 					continue;
 				}
 
-				int monitorLength;
+				int monitorIndex;
 				ActiveOnActiveInfoCondition[] monitor = m_GUIObjects[i].gameObject.GetComponentsInChildren<ActiveOnActiveInfoCondition>();
 
-				for( monitorLength = 0; monitorLength < monitor.Length; ++monitorLength)
+				for( monitorIndex = 0; monitorIndex < monitor.Length; ++monitorIndex)
 				{
-					m_ComponentsMonitor.Add(monitor[monitorLength]);
+					m_ComponentsMonitor.Add(monitor[monitorIndex]);
 				}
 			}
 		
