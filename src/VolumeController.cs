@@ -94,12 +94,12 @@ public class VolumeController : SerializableObject
 
 	[SerializeField]
 	[RangeAttribute(0.0f, 1.0f)]
-	[GroupHeader("Volume")]
+	[GroupHeader(kHeaderVolume)]
 	private float m_MusicDefaultVolume = 0.8f;
 
 	[SerializeField]
 	[RangeAttribute(0.0f, 1.0f)]
-	[GroupHeader("Volume")]
+	[GroupHeader(kHeaderVolume)]
 	private float m_SFXDefaultVolume = 0.8f;
 
 	protected float m_TargetMusicVolume = 1.0f;
