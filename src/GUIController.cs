@@ -261,7 +261,6 @@ public class GUIController : MonoBehaviour
 	
 	private C_GUIGroup		FindGroupInternal( string name )
 	{
-		C_GUIGroup group = null;
 		for( int i = 0; i < m_GUIGroups.Count; ++i )
 		{
 			if( m_GUIGroups[i].m_Name == name )
@@ -270,7 +269,7 @@ public class GUIController : MonoBehaviour
 			}
 		}
 		
-		return group;
+		return null;
 	}
 	
 	public static	void		SwitchToNone()
