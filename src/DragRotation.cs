@@ -50,8 +50,7 @@ public class DragRotation : MonoBehaviour
             return;
         }
 
-        Vector3 rBack = GetDragRotation();
-        m_TransOffset.AddRotationalOffset(rBack);
+        m_TransOffset.AddRotationalOffset(GetDragRotation());
     }
 
     void MESSAGE_OnDrag(MobileInput.C_TouchExtended exTouch)
