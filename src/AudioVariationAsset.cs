@@ -70,11 +70,11 @@ public sealed class AudioVariationAsset : ScriptableObject
         {
             // The integer overload of Random.Range excludes the upper bound, so the index stays
             // within the array.
-            int clipNameIndex = Random.Range(0, m_Clips.Length);
+            int clipIndex = Random.Range(0, m_Clips.Length);
 
             if (p_Source == null)
             {
-                return NGUITools.PlaySound(m_Clips[clipNameIndex], p_Volume, p_Pitch, m_MixerGroup, p_Loop);
+                return NGUITools.PlaySound(m_Clips[clipIndex], p_Volume, p_Pitch, m_MixerGroup, p_Loop);
             }
             else
             {
@@ -83,7 +83,7 @@ public sealed class AudioVariationAsset : ScriptableObject
 
                 // Assigning the clip on a source that is already playing replaces whatever it was
                 // playing before Play restarts it.
-                p_Source.clip = m_Clips[clipNameIndex];
+                p_Source.clip = m_Clips[clipIndex];
                 p_Source.outputAudioMixerGroup = m_MixerGroup;
                 p_Source.loop = p_Loop;
 
@@ -103,8 +103,8 @@ public sealed class AudioVariationAsset : ScriptableObject
     {
         if (m_Clips.Length > 0)
         {
-            int clipNameIndex = Random.Range(0, m_Clips.Length);
-            return m_Clips[clipNameIndex];
+            int clipIndex = Random.Range(0, m_Clips.Length);
+            return m_Clips[clipIndex];
         }
         return null;
     }
