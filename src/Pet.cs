@@ -264,7 +264,7 @@ public class Pet : SerializableObject
 			// then destroyed below.
 			tempInstance = GameObject.Instantiate(m_HoneyFacePrefabInstance.transform.GetChild (0).gameObject, transform.position, transform.rotation) as GameObject;
 			
-			SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
+			SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>();
 			if (smr != null)
 			{
 				theScarf = smr.sharedMesh;
@@ -304,7 +304,7 @@ public class Pet : SerializableObject
 	    
         tempInstance = GameObject.Instantiate(tmpObj.transform.GetChild (0).gameObject, transform.position, transform.rotation) as GameObject;
 	    
-	    SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
+	    SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>();
 	    if (smr != null)
 	    {
 		    theScarf = smr.sharedMesh;
@@ -440,7 +440,7 @@ public class Pet : SerializableObject
 	        // Create an instance of the model prefab so we can set a new mesh
             tempInstance = GameObject.Instantiate(inOutfit.transform.GetChild(0).gameObject, transform.position, transform.rotation) as GameObject;
 	        
-	        SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>() as SkinnedMeshRenderer;
+	        SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>();
 	        if (smr != null)
 	        {
 		        theClothing = smr.sharedMesh;
