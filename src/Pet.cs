@@ -28,7 +28,7 @@ public class Pet : SerializableObject
 	// Hackity hack.
 	private SkinnedMeshRenderer m_HoneyFaceRenderer;
 	private SkinnedMeshRenderer m_ScarfRenderer;
-	private GameObject m_HoneyFacePrefabInstance;
+	private GameObject m_HoneyFacePrefab;
     
     public Animator GetAnimator{ get { return m_Animator; } }
     
@@ -133,15 +133,15 @@ public class Pet : SerializableObject
 			for (int i = 0; i < m_WearableRenderers.Length; ++i)
 			{
 				// need to stringize the enum
-				string s = CategoryToString((ShopMain.ECategories) i);
+				string category = CategoryToString((ShopMain.ECategories) i);
 				// Only Hats and Accessories have a name, so only those array entries can be
 				// filled; the rest stay null.
-				if (string.IsNullOrEmpty(s))
+				if (string.IsNullOrEmpty(category))
 					continue;
 
                 // Expected child name is pet name, category name and Mesh, for example
                 // Cat_Hat_Mesh for a pet named Cat.
-                Transform tr = m_ModelPrefabInstance.transform.Find(m_PetName + "_" + s + "_Mesh");
+                Transform tr = m_ModelPrefabInstance.transform.Find(m_PetName + "_" + category + "_Mesh");
 				if (tr)
 				{
 					m_WearableRenderers[i] = tr.GetComponent<SkinnedMeshRenderer>();
@@ -242,40 +242,40 @@ public class Pet : SerializableObject
 		
 		if (p_On)
 		{
-			if (m_HoneyFacePrefabInstance == null)
+			if (m_HoneyFacePrefab == null)
 			{
 				// The loaded prefab is cached in this field, so the resource load happens once per
 				// pet.
-				m_HoneyFacePrefabInstance = Resources.Load("Honey_01", typeof(GameObject)) as GameObject;
+				m_HoneyFacePrefab = Resources.Load("Honey_01", typeof(GameObject)) as GameObject;
 			}
 			
 			// should be there, just in case it isn't return anyway
-			if (m_HoneyFacePrefabInstance == null)
+			if (m_HoneyFacePrefab == null)
 			{
 				return;
 			}
 			
 			// Create an instance of the model prefab so we can set a new mesh
 			GameObject tempInstance = null;
-			Mesh theScarf = null;
+			Mesh theHoneyFace = null;
 			Material theMat = null;
 			
 			// A temporary instance is made only to read the renderer's shared mesh and material,
 			// then destroyed below.
-			tempInstance = GameObject.Instantiate(m_HoneyFacePrefabInstance.transform.GetChild (0).gameObject, transform.position, transform.rotation) as GameObject;
+			tempInstance = GameObject.Instantiate(m_HoneyFacePrefab.transform.GetChild (0).gameObject, transform.position, transform.rotation) as GameObject;
 			
 			SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>();
 			if (smr != null)
 			{
-				theScarf = smr.sharedMesh;
+				theHoneyFace = smr.sharedMesh;
 				theMat = smr.sharedMaterial;
 			}
 			
-			m_HoneyFaceRenderer.sharedMesh = theScarf;
+			m_HoneyFaceRenderer.sharedMesh = theHoneyFace;
 			m_HoneyFaceRenderer.sharedMaterial = theMat;
 			
 			// done, if there was a temporary prefab destroy it
-			if (m_HoneyFacePrefabInstance)
+			if (m_HoneyFacePrefab)
 			{
 				// Destroy the instance of the prefab.
 				UnityEngine.Object.Destroy(tempInstance); // you're done!
@@ -292,9 +292,9 @@ public class Pet : SerializableObject
     
     public void HackAddScarf()
     {
-        GameObject tmpObj = Resources.Load("Scarf_01", typeof(GameObject)) as GameObject;
+        GameObject scarfPrefab = Resources.Load("Scarf_01", typeof(GameObject)) as GameObject;
 	    
-        if (tmpObj == null)
+        if (scarfPrefab == null)
             return;
 	    
 	    // Create an instance of the model prefab so we can set a new mesh
@@ -302,7 +302,7 @@ public class Pet : SerializableObject
 	    Mesh theScarf = null;
 	    Material theMat = null;
 	    
-        tempInstance = GameObject.Instantiate(tmpObj.transform.GetChild (0).gameObject, transform.position, transform.rotation) as GameObject;
+        tempInstance = GameObject.Instantiate(scarfPrefab.transform.GetChild (0).gameObject, transform.position, transform.rotation) as GameObject;
 	    
 	    SkinnedMeshRenderer smr = tempInstance.GetComponentInChildren<SkinnedMeshRenderer>();
 	    if (smr != null)
@@ -318,7 +318,7 @@ public class Pet : SerializableObject
 	    }
 	    
         // done, if there was a temporary prefab destroy it
-        if (tmpObj)
+        if (scarfPrefab)
         {
 	        // Destroy the instance of the prefab.
 	        UnityEngine.Object.Destroy(tempInstance); // you're done!
@@ -342,8 +342,8 @@ public class Pet : SerializableObject
 		
 		if (string.IsNullOrEmpty(itemInfo.m_TextureReplace))
 		{
-	        GameObject tmpObj = Resources.Load(itemName, typeof(GameObject)) as GameObject;
-			success = tmpObj != null && SetWearable(tmpObj, itemInfo.m_Type);
+	        GameObject outfitPrefab = Resources.Load(itemName, typeof(GameObject)) as GameObject;
+			success = outfitPrefab != null && SetWearable(outfitPrefab, itemInfo.m_Type);
 		}
 		else
 		{
@@ -501,12 +501,12 @@ public class Pet : SerializableObject
     public override void Load()
     {
         string item = string.Empty;
-        string val = string.Empty;
+        string key = string.Empty;
 
 		for (int i = 0; i < m_EquipedItems.Length; ++i)
 		{
-			val = m_PetName + "_Equipped_" + SlotIndexToCategoryType(i).ToString();
-            item = PlayerPrefs.GetString(val, "null");
+			key = m_PetName + "_Equipped_" + SlotIndexToCategoryType(i).ToString();
+            item = PlayerPrefs.GetString(key, "null");
             if (item != "null")
             {
                 // An UID no longer known to the shop leaves the slot null and logs an error
