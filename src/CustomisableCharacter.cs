@@ -6,7 +6,7 @@ public class CustomisableCharacter : MonoBehaviour
 	/// <summary>
 	/// Five slots, indexed by ECategories value cast to int.
 	/// </summary>
-	private SkinnedMeshRenderer[] m_WearableRenderers = new SkinnedMeshRenderer[5];
+	private SkinnedMeshRenderer[] m_WearableRenderers = new SkinnedMeshRenderer[ShopMain.NumCategories];
 	private ShopItem.ShopItemInfo[] m_EquipedItems = new ShopItem.ShopItemInfo[ShopMain.NumCategories];
 
 	public void ApplyWearables(string p_CharacterName)

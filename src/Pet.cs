@@ -14,7 +14,7 @@ public class Pet : SerializableObject
 	private Animator m_Animator;							// this is the animator in the children
 	private PetController m_Controller;						// One level up from this
 	
-	private SkinnedMeshRenderer[] m_WearableRenderers = new SkinnedMeshRenderer[5];
+	private SkinnedMeshRenderer[] m_WearableRenderers = new SkinnedMeshRenderer[ShopMain.NumCategories];
 	
     [SerializeField]
 	public List<TriggerableAudio> m_AudioClips = new List<TriggerableAudio>();
