@@ -303,7 +303,7 @@ public class CharacterChooser : MonoBehaviour, IAnimBehaviourTurnExitDoor
         if( m_ChosenCharacter != null )
         {
             // animate chosen character into world from the door
-            bool check = false;
+            bool behaviourCallsBack = false;
             // Prefer the animation state behaviour to call back when the door-exit state begins.
             // Otherwise start the hub countdown now so the flow never stalls.
             if( m_ChosenCharacter.Animator != null )
@@ -314,11 +314,11 @@ public class CharacterChooser : MonoBehaviour, IAnimBehaviourTurnExitDoor
                 if( turnBehaviour != null )
                 {
                     turnBehaviour.m_Object = this;
-                    check = true;
+                    behaviourCallsBack = true;
                 }
             }
 
-            if( !check )
+            if( !behaviourCallsBack )
             {
                 TurnExitDoorOnStateEnter();
             }
