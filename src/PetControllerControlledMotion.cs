@@ -112,9 +112,9 @@ public class PetControllerControlledMotion : PetController
 			}
 
 			//This is where the pet doesn't move over location because of animations
-			float speedModifier = Mathf.Clamp01(m_Speed / m_WalkingSpeed) * m_GroundSpeed;
+			float groundSpeed = Mathf.Clamp01(m_Speed / m_WalkingSpeed) * m_GroundSpeed;
 			transform.forward = direction;
-			Vector3 currentMoveVector = direction * speedModifier * m_SpeedModifier * Time.deltaTime;
+			Vector3 currentMoveVector = direction * groundSpeed * m_SpeedModifier * Time.deltaTime;
 
 			m_DistanceTravelled += currentMoveVector.magnitude;
 
@@ -123,7 +123,7 @@ public class PetControllerControlledMotion : PetController
 			if (m_DistanceTravelled > m_TotalDistance + (m_TotalDistance * m_DistanceTravelledBuffer))
 				SetState(eState.Stopping);
 
-			transform.position += direction * speedModifier * m_SpeedModifier * Time.deltaTime;
+			transform.position += direction * groundSpeed * m_SpeedModifier * Time.deltaTime;
 
 			if (m_CurrentState == eState.Stopping)
 			{
