@@ -96,7 +96,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     public override void Start()
     {
         base.Start();
-        if (m_ActivationVolume != (Object)null)
+        if (m_ActivationVolume != null)
             m_ActivationVolume.enabled = false;
     }
 
@@ -105,16 +105,16 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         if (!base.StartChore())
             return false;
         BindBoneAttachments();
-        if ((Object)m_OnStartParticleSystemInstance == (Object)null && (Object)m_OnStartParticleSystem != (Object)null)
-            m_OnStartParticleSystemInstance = (ParticleSystem)Object.Instantiate((Object)m_OnStartParticleSystem);
-        if ((Object)m_OnStartParticleSystemInstance != (Object)null)
+        if (m_OnStartParticleSystemInstance == null && m_OnStartParticleSystem != null)
+            m_OnStartParticleSystemInstance = (ParticleSystem)Object.Instantiate(m_OnStartParticleSystem);
+        if (m_OnStartParticleSystemInstance != null)
             m_OnStartParticleSystemInstance.Play();
         m_AngryBeesSource = null;
         m_AngryBeesTarget = null;
         m_AngryBeesLerp = 0.0f;
-        if ((Object)m_AngryBees != (Object)null)
-            m_AngryBessInstance = (ParticleSystem)Object.Instantiate((Object)m_AngryBees);
-        if ((Object)m_AngryBessInstance != (Object)null)
+        if (m_AngryBees != null)
+            m_AngryBessInstance = (ParticleSystem)Object.Instantiate(m_AngryBees);
+        if (m_AngryBessInstance != null)
         {
             // The starting swarm size comes from the particle system's emission rate and is then
             // reduced with each move.
@@ -125,9 +125,9 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
                 m_AngryBeesSource = m_ActiveAreaSequenceInstance[m_ActiveArea].Attachment.Collider.transform;
             }
             m_AngryBessInstance.Play();
-            if ((Object)m_SwattedBees != (Object)null)
+            if (m_SwattedBees != null)
             {
-                m_SwattedBeesInstance = (ParticleSystem)Object.Instantiate((Object)m_SwattedBees);
+                m_SwattedBeesInstance = (ParticleSystem)Object.Instantiate(m_SwattedBees);
                 m_SwattedBeesInstance.transform.SetParent(m_AngryBessInstance.transform);
                 m_SwattedBeesInstance.transform.localPosition = Vector3.zero;
             }
@@ -154,16 +154,16 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         }
         if (!waitingOnPet)
             OnStartAnimFinished();
-        if (m_BearStartAudio != (Object)null)
+        if (m_BearStartAudio != null)
             m_BearStartAudio.Play();
         return true;
     }
 
     protected override bool CloseChore()
     {
-        if (m_ActivationVolume != (Object)null)
+        if (m_ActivationVolume != null)
             m_ActivationVolume.enabled = false;
-        if (m_ActivationObject != (Object)null)
+        if (m_ActivationObject != null)
             m_ActivationObject.Enabled = false;
         return base.CloseChore();
     }
@@ -174,9 +174,9 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     /// </summary>
     protected override bool StartChore()
     {
-        if (m_ActivationObject == (Object)null)
+        if (m_ActivationObject == null)
             return StartSwatting();
-        if (m_ActivationVolume != (Object)null)
+        if (m_ActivationVolume != null)
             m_ActivationVolume.enabled = true;
         m_ActivationObject.Enabled = true;
         if (!GUIController.SwitchToGroup("PrepSwattingChore"))
@@ -192,11 +192,11 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     private void OnStartAnimFinished()
     {
         m_bOnStartAnimFinished = true;
-        if (m_PostPrepareCameraTarget != (Object)null && m_CameraController != (Object)null)
+        if (m_PostPrepareCameraTarget != null && m_CameraController != null)
             m_CameraController.QueueTarget(m_PostPrepareCameraTarget, CameraTargetController.ETransitionType.ETT_LerpNoMove);
-        if ((Object)m_OnStartParticleSystemInstance != (Object)null)
+        if (m_OnStartParticleSystemInstance != null)
             m_OnStartParticleSystemInstance.Stop();
-        if (!(m_OnBearStandCharacterVO != (Object)null))
+        if (m_OnBearStandCharacterVO == null)
             return;
         m_OnBearStandCharacterVO.Play();
     }
@@ -209,13 +209,13 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     protected override void OnStarted()
     {
         base.OnStarted();
-        if (m_ActivationVolume != (Object)null)
+        if (m_ActivationVolume != null)
             m_ActivationVolume.enabled = true;
         if (m_UIToolName.Length > 0)
             m_ToolUI = GUIController.ActiveGroup.FindObject(m_UIToolName);
         else
             m_ToolUI = GUIController.ActiveGroup.FindObject("ChoreTool4Way");
-        if (m_ToolUI == (Object)null)
+        if (m_ToolUI == null)
             Debug.LogWarning("Failed to find the ChoreTool in the active GUI group");
         else if (!(m_UIRoot = NGUITools.FindInParents<UIRoot>(m_ToolUI)))
             Debug.LogWarning("Failed to find the UIRoot for the ChoreTool");
@@ -298,22 +298,22 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 
     private void UpdateAngryBeesTarget()
     {
-        if ((bool) (Object) m_AngryBessInstance)
+        if (m_AngryBessInstance)
         {
-            if (m_AngryBeesSource != (Object) null && m_AngryBeesTarget != (Object) null)
+            if (m_AngryBeesSource != null && m_AngryBeesTarget != null)
             {
                 // The blend rate is deltaTime times the movement value, so a value of 1 crosses in
                 // one second and 2 in half a second; larger values make the trip shorter.
                 m_AngryBeesLerp = Mathf.Clamp01(m_AngryBeesLerp + Time.deltaTime * m_AngryBeesMovementTime);
                 m_AngryBessInstance.transform.position = Vector3.Lerp(m_AngryBeesSource.transform.position, m_AngryBeesTarget.transform.position, m_AngryBeesLerp);
             }
-            else if (m_AngryBeesSource != (Object) null || m_AngryBeesTarget != (Object) null)
+            else if (m_AngryBeesSource != null || m_AngryBeesTarget != null)
             {
                 // With only one end known, the swarm sits on that end instead of blending.
-                m_AngryBessInstance.transform.position = (Object)m_AngryBeesSource != (Object)null ? m_AngryBeesSource.transform.position : m_AngryBeesTarget.transform.position;
+                m_AngryBessInstance.transform.position = m_AngryBeesSource != null ? m_AngryBeesSource.transform.position : m_AngryBeesTarget.transform.position;
             }
             ParticleEmitCountModifier emitCountModifier = m_AngryBessInstance.GetComponent<ParticleEmitCountModifier>();
-            if (!(bool) (Object) emitCountModifier)
+            if (!emitCountModifier)
                 return;
             emitCountModifier.SetNumberOfBees(m_BeeSwarmSize);
         }
@@ -324,33 +324,33 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         for (int index = 0; index < m_BoneAttachments.Count; ++index)
             m_BoneAttachments[index].Shutdown();
         for (int index = 0; index < m_ActiveAreaSequence.Count; ++index)
-            m_ActiveAreaSequence[index].Attachment = (BoneAttachment) null;
+            m_ActiveAreaSequence[index].Attachment = null;
         for (int index = 0; index < m_ActiveAreaSequenceInstance.Count; ++index)
-            m_ActiveAreaSequenceInstance[index].Attachment = (BoneAttachment) null;
+            m_ActiveAreaSequenceInstance[index].Attachment = null;
     }
 
     private void CreateToolObject()
     {
-        if (!(m_ToolPrefab != (Object)null))
+        if (m_ToolPrefab == null)
             return;
         m_ToolObject = Object.Instantiate(m_ToolPrefab) as GameObject;
-        if (!(m_ToolObject != (Object)null))
+        if (m_ToolObject == null)
             return;
         m_ToolObject.transform.parent = this.gameObject.transform;
         InspectableObjectInfo inspectable = m_ToolObject.GetComponent<InspectableObjectInfo>();
         GameObject activeObject = null;
-        if ((Object) inspectable != (Object) null)
+        if (inspectable != null)
         {
             inspectable.SetLevel(this.ChoreInfo.Level);
             inspectable.enabled = false;
             activeObject = inspectable.ActiveObject;
         }
         m_ToolObject.transform.localScale = new Vector3(m_ToolObjectScale, m_ToolObjectScale, m_ToolObjectScale);
-        if (m_ToolCreatedPrefab != (Object) null)
+        if (m_ToolCreatedPrefab != null)
         {
-            if (m_ToolCreatedInstance == (Object) null)
+            if (m_ToolCreatedInstance == null)
             {
-                m_ToolCreatedInstance = (ParticleSystem) Object.Instantiate((Object) m_ToolCreatedPrefab);
+                m_ToolCreatedInstance = (ParticleSystem) Object.Instantiate(m_ToolCreatedPrefab);
                 foreach (Material material in m_ToolCreatedInstance.GetComponent<Renderer>().materials)
                 {
                     // Transparent-queue materials are lifted by 100 so these effects draw after
@@ -366,9 +366,9 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
             m_ToolCreatedInstance.Play();
         }
         m_BrushAudioPlayer = m_ToolObject.GetComponent<AudioSource>();
-        if ((Object) m_BrushAudioPlayer == (Object) null)
+        if (m_BrushAudioPlayer == null)
             m_BrushAudioPlayer = m_ToolObject.AddComponent<AudioSource>();
-        if (m_BrushingSound != (Object) null)
+        if (m_BrushingSound != null)
         {
             m_BrushAudioPlayer.clip = m_BrushingSound.GetClip();
             m_BrushAudioPlayer.loop = true;
@@ -376,9 +376,9 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
             m_BrushAudioPlayer.minDistance = 3f;
             m_BrushSoundBlend = 0.0f;
         }
-        if (activeObject != (Object) null && m_BrushingInstance == (Object) null && m_ToolInUsePrefab != (Object) null)
+        if (activeObject != null && m_BrushingInstance == null && m_ToolInUsePrefab != null)
         {
-            m_BrushingInstance = (ParticleSystem) Object.Instantiate((Object) m_ToolInUsePrefab);
+            m_BrushingInstance = (ParticleSystem) Object.Instantiate(m_ToolInUsePrefab);
             foreach (Material material in m_BrushingInstance.GetComponent<Renderer>().materials)
             {
                 if (material.renderQueue >= 3000)
@@ -388,20 +388,20 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
             m_BrushingInstance.transform.localPosition = m_ToolInUsePrefabLocalOffset;
             m_BrushingInstance.transform.localScale = Vector3.one;
         }
-        if (!(m_ToolCreatedSound != (Object) null))
+        if (m_ToolCreatedSound == null)
             return;
         m_ToolCreatedSound.Play();
     }
 
     private void DestroyToolObject()
     {
-        if (!(bool) (Object) m_ToolObject)
+        if (!m_ToolObject)
             return;
-        if (m_ToolDestroyedPrefab != (Object) null)
+        if (m_ToolDestroyedPrefab != null)
         {
-            if (m_ToolDestroyedInstance == (Object) null)
+            if (m_ToolDestroyedInstance == null)
             {
-                m_ToolDestroyedInstance = (ParticleSystem) Object.Instantiate((Object) m_ToolDestroyedPrefab);
+                m_ToolDestroyedInstance = (ParticleSystem) Object.Instantiate(m_ToolDestroyedPrefab);
                 foreach (Material material in m_ToolDestroyedInstance.GetComponent<Renderer>().materials)
                 {
                     if (material.renderQueue >= 3000)
@@ -412,7 +412,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
             LucidStaticUtils.CopyTransform(m_ToolObject.transform, m_ToolDestroyedInstance.transform, true);
             m_ToolDestroyedInstance.Play();
         }
-        if (m_ToolDestroyedSound != (Object) null)
+        if (m_ToolDestroyedSound != null)
             m_ToolDestroyedSound.Play();
         // Destroyed immediately so the effect and sound above still use its last transform before
         // it is gone.
@@ -460,7 +460,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 
     public bool StandGoodChoreOnStateEnter()
     {
-        if (m_BearCompleteAudio != (Object)null)
+        if (m_BearCompleteAudio != null)
             m_BearCompleteAudio.Play();
         PetManager.MainPet.EquipHoneyFace(false);
         return false;
@@ -476,7 +476,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 
     public bool StandBadChoreOnStateEnter()
     {
-        if (m_BearQuitAudio != (Object)null)
+        if (m_BearQuitAudio != null)
             m_BearQuitAudio.Play();
         return false;
     }
@@ -496,12 +496,12 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         // non-empty sequence was cleared.
         if (m_ActiveArea < m_ActiveAreaSequenceInstance.Count)
         {
-            if (!(m_BearQuitAudio != (Object)null))
+            if (m_BearQuitAudio == null)
                 return false;
             m_BearQuitAudio.Play();
             return false;
         }
-        if (m_ActiveAreaSequenceInstance.Count <= 0 || !(m_BearCompleteAudio != (Object)null))
+        if (m_ActiveAreaSequenceInstance.Count <= 0 || m_BearCompleteAudio == null)
             return false;
         m_BearCompleteAudio.Play();
         return false;
@@ -524,17 +524,17 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     /// </summary>
     private void OnEndAnimFinished()
     {
-        if (m_ActivationObject != (Object)null)
+        if (m_ActivationObject != null)
             m_ActivationObject.Reset();
-        if ((Object)m_AngryBessInstance != (Object)null)
+        if (m_AngryBessInstance != null)
         {
             Object.Destroy(m_AngryBessInstance.gameObject);
-            m_AngryBessInstance = (ParticleSystem)null;
+            m_AngryBessInstance = null;
         }
-        if ((Object)m_OnStartParticleSystemInstance != (Object)null)
+        if (m_OnStartParticleSystemInstance != null)
         {
             Object.Destroy(m_OnStartParticleSystemInstance.gameObject);
-            m_OnStartParticleSystemInstance = (ParticleSystem)null;
+            m_OnStartParticleSystemInstance = null;
         }
         // Attachments are unbound only after the end pose, because the ending logic still reads
         // them.
@@ -548,7 +548,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     protected override void OnClosed()
     {
         base.OnClosed();
-        if (!(m_ActivationVolume != (Object)null))
+        if (m_ActivationVolume == null)
             return;
         m_ActivationVolume.enabled = false;
     }
@@ -560,16 +560,16 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         Vector2 vector2 = exTouch.position;
         // The offset is a fraction of screen size, so 0.1 on a 1920 pixel wide screen shifts the
         // touch 192 pixels.
-        vector2.x += m_ToolTouchOffset.x * (float) Screen.width;
-        vector2.y += m_ToolTouchOffset.y * (float) Screen.height;
+        vector2.x += m_ToolTouchOffset.x * Screen.width;
+        vector2.y += m_ToolTouchOffset.y * Screen.height;
         if (m_ActiveAreaSequenceInstance.Count > 0)
         {
             if (m_ActiveArea < m_ActiveAreaSequenceInstance.Count && m_ActiveAreaSequenceInstance[m_ActiveArea].Attachment != null)
                 m_DragInActivationVolume = m_ActiveAreaSequenceInstance[m_ActiveArea].Attachment.TestCollider(vector2);
         }
-        else if (m_ActivationVolume != (Object)null)
+        else if (m_ActivationVolume != null)
         {
-            Ray ray = Camera.main.ScreenPointToRay((Vector3)vector2);
+            Ray ray = Camera.main.ScreenPointToRay(vector2);
             RaycastHit hitInfo = new RaycastHit();
             m_DragInActivationVolume = m_ActivationVolume.Raycast(ray, out hitInfo, 100f);
         }
@@ -578,11 +578,11 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         if (m_PreDragging)
             m_PrevBrushDst = m_BrushDst;
         else
-            m_PrevBrushDst = new Vector3(vector2.x, vector2.y) * ((Object)m_UIRoot != (Object) null ? m_UIRoot.pixelSizeAdjustment : 1f);
+            m_PrevBrushDst = new Vector3(vector2.x, vector2.y) * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
         m_Dragging = true;
         // Touch pixels are scaled into the UI root's space so they can be compared with the tool's
         // local position.
-        m_BrushDst = new Vector3(vector2.x, vector2.y) * ((Object)m_UIRoot != (Object)null ? m_UIRoot.pixelSizeAdjustment : 1f);
+        m_BrushDst = new Vector3(vector2.x, vector2.y) * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
         m_ValidDrag = false;
         if (m_DragInActivationVolume)
             m_ValidDrag = true;
@@ -615,7 +615,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
                     if (m_ActiveArea < m_ActiveAreaSequenceInstance.Count)
                         PetManager.MainPet.Controller.SetAnimFlag(m_ActiveAreaSequenceInstance[m_ActiveArea].Attachment.m_Animation, true);
                 }
-                else if (m_AngryBeeExitPoint != (Object)null)
+                else if (m_AngryBeeExitPoint != null)
                     m_AngryBeesTarget = m_AngryBeeExitPoint.transform;
                 // Restarting the blend makes the swarm travel from the source again rather than
                 // jumping.
@@ -627,7 +627,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     public void MESSAGE_OnDropped(GameObject p_Object)
     {
         // Only a drop of this chore's own activation object starts swatting.
-        if (!(bool) (Object) m_ActivationObject || !((Object) m_ActivationObject.gameObject == (Object) p_Object))
+        if (!m_ActivationObject || m_ActivationObject.gameObject != p_Object)
             return;
         this.StartSwatting();
     }
@@ -642,7 +642,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         float screenFraction = magnitude / Screen.height;
         float clampedFraction = Mathf.Clamp01(screenFraction);
         float brushAmount = clampedFraction * Time.deltaTime;
-        if ((double) brushAmount > 0.0)
+        if (brushAmount > 0f)
             m_bActuallyBrushing = true;
         else
             m_bActuallyBrushing = false;
@@ -668,7 +668,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         // stopped drag is detected.
         m_Dragging = false;
         m_DragInActivationVolume = false;
-        if (m_ToolUI != (Object)null)
+        if (m_ToolUI != null)
             UpdateTool();
         base.ActiveUpdate();
         UpdateBoneAttachments();
@@ -676,7 +676,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 
     private void UpdateBrushing()
     {
-        if ((Object)m_BrushAudioPlayer != (Object)null)
+        if (m_BrushAudioPlayer != null)
         {
             if (!m_BrushAudioPlayer.isPlaying)
                 m_BrushAudioPlayer.Play();
@@ -692,22 +692,22 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         }
         // A new burst fires only once the previous one has finished, which limits how often
         // swatted bees are emitted.
-        if (!((Object)m_BrushingInstance != (Object)null) || m_BrushingInstance.isPlaying)
+        if (m_BrushingInstance == null || m_BrushingInstance.isPlaying)
             return;
         m_BrushingInstance.Emit(6);
-        if ((Object)m_SwattedBeesInstance != (Object)null)
+        if (m_SwattedBeesInstance != null)
             m_SwattedBeesInstance.Emit(1);
         m_BrushingInstance.Play();
     }
 
     private void UpdateIdle()
     {
-        if ((Object)m_BrushAudioPlayer != (Object)null)
+        if (m_BrushAudioPlayer != null)
         {
             m_BrushSoundBlend = Mathf.Max(m_BrushSoundBlend - m_BrushingSoundBlendRate * Time.deltaTime, 0f);
             m_BrushAudioPlayer.volume = m_BrushingVolume * NGUITools.soundVolume * m_BrushSoundBlend;
         }
-        if (!((Object)m_BrushingInstance != (Object)null) || !m_BrushingInstance.isPlaying)
+        if (m_BrushingInstance == null || !m_BrushingInstance.isPlaying)
             return;
         m_BrushingInstance.Stop();
     }
@@ -719,7 +719,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         Vector3 step = delta * m_BrushMoveSpeed * Time.deltaTime;
         // The step is capped at the remaining distance, so the tool slows as it nears the finger
         // without passing it.
-        Vector3 move = delta.magnitude >= (double) step.magnitude ? step : delta;
+        Vector3 move = delta.magnitude >= step.magnitude ? step : delta;
         m_ToolUI.transform.localPosition += move;
         UpdateToolObject();
         // A reset time of zero or less turns off the idle return to the start position.
@@ -735,12 +735,12 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 
     private void UpdateToolObject()
     {
-        if (m_ToolObject == (Object) null)
+        if (m_ToolObject == null)
             return;
         Vector3 localPosition = m_ToolUI.transform.localPosition;
         // This undoes the UI root scaling to get back to screen pixels before projecting into the
         // world at a fixed depth.
-        Vector3 screenPosition = localPosition * (float) (1.0 / ((Object) m_UIRoot != (Object) null ? m_UIRoot.pixelSizeAdjustment : 1.0));
+        Vector3 screenPosition = localPosition * (1f / (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f));
         screenPosition.z += m_ToolObjectDepth;
         Vector3 position = Camera.main.ScreenToWorldPoint(screenPosition);
         m_ToolObject.transform.position = position;
@@ -766,7 +766,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         vector3.y *= Screen.height;
         // The start position is a fraction of the screen, so 0.5 and 0.9 put the tool at the
         // horizontal centre, near the top.
-        Vector3 brushStartPosition = vector3 * ((Object) m_UIRoot != (Object) null ? m_UIRoot.pixelSizeAdjustment : 1f);
+        Vector3 brushStartPosition = vector3 * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
         m_BrushDst = brushStartPosition;
         // With tweening, only the destination moves and the tool glides there; without it, the
         // tool snaps at once.
