@@ -557,19 +557,19 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     {
         if (!IsActive)
             return;
-        Vector2 vector2 = exTouch.position;
+        Vector2 touchPosition = exTouch.position;
         // The offset is a fraction of screen size, so 0.1 on a 1920 pixel wide screen shifts the
         // touch 192 pixels.
-        vector2.x += m_ToolTouchOffset.x * Screen.width;
-        vector2.y += m_ToolTouchOffset.y * Screen.height;
+        touchPosition.x += m_ToolTouchOffset.x * Screen.width;
+        touchPosition.y += m_ToolTouchOffset.y * Screen.height;
         if (m_ActiveAreaSequenceInstance.Count > 0)
         {
             if (m_ActiveArea < m_ActiveAreaSequenceInstance.Count && m_ActiveAreaSequenceInstance[m_ActiveArea].Attachment != null)
-                m_DragInActivationVolume = m_ActiveAreaSequenceInstance[m_ActiveArea].Attachment.TestCollider(vector2);
+                m_DragInActivationVolume = m_ActiveAreaSequenceInstance[m_ActiveArea].Attachment.TestCollider(touchPosition);
         }
         else if (m_ActivationVolume != null)
         {
-            Ray ray = Camera.main.ScreenPointToRay(vector2);
+            Ray ray = Camera.main.ScreenPointToRay(touchPosition);
             RaycastHit hitInfo = new RaycastHit();
             m_DragInActivationVolume = m_ActivationVolume.Raycast(ray, out hitInfo, 100f);
         }
@@ -578,11 +578,11 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         if (m_PreDragging)
             m_PrevBrushDst = m_BrushDst;
         else
-            m_PrevBrushDst = new Vector3(vector2.x, vector2.y) * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
+            m_PrevBrushDst = new Vector3(touchPosition.x, touchPosition.y) * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
         m_Dragging = true;
         // Touch pixels are scaled into the UI root's space so they can be compared with the tool's
         // local position.
-        m_BrushDst = new Vector3(vector2.x, vector2.y) * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
+        m_BrushDst = new Vector3(touchPosition.x, touchPosition.y) * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
         m_ValidDrag = false;
         if (m_DragInActivationVolume)
             m_ValidDrag = true;
@@ -647,10 +647,10 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         else
             m_bActuallyBrushing = false;
         Vector3 localPosition = m_ToolUI.transform.localPosition;
-        Vector3 position = m_BrushDst - localPosition;
+        Vector3 gap = m_BrushDst - localPosition;
         // Brushing needs a drag this frame, the tool still lagging behind the finger by more than
         // the threshold, and the finger inside the current area.
-        if (m_Dragging && position.magnitude > m_BrushDistanceThreashold && m_DragInActivationVolume && m_ValidDrag)
+        if (m_Dragging && gap.magnitude > m_BrushDistanceThreashold && m_DragInActivationVolume && m_ValidDrag)
         {
             m_WaitingTimer = 0f;
             UpdateBrushing();
@@ -685,10 +685,10 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
             m_BrushSoundBlend = Mathf.Min(m_BrushSoundBlend + m_BrushingSoundBlendRate * Time.deltaTime, 1f);
             m_BrushAudioPlayer.volume = m_BrushingVolume * NGUITools.soundVolume * m_BrushSoundBlend;
             Vector3 localPosition = m_ToolUI.transform.localPosition;
-            Vector3 position = m_BrushDst - localPosition;
+            Vector3 gap = m_BrushDst - localPosition;
             // The further the tool trails the finger, the higher the pitch, clamped between the
             // minimum and maximum.
-            m_BrushAudioPlayer.pitch = Mathf.Lerp(m_MinBrushingPitch, m_MaxBrushingPitch, Mathf.Clamp01(position.magnitude / m_MaxBrushingPitchMagnatude));
+            m_BrushAudioPlayer.pitch = Mathf.Lerp(m_MinBrushingPitch, m_MaxBrushingPitch, Mathf.Clamp01(gap.magnitude / m_MaxBrushingPitchMagnatude));
         }
         // A new burst fires only once the previous one has finished, which limits how often
         // swatted bees are emitted.
@@ -753,20 +753,20 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
     private void OnDragStop()
     {
         Vector3 localPosition = m_ToolUI.transform.localPosition;
-        Vector3 vector3 = m_BrushDst - localPosition;
+        Vector3 gap = m_BrushDst - localPosition;
         // On release the destination is pushed past the finger by the overstep fraction of the
         // remaining gap, so the tool coasts a little further.
-        m_BrushDst += vector3 * m_BrushOverStep;
+        m_BrushDst += gap * m_BrushOverStep;
     }
 
     private void ResetTool(bool bTween = true)
     {
-        Vector3 vector3 = new Vector3(m_BrushStartPosition.x, m_BrushStartPosition.y, 0.0f);
-        vector3.x *= Screen.width;
-        vector3.y *= Screen.height;
+        Vector3 screenStartPosition = new Vector3(m_BrushStartPosition.x, m_BrushStartPosition.y, 0.0f);
+        screenStartPosition.x *= Screen.width;
+        screenStartPosition.y *= Screen.height;
         // The start position is a fraction of the screen, so 0.5 and 0.9 put the tool at the
         // horizontal centre, near the top.
-        Vector3 brushStartPosition = vector3 * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
+        Vector3 brushStartPosition = screenStartPosition * (m_UIRoot != null ? m_UIRoot.pixelSizeAdjustment : 1f);
         m_BrushDst = brushStartPosition;
         // With tweening, only the destination moves and the tool glides there; without it, the
         // tool snaps at once.
