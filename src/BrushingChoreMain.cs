@@ -642,7 +642,7 @@ public class BrushingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 	{	
 		// This is an inset of 0.5% of screen height, which leaves a black border around the filled
 		// part.
-		float ninth = (float)Screen.height * 0.005f;
+		float inset = Screen.height * 0.005f;
 		
 		Texture2D colorTexture = s_WhiteTexture;
 
@@ -658,7 +658,7 @@ public class BrushingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
 		// Progress at or below 1% draws only the black background.
 		if( p_Progress > 0.01f)
 		{
-			GUI.DrawTexture( new Rect(p_Rect.position.x + ninth, p_Rect.position.y + ninth, p_Progress*p_Rect.width - ninth*2, p_Rect.height - ninth*2), colorTexture );
+			GUI.DrawTexture( new Rect(p_Rect.position.x + inset, p_Rect.position.y + inset, p_Progress*p_Rect.width - inset*2, p_Rect.height - inset*2), colorTexture );
 		}
 	}
 	
