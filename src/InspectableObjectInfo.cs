@@ -306,7 +306,7 @@ public class InspectableObjectInfo : SerializableObject
         GameObject clickedObject = UICamera.lastHitGameObject;
         
         // Clicks are ignored while the camera is moving between targets.
-        CameraTargetController cameraTargetController = Camera.main.GetComponent<CameraTargetController>() as CameraTargetController;
+        CameraTargetController cameraTargetController = Camera.main.GetComponent<CameraTargetController>();
         if( cameraTargetController.bIsTransitioning )
             return;
         

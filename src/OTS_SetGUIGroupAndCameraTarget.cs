@@ -102,8 +102,7 @@ public class OTS_SetGUIGroupAndCameraTarget : MonoBehaviour
             // later code can refer to it.
             if (m_LockedChallengeType == ChallengeManager.InteractionType.Chase)
             {
-                InspectableObjectInfo infoHolder2 = this.gameObject.GetComponent<InspectableObjectInfo>();
-                InspectableObjectManager.ActiveInfo = infoHolder2;
+                InspectableObjectManager.ActiveInfo = this.gameObject.GetComponent<InspectableObjectInfo>();
             }
             
 			return;
