@@ -333,7 +333,7 @@ public sealed class InspectableObjectManager : MonoBehaviour
     
     private int CalculateNoOfUncompleteUpgrades()
     {
-        int noOfUncompleteGames = 0;
+        int noOfUncompleteUpgrades = 0;
                 
         InspectableObjectInfo info = null;
         
@@ -342,10 +342,10 @@ public sealed class InspectableObjectManager : MonoBehaviour
             info = m_InspectableInfos[i];
             
             // Remaining upgrades per object; an object at level 1 of 4 (LevelMax 3) adds 2.
-            noOfUncompleteGames += info.LevelMax - info.Level;
+            noOfUncompleteUpgrades += info.LevelMax - info.Level;
         }
         
-        return noOfUncompleteGames;
+        return noOfUncompleteUpgrades;
     }
     
     public void LocaliseActiveInfo()
