@@ -239,8 +239,7 @@ public class TutorialContext : MonoBehaviour
 
     int GetNumPawsFound()
     {
-        int count = 0;
-        return count;
+        return 0;
     }
 
     /// <summary>
