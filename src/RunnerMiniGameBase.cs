@@ -187,7 +187,7 @@ public abstract class RunnerMiniGameBase<RunnerSettingsType, RunnerCharacterType
 			case ESwipeDirection.Left:
 			case ESwipeDirection.Right:
 				// Up is accepted but has no effect here; Down and None are ignored.
-				SwitchLane((EMoveDirection)(inSwipeDirection == ESwipeDirection.Left ? EMoveDirection.Left : EMoveDirection.Right));
+				SwitchLane(inSwipeDirection == ESwipeDirection.Left ? EMoveDirection.Left : EMoveDirection.Right);
 				break;
 			case ESwipeDirection.Up:
 				break;
@@ -211,7 +211,7 @@ public abstract class RunnerMiniGameBase<RunnerSettingsType, RunnerCharacterType
 		// out.
 		if (m_Settings.invertSwipeDirection)
 		{
-			direction = (EMoveDirection)(direction == EMoveDirection.Left ? EMoveDirection.Right : EMoveDirection.Left);
+			direction = direction == EMoveDirection.Left ? EMoveDirection.Right : EMoveDirection.Left;
 		}
 
 		switch (direction)
