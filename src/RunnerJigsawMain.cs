@@ -252,7 +252,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                 else
                 {
                     // Normalize using curve length.
-                    var rate = (8.0f * speedMultiplier) / m_CurveLength;
+                    var rate = (kCharacterSpeed * speedMultiplier) / m_CurveLength;
                     m_LastEvaluatedT += Time.deltaTime * rate;
 
                     // The piece advance happens before the position is evaluated so t is already
