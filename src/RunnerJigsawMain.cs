@@ -188,24 +188,24 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                     // Converts the leader's normalized t into a distance along its current piece,
                     // so the follower's offset (usually negative, meaning behind) can be added in
                     // world units.
-                    var currentT = followTarget_CurveLength * m_TargetCharacter.lastEvaluatedt; //(Character.CurveLength * CurveT) because getting the absolute value along the curve
+                    var targetDistanceAlongCurve = followTarget_CurveLength * m_TargetCharacter.lastEvaluatedt; //(Character.CurveLength * CurveT) because getting the absolute value along the curve
 
-                    var distanceFromTarget = currentT + m_DistanceFromTarget;
+                    var distanceAlongCurve = targetDistanceAlongCurve + m_DistanceFromTarget;
 
                     // When the offset carries past the end of the leader's piece, the remainder is
                     // mapped onto the next piece's curve. Example: length 20, leader at t 0.9
                     // gives 18; offset +4 gives 22, so 2 units spill onto the next piece.
-                    var bDistanceBeyondCurveEnd = distanceFromTarget > followTarget_CurveLength;
+                    var bDistanceBeyondCurveEnd = distanceAlongCurve > followTarget_CurveLength;
                     if (bDistanceBeyondCurveEnd)
                     {
-                        var distC1 = followTarget_CurveLength - currentT;
-                        var distLeft = m_DistanceFromTarget - distC1;
+                        var distanceToCurveEnd = followTarget_CurveLength - targetDistanceAlongCurve;
+                        var distLeft = m_DistanceFromTarget - distanceToCurveEnd;
                         // With no next piece yet the follower keeps its previous target for this
                         // frame rather than evaluating past the end.
                         if (m_TargetCharacter.currentGroundNode.Next == null) return false;
                         var nextCurve = m_TargetCharacter.currentGroundNode.Next.Value.curve;
-                        var nextCurveDist = 1.0f/nextCurve.CurveLength();
-                        t = nextCurveDist*distLeft;
+                        var nextCurveInvLength = 1.0f/nextCurve.CurveLength();
+                        t = nextCurveInvLength*distLeft;
                         // The follower steps onto the leader's piece only when both share a node,
                         // so it never advances more than one piece ahead of the leader.
                         if (m_CurrentGroundNode == m_TargetCharacter.currentGroundNode)
@@ -216,7 +216,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                     }
                     else
                     {
-                        var bBeforeCurveStart = distanceFromTarget < 0.0f;
+                        var bBeforeCurveStart = distanceAlongCurve < 0.0f;
                         if (bBeforeCurveStart)
                         {
                             // Assumes the leader's piece has a predecessor whenever the follower
@@ -226,11 +226,11 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                             var lastCurvelength = lastCurve.CurveLength();
                             // Maps the negative distance back from the end of the previous curve.
                             // Example: previous length 10, distance -3 gives t = 0.7.
-                            t = ( lastCurvelength + distanceFromTarget ) / lastCurvelength;
+                            t = ( lastCurvelength + distanceAlongCurve ) / lastCurvelength;
                         }
                         else
                         {
-                            t = distanceFromTarget / followTarget_CurveLength;
+                            t = distanceAlongCurve / followTarget_CurveLength;
                             // Once the follower's position lies on the leader's piece again, it
                             // catches up the one node it lagged behind.
                             if (m_CurrentGroundNode == m_TargetCharacter.currentGroundNode.Previous)
