@@ -153,8 +153,8 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                 m_LastTargetPosition = initialPos;
                 m_LastMidLanePosition = initialPos;
                 m_Transform.position = m_TargetPosition;   
-                var curveToEvaluate = runnerCurve.Evaluate(m_LastEvaluatedT + 0.2f);
-                m_Transform.rotation = Quaternion.LookRotation(curveToEvaluate - m_Transform.position);
+                var lookAheadPosition = runnerCurve.Evaluate(m_LastEvaluatedT + 0.2f);
+                m_Transform.rotation = Quaternion.LookRotation(lookAheadPosition - m_Transform.position);
             }
             else
             {
@@ -739,14 +739,14 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 					m_AmbienceFadeInVolume = nextEnvAmbient.m_Ambience.Volume;
 					m_AmbienceFadeInDuration = m_AmbienceFadeInTime;
 
-				    int i = (int) m_CurrentEnvironment.type;
-				    if (m_EnvironmentAudioSources[i] != null)
+				    int ambienceType = (int) m_CurrentEnvironment.type;
+				    if (m_EnvironmentAudioSources[ambienceType] != null)
 				    {
-				        nextEnvAmbient.m_Ambience.Play(m_EnvironmentAudioSources[i]);
+				        nextEnvAmbient.m_Ambience.Play(m_EnvironmentAudioSources[ambienceType]);
 				    }
 				    else
 				    {
-				        m_EnvironmentAudioSources[i] = nextEnvAmbient.m_Ambience.Play();
+				        m_EnvironmentAudioSources[ambienceType] = nextEnvAmbient.m_Ambience.Play();
 				    }
 				}
 
@@ -1453,8 +1453,8 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 		
 		while (weakIt.MoveNext())
 		{
-			var transform = weakIt.Current as Transform;
-			Object.Destroy(transform.gameObject);
+			var child = weakIt.Current as Transform;
+			Object.Destroy(child.gameObject);
 		}
 		
 		m_World.CleanUp();
@@ -1619,9 +1619,9 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
         }
 
 	    const string kDialoguePortrait = "BH_stan_head";
-        string mistakePortraitBaseString = "Runner_Dialog_Mistake_" + PetManager.SecondaryPet.m_PetName + "_";
-        string soundRoot = mistakePortraitBaseString + mistakeCount;
-        DialoguePlayer.Dialogue dialogue = new DialoguePlayer.Dialogue(kDialoguePortrait, soundRoot);
+        string mistakeLineBase = "Runner_Dialog_Mistake_" + PetManager.SecondaryPet.m_PetName + "_";
+        string mistakeLine = mistakeLineBase + mistakeCount;
+        DialoguePlayer.Dialogue dialogue = new DialoguePlayer.Dialogue(kDialoguePortrait, mistakeLine);
         m_DialogBox.Play(dialogue, m_Settings.dialogShowTime);
 
 		// A mistake removes every tracked obstacle so the runner is not hit again right away.
