@@ -1075,8 +1075,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 		if (m_DiscardablePieces.Count > 0)
 		{
 		    var newBounds = new Bounds();
-            var cameraView = Camera.main;
-            var cameraFrustum = GeometryUtility.CalculateFrustumPlanes(cameraView);
+            var cameraFrustum = GeometryUtility.CalculateFrustumPlanes(Camera.main);
 		    // Pieces are removed oldest first and stop at the first one still under a runner or
 		    // still visible to the camera.
 		    while( m_DiscardablePieces.Count > 0)
