@@ -102,12 +102,12 @@ public class RunnerCharacter : MinigameCharacter
 			Transform scarfTransform = transform.GetChild(0).Find( "Bear_Scarf_Mesh" );
 			if( scarfTransform )
 			{
-				m_WearableRenderers[ 4 ] = scarfTransform.GetComponent<SkinnedMeshRenderer>();
-				if( m_WearableRenderers[ 4 ] == null )
+				m_WearableRenderers[ (int)ShopMain.ECategories.Accessories ] = scarfTransform.GetComponent<SkinnedMeshRenderer>();
+				if( m_WearableRenderers[ (int)ShopMain.ECategories.Accessories ] == null )
 				{
 					// A bare SkinnedMeshRenderer created here is not attached to any GameObject,
 					// so assignments to it show nothing.
-					m_WearableRenderers[ 4 ] = new SkinnedMeshRenderer();
+					m_WearableRenderers[ (int)ShopMain.ECategories.Accessories ] = new SkinnedMeshRenderer();
 				}
 			}	
 		}
@@ -199,10 +199,10 @@ public class RunnerCharacter : MinigameCharacter
 			t_AssetMaterial = t_Renderer.sharedMaterial;
 		}
 
-		if( m_WearableRenderers[ 4 ] != null )
+		if( m_WearableRenderers[ (int)ShopMain.ECategories.Accessories ] != null )
 		{
-			m_WearableRenderers[ 4 ].sharedMesh = t_AssetMesh;
-			m_WearableRenderers[ 4 ].sharedMaterial = t_AssetMaterial;
+			m_WearableRenderers[ (int)ShopMain.ECategories.Accessories ].sharedMesh = t_AssetMesh;
+			m_WearableRenderers[ (int)ShopMain.ECategories.Accessories ].sharedMaterial = t_AssetMaterial;
 		}
 
 		if( t_LoadedResourceObject )
