@@ -135,8 +135,8 @@ public class RunnerPet : MinigamePet<RunnerMain>
 
 				// Fraction of the lane change still left, 1 at start and 0 at target; e.g. 1.6
 				// units to go of 1.6 gives lean input 0.
-				float distanceToTargetX = Mathf.Abs(m_TargetPosition.x - inOutPos.x)/ m_DistanceToTargetX;
-				m_LeanValue = 1.0f - distanceToTargetX;
+				float remainingFraction = Mathf.Abs(m_TargetPosition.x - inOutPos.x)/ m_DistanceToTargetX;
+				m_LeanValue = 1.0f - remainingFraction;
 
 				float lean = m_LeanCurve.Evaluate(m_LeanValue);
 
@@ -154,8 +154,8 @@ public class RunnerPet : MinigamePet<RunnerMain>
 			{
 				inOutPos.x -= m_MoveSpeed	* Time.deltaTime;
 
-				float distanceToTargetX = Mathf.Abs(m_TargetPosition.x - inOutPos.x) / m_DistanceToTargetX;
-				m_LeanValue = 1.0f - distanceToTargetX;
+				float remainingFraction = Mathf.Abs(m_TargetPosition.x - inOutPos.x) / m_DistanceToTargetX;
+				m_LeanValue = 1.0f - remainingFraction;
 
 				float lean = m_LeanCurve.Evaluate(m_LeanValue);
 
