@@ -70,7 +70,7 @@ public class RunnerPet : MinigamePet<RunnerMain>
 	//foot step / jump sounds
 	private bool				m_IsFootStepSoundReady		= false;
 	private bool				m_IsLandJumpSoundReady		= false;
-	private float				m_LastFootStepSoundReminder	= 0.0f;
+	private float				m_LastRunAnimTimePct	= 0.0f;
 #endregion
 
 #region Unity Functions
@@ -109,7 +109,7 @@ public class RunnerPet : MinigamePet<RunnerMain>
 
 		m_PetState = ePetState.Running;
 		m_IsFootStepSoundReady = true;
-		m_LastFootStepSoundReminder = 0.0f;
+		m_LastRunAnimTimePct = 0.0f;
 	}
 
 	void Update()
@@ -315,12 +315,12 @@ public class RunnerPet : MinigamePet<RunnerMain>
 			NGUITools.PlaySound(m_FootStepSound, m_MiniGame.miniGameSettings.m_Volume, m_MiniGame.miniGameSettings.m_Pitch);
 			m_IsFootStepSoundReady = false;
 		}
-		else if(normTimePct < m_LastFootStepSoundReminder)
+		else if(normTimePct < m_LastRunAnimTimePct)
 		{
 			m_IsFootStepSoundReady = true;
 		}
 
-		m_LastFootStepSoundReminder = normTimePct;
+		m_LastRunAnimTimePct = normTimePct;
 
 
 	}
