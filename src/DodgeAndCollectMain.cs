@@ -234,22 +234,22 @@ public class DodgeAndCollectMain<SettingsType> : MiniGameMain<SettingsType> wher
         // Exactly three groups are needed, one for each creation state.
         if (m_XMLDoc.HasChildNodes && m_XMLDoc.DocumentElement.HasChildNodes && m_XMLDoc.DocumentElement.ChildNodes.Count == 3)
         {
-            XmlNode p = null;
+            XmlNode pattern = null;
             switch (m_CreationState)
             {
                 case eCollectableCreationState.Start:
-                    p = m_XMLDoc.DocumentElement.ChildNodes[0].ChildNodes[Random.Range(0, m_StartPatternCount)];
+                    pattern = m_XMLDoc.DocumentElement.ChildNodes[0].ChildNodes[Random.Range(0, m_StartPatternCount)];
                     break;
 
                 case eCollectableCreationState.Middle:
-                    p = m_XMLDoc.DocumentElement.ChildNodes[1].ChildNodes[Random.Range(0, m_MiddlePatternCount)];
+                    pattern = m_XMLDoc.DocumentElement.ChildNodes[1].ChildNodes[Random.Range(0, m_MiddlePatternCount)];
                     break;
 
                 case eCollectableCreationState.ImpossibleLoop:
-                    p = m_XMLDoc.DocumentElement.ChildNodes[2].ChildNodes[Random.Range(0, m_ImpossiblePatternCount)];
+                    pattern = m_XMLDoc.DocumentElement.ChildNodes[2].ChildNodes[Random.Range(0, m_ImpossiblePatternCount)];
                     break;
             }
-            if (p == null)
+            if (pattern == null)
             {
                 Debug.LogWarning("Could not read xmlData!");
                 return false;
@@ -258,16 +258,16 @@ public class DodgeAndCollectMain<SettingsType> : MiniGameMain<SettingsType> wher
 
             // Each pattern node needs "pattern" and "laneCount" attributes; the rows are children
             // of its first child.
-            _name = p.Attributes["pattern"].Value;
+            _name = pattern.Attributes["pattern"].Value;
 
-            if (!int.TryParse(p.Attributes["laneCount"].Value, out m_DataLaneCount))
+            if (!int.TryParse(pattern.Attributes["laneCount"].Value, out m_DataLaneCount))
             {
                 Debug.LogWarning("Could not read laneCount from XML file!");
                 m_DataLaneCount = 0;
                 return false;
             }
 
-            m_DataRowCount = p.FirstChild.ChildNodes.Count;
+            m_DataRowCount = pattern.FirstChild.ChildNodes.Count;
 
             CustomLog.Log("RowCount=" + m_DataRowCount + " / laneCount=" + m_DataLaneCount);
 
@@ -276,7 +276,7 @@ public class DodgeAndCollectMain<SettingsType> : MiniGameMain<SettingsType> wher
             m_Data = new int[m_DataRowCount, m_Settings.m_LaneCount];
             for (int i = 0; i < m_DataRowCount; i++)
             {
-                string inputString = p.FirstChild.ChildNodes[i].InnerText;
+                string inputString = pattern.FirstChild.ChildNodes[i].InnerText;
                 CustomLog.Log("-->row(" + i +  ") = " + inputString);
 
                 for (int n = 0, _maxCount = Mathf.Min(m_Settings.m_LaneCount, inputString.Length); n < _maxCount; n++)
