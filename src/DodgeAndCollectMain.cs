@@ -370,17 +370,17 @@ public class DodgeAndCollectMain<SettingsType> : MiniGameMain<SettingsType> wher
 
         float _angle = 0;
         
-        Vector2 n = inSwipeVec.normalized;
+        Vector2 normalizedSwipe = inSwipeVec.normalized;
 
         // This is the angle from +x in degrees, 0 to 180. Below 45 is right, above 135 is left,
         // and the rest is split into up or down by the sign of y.
-        _angle = Mathf.Acos( Vector2.Dot(n, Vector2.right) ) * Mathf.Rad2Deg;
+        _angle = Mathf.Acos( Vector2.Dot(normalizedSwipe, Vector2.right) ) * Mathf.Rad2Deg;
 
         if (_angle < 45) _swipeDir = eSwipeDirection.Right;
         else if (_angle > 135) _swipeDir = eSwipeDirection.Left;
         else
         {
-            _angle = Vector2.Dot(n, Vector2.up);
+            _angle = Vector2.Dot(normalizedSwipe, Vector2.up);
             _swipeDir = _angle > 0 ? eSwipeDirection.Up : eSwipeDirection.Down;
         }
 
