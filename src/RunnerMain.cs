@@ -716,14 +716,14 @@ public class RunnerMain : DodgeAndCollectMain<RunnerSettings>, NavigationListene
         if(free)
         {
             //Use @mesh defined in settings for an obstacle when no custom mesh was specified.
-            GameObject col = null;
+            GameObject collectablePrefab = null;
             free.m_CollectableType = inType;
             if(inType == eCollectableType.Reward)
             {
                 if(m_Settings.m_RewardCollectables.Count > 0)
                 {
                     int rand = UnityEngine.Random.Range(0, m_Settings.m_RewardCollectables.Count);
-                    col = m_Settings.m_RewardCollectables[rand];
+                    collectablePrefab = m_Settings.m_RewardCollectables[rand];
                 }
                 else
                     Debug.LogWarning("m_RewardCollectables was empty! Put something there please");
@@ -733,7 +733,7 @@ public class RunnerMain : DodgeAndCollectMain<RunnerSettings>, NavigationListene
                 if(m_Settings.m_DodgeObstacles.Count > 0)
                 {
                     int rand = UnityEngine.Random.Range(0, m_Settings.m_DodgeObstacles.Count);
-                    col = m_Settings.m_DodgeObstacles[rand];
+                    collectablePrefab = m_Settings.m_DodgeObstacles[rand];
                 }
                 else
                     Debug.LogWarning("m_DodgeObstacles was empty! Put something there please");
@@ -743,7 +743,7 @@ public class RunnerMain : DodgeAndCollectMain<RunnerSettings>, NavigationListene
                 if(m_Settings.m_JumpObstacles.Count > 0)
                 {
                     int rand = UnityEngine.Random.Range(0, m_Settings.m_JumpObstacles.Count);
-                    col = m_Settings.m_JumpObstacles[rand];
+                    collectablePrefab = m_Settings.m_JumpObstacles[rand];
                 }
                 else
                     Debug.LogWarning("m_JumpObstacles was empty! Put something there please");
@@ -753,12 +753,12 @@ public class RunnerMain : DodgeAndCollectMain<RunnerSettings>, NavigationListene
                 if(m_Settings.m_HighRewardCollectables.Count > 0)
                 {
                     int rand = UnityEngine.Random.Range(0, m_Settings.m_HighRewardCollectables.Count);
-                    col = m_Settings.m_HighRewardCollectables[rand];
+                    collectablePrefab = m_Settings.m_HighRewardCollectables[rand];
                 }
                 else if (m_Settings.m_RewardCollectables.Count > 0)
                 {
                     int rand = UnityEngine.Random.Range(0, m_Settings.m_RewardCollectables.Count);
-                    col = m_Settings.m_RewardCollectables[rand];
+                    collectablePrefab = m_Settings.m_RewardCollectables[rand];
                 }
                 else
                     Debug.LogWarning("Both m_HighRewardCollectables and m_RewardCollectables were empty! Put something there please");
@@ -770,7 +770,7 @@ public class RunnerMain : DodgeAndCollectMain<RunnerSettings>, NavigationListene
             }
 
             //Activate.
-            free.Reset(new Vector3(m_World.transform.localPosition.x, m_Settings.m_CreationHeight), Vector3.zero, Vector3.one, inLaneIndex, m_Settings.m_CreationAngle, col, -m_World.transform.localPosition.x - m_Settings.m_GameWidth * 0.5f + (inLaneIndex +0.5f) * m_LaneWidth);
+            free.Reset(new Vector3(m_World.transform.localPosition.x, m_Settings.m_CreationHeight), Vector3.zero, Vector3.one, inLaneIndex, m_Settings.m_CreationAngle, collectablePrefab, -m_World.transform.localPosition.x - m_Settings.m_GameWidth * 0.5f + (inLaneIndex +0.5f) * m_LaneWidth);
             //--
             
             //Update alive counter.
