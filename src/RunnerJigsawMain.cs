@@ -153,8 +153,8 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                 m_LastTargetPosition = initialPos;
                 m_LastMidLanePosition = initialPos;
                 m_Transform.position = m_TargetPosition;   
-                var curveToEvaluate = runnerCurve.Evaluate(m_LastEvaluatedT + 0.2f);
-                m_Transform.rotation = Quaternion.LookRotation(curveToEvaluate - m_Transform.position);
+                var lookAheadPosition = runnerCurve.Evaluate(m_LastEvaluatedT + 0.2f);
+                m_Transform.rotation = Quaternion.LookRotation(lookAheadPosition - m_Transform.position);
             }
             else
             {
@@ -188,24 +188,24 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                     // Converts the leader's normalized t into a distance along its current piece,
                     // so the follower's offset (usually negative, meaning behind) can be added in
                     // world units.
-                    var currentT = followTarget_CurveLength * m_TargetCharacter.lastEvaluatedt; //(Character.CurveLength * CurveT) because getting the absolute value along the curve
+                    var targetDistanceAlongCurve = followTarget_CurveLength * m_TargetCharacter.lastEvaluatedt; //(Character.CurveLength * CurveT) because getting the absolute value along the curve
 
-                    var distanceFromTarget = currentT + m_DistanceFromTarget;
+                    var distanceAlongCurve = targetDistanceAlongCurve + m_DistanceFromTarget;
 
                     // When the offset carries past the end of the leader's piece, the remainder is
                     // mapped onto the next piece's curve. Example: length 20, leader at t 0.9
                     // gives 18; offset +4 gives 22, so 2 units spill onto the next piece.
-                    var bDistanceBeyondCurveEnd = distanceFromTarget > followTarget_CurveLength;
+                    var bDistanceBeyondCurveEnd = distanceAlongCurve > followTarget_CurveLength;
                     if (bDistanceBeyondCurveEnd)
                     {
-                        var distC1 = followTarget_CurveLength - currentT;
-                        var distLeft = m_DistanceFromTarget - distC1;
+                        var distanceToCurveEnd = followTarget_CurveLength - targetDistanceAlongCurve;
+                        var distLeft = m_DistanceFromTarget - distanceToCurveEnd;
                         // With no next piece yet the follower keeps its previous target for this
                         // frame rather than evaluating past the end.
                         if (m_TargetCharacter.currentGroundNode.Next == null) return false;
                         var nextCurve = m_TargetCharacter.currentGroundNode.Next.Value.curve;
-                        var nextCurveDist = 1.0f/nextCurve.CurveLength();
-                        t = nextCurveDist*distLeft;
+                        var nextCurveInvLength = 1.0f/nextCurve.CurveLength();
+                        t = nextCurveInvLength*distLeft;
                         // The follower steps onto the leader's piece only when both share a node,
                         // so it never advances more than one piece ahead of the leader.
                         if (m_CurrentGroundNode == m_TargetCharacter.currentGroundNode)
@@ -216,7 +216,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                     }
                     else
                     {
-                        var bBeforeCurveStart = distanceFromTarget < 0.0f;
+                        var bBeforeCurveStart = distanceAlongCurve < 0.0f;
                         if (bBeforeCurveStart)
                         {
                             // Assumes the leader's piece has a predecessor whenever the follower
@@ -226,11 +226,11 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                             var lastCurvelength = lastCurve.CurveLength();
                             // Maps the negative distance back from the end of the previous curve.
                             // Example: previous length 10, distance -3 gives t = 0.7.
-                            t = ( lastCurvelength + distanceFromTarget ) / lastCurvelength;
+                            t = ( lastCurvelength + distanceAlongCurve ) / lastCurvelength;
                         }
                         else
                         {
-                            t = distanceFromTarget / followTarget_CurveLength;
+                            t = distanceAlongCurve / followTarget_CurveLength;
                             // Once the follower's position lies on the leader's piece again, it
                             // catches up the one node it lagged behind.
                             if (m_CurrentGroundNode == m_TargetCharacter.currentGroundNode.Previous)
@@ -252,7 +252,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
                 else
                 {
                     // Normalize using curve length.
-                    var rate = (8.0f * speedMultiplier) / m_CurveLength;
+                    var rate = (kCharacterSpeed * speedMultiplier) / m_CurveLength;
                     m_LastEvaluatedT += Time.deltaTime * rate;
 
                     // The piece advance happens before the position is evaluated so t is already
@@ -739,14 +739,14 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 					m_AmbienceFadeInVolume = nextEnvAmbient.m_Ambience.Volume;
 					m_AmbienceFadeInDuration = m_AmbienceFadeInTime;
 
-				    int i = (int) m_CurrentEnvironment.type;
-				    if (m_EnvironmentAudioSources[i] != null)
+				    int ambienceType = (int) m_CurrentEnvironment.type;
+				    if (m_EnvironmentAudioSources[ambienceType] != null)
 				    {
-				        nextEnvAmbient.m_Ambience.Play(m_EnvironmentAudioSources[i]);
+				        nextEnvAmbient.m_Ambience.Play(m_EnvironmentAudioSources[ambienceType]);
 				    }
 				    else
 				    {
-				        m_EnvironmentAudioSources[i] = nextEnvAmbient.m_Ambience.Play();
+				        m_EnvironmentAudioSources[ambienceType] = nextEnvAmbient.m_Ambience.Play();
 				    }
 				}
 
@@ -1075,8 +1075,7 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 		if (m_DiscardablePieces.Count > 0)
 		{
 		    var newBounds = new Bounds();
-            var cameraView = Camera.main;
-            var cameraFrustum = GeometryUtility.CalculateFrustumPlanes(cameraView);
+            var cameraFrustum = GeometryUtility.CalculateFrustumPlanes(Camera.main);
 		    // Pieces are removed oldest first and stop at the first one still under a runner or
 		    // still visible to the camera.
 		    while( m_DiscardablePieces.Count > 0)
@@ -1453,8 +1452,8 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
 		
 		while (weakIt.MoveNext())
 		{
-			var transform = weakIt.Current as Transform;
-			Object.Destroy(transform.gameObject);
+			var child = weakIt.Current as Transform;
+			Object.Destroy(child.gameObject);
 		}
 		
 		m_World.CleanUp();
@@ -1619,9 +1618,9 @@ public sealed class RunnerJigsawMain : RunnerMiniGameBase<RunnerJigsawSettings, 
         }
 
 	    const string kDialoguePortrait = "BH_stan_head";
-        string mistakePortraitBaseString = "Runner_Dialog_Mistake_" + PetManager.SecondaryPet.m_PetName + "_";
-        string soundRoot = mistakePortraitBaseString + mistakeCount;
-        DialoguePlayer.Dialogue dialogue = new DialoguePlayer.Dialogue(kDialoguePortrait, soundRoot);
+        string mistakeLineBase = "Runner_Dialog_Mistake_" + PetManager.SecondaryPet.m_PetName + "_";
+        string mistakeLine = mistakeLineBase + mistakeCount;
+        DialoguePlayer.Dialogue dialogue = new DialoguePlayer.Dialogue(kDialoguePortrait, mistakeLine);
         m_DialogBox.Play(dialogue, m_Settings.dialogShowTime);
 
 		// A mistake removes every tracked obstacle so the runner is not hit again right away.

@@ -70,7 +70,7 @@ public class RunnerPet : MinigamePet<RunnerMain>
 	//foot step / jump sounds
 	private bool				m_IsFootStepSoundReady		= false;
 	private bool				m_IsLandJumpSoundReady		= false;
-	private float				m_LastFootStepSoundReminder	= 0.0f;
+	private float				m_LastRunAnimTimePct	= 0.0f;
 #endregion
 
 #region Unity Functions
@@ -109,7 +109,7 @@ public class RunnerPet : MinigamePet<RunnerMain>
 
 		m_PetState = ePetState.Running;
 		m_IsFootStepSoundReady = true;
-		m_LastFootStepSoundReminder = 0.0f;
+		m_LastRunAnimTimePct = 0.0f;
 	}
 
 	void Update()
@@ -135,8 +135,8 @@ public class RunnerPet : MinigamePet<RunnerMain>
 
 				// Fraction of the lane change still left, 1 at start and 0 at target; e.g. 1.6
 				// units to go of 1.6 gives lean input 0.
-				float distanceToTargetX = Mathf.Abs(m_TargetPosition.x - inOutPos.x)/ m_DistanceToTargetX;
-				m_LeanValue = 1.0f - distanceToTargetX;
+				float remainingFraction = Mathf.Abs(m_TargetPosition.x - inOutPos.x)/ m_DistanceToTargetX;
+				m_LeanValue = 1.0f - remainingFraction;
 
 				float lean = m_LeanCurve.Evaluate(m_LeanValue);
 
@@ -154,8 +154,8 @@ public class RunnerPet : MinigamePet<RunnerMain>
 			{
 				inOutPos.x -= m_MoveSpeed	* Time.deltaTime;
 
-				float distanceToTargetX = Mathf.Abs(m_TargetPosition.x - inOutPos.x) / m_DistanceToTargetX;
-				m_LeanValue = 1.0f - distanceToTargetX;
+				float remainingFraction = Mathf.Abs(m_TargetPosition.x - inOutPos.x) / m_DistanceToTargetX;
+				m_LeanValue = 1.0f - remainingFraction;
 
 				float lean = m_LeanCurve.Evaluate(m_LeanValue);
 
@@ -315,12 +315,12 @@ public class RunnerPet : MinigamePet<RunnerMain>
 			NGUITools.PlaySound(m_FootStepSound, m_MiniGame.miniGameSettings.m_Volume, m_MiniGame.miniGameSettings.m_Pitch);
 			m_IsFootStepSoundReady = false;
 		}
-		else if(normTimePct < m_LastFootStepSoundReminder)
+		else if(normTimePct < m_LastRunAnimTimePct)
 		{
 			m_IsFootStepSoundReady = true;
 		}
 
-		m_LastFootStepSoundReminder = normTimePct;
+		m_LastRunAnimTimePct = normTimePct;
 
 
 	}
