@@ -58,7 +58,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 
 	private float m_CurrentFallRate;
 	private float m_CurrentFrozenTime;
-	private float m_Special4TimeRemaining;
+	private float m_CurrentGoldRushTime;
 
 	private int m_BadsCollected;
 	private int m_BonusCollected;
@@ -69,7 +69,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 
 	public bool isSpecial4Active
 	{
-		get { return ( m_Special4TimeRemaining >= 0.0f ); }
+		get { return ( m_CurrentGoldRushTime >= 0.0f ); }
 	}
 	public bool isFrozenSpecialActive
 	{
@@ -153,7 +153,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 
 			//update every collectable
 			LinkedListNode<ClickCollectCollectable> element = m_Collectables.First;
-			Vector3 moveUpPerSecond = -Camera.main.transform.up * m_Settings.leafFallSpeedCurve.Evaluate( difficultyAmount ) * Time.deltaTime;
+			Vector3 fallThisFrame = -Camera.main.transform.up * m_Settings.leafFallSpeedCurve.Evaluate( difficultyAmount ) * Time.deltaTime;
 
 			// The next node is captured before removal, so unlinking the current node does not
 			// break the walk; a null value also ends the walk early.
@@ -163,7 +163,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 				// Per-frame offset is the difficulty fall speed times the leaf's own speed times
 				// the freeze multiplier, e.g. 2 units/s at 0.7 with speed 1 moves 1.4 units per
 				// second.
-				thisCollectable.transform.Translate( moveUpPerSecond * thisCollectable.fallingSpeed * m_CurrentFallRate );
+				thisCollectable.transform.Translate( fallThisFrame * thisCollectable.fallingSpeed * m_CurrentFallRate );
 				LinkedListNode<ClickCollectCollectable> nextElement = element.Next;
 
 				//remove it from the collectables if its dipped below our window
@@ -206,15 +206,15 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 			}
 
 			//normal to golden to normal bar control
-			if ( m_Special4TimeRemaining >= 0.0f )
+			if ( m_CurrentGoldRushTime >= 0.0f )
 			{
-				if ( m_Special4TimeRemaining < m_Settings.m_CollectableData.m_AcornBonusActiveTime )
+				if ( m_CurrentGoldRushTime < m_Settings.m_CollectableData.m_AcornBonusActiveTime )
 				{
-					m_Special4TimeRemaining += Time.deltaTime;
+					m_CurrentGoldRushTime += Time.deltaTime;
 				}
 				else
 				{
-					m_Special4TimeRemaining = -1.0f;
+					m_CurrentGoldRushTime = -1.0f;
 
 					if ( m_TimeProgressBar != null )
 					{
@@ -408,7 +408,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 	}
 	private void OnGoldRushPickup()
 	{
-		m_Special4TimeRemaining = 0.0f;
+		m_CurrentGoldRushTime = 0.0f;
 
 		if ( m_TimeProgressBar != null )
 		{
@@ -531,36 +531,36 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		worldTransform.gameObject.SetActive( true );
 
 		//spawn a character from the prefab
-		GameObject newCharacter = m_Settings.playerCharacterPrefab;
+		GameObject characterPrefab = m_Settings.playerCharacterPrefab;
 		
 		// The secondary pet's model replaces the default prefab when there is a secondary pet.
 		Pet pet = PetManager.SecondaryPet;
 		if( pet != null )
 		{
-			newCharacter = pet.m_ModelPrefab;
+			characterPrefab = pet.m_ModelPrefab;
 		}
 
-		GameObject character = (GameObject) Instantiate( newCharacter, this.transform );
+		GameObject character = Instantiate( characterPrefab, this.transform );
 		character.transform.localPosition = m_Settings.characterSpawnPoint;
 		m_Character = character.AddComponent<MinigameCharacter>();
 		
-		CustomisableCharacter t_CustomisableCharacter = character.AddComponent<CustomisableCharacter>();
-		if(t_CustomisableCharacter != null && pet != null)
+		CustomisableCharacter customisableCharacter = character.AddComponent<CustomisableCharacter>();
+		if(customisableCharacter != null && pet != null)
 		{
-			t_CustomisableCharacter.ApplyWearables( pet.m_PetName );
+			customisableCharacter.ApplyWearables( pet.m_PetName );
 		}
 
 		//when in portrait mode, apply the outline to the character
 		if ( m_Settings.playerOutlineWidth > 0.0f )
 		{
-			StylisedShaderOverrides colours = character.AddComponent<StylisedShaderOverrides>();
-			if ( colours != null )
+			StylisedShaderOverrides shaderOverrides = character.AddComponent<StylisedShaderOverrides>();
+			if ( shaderOverrides != null )
 			{
-				colours.m_OutlineWidth.m_Override = true;
-				colours.m_OutlineWidth.m_Value = m_Settings.playerOutlineWidth;
-				colours.m_Scribbliness.m_Override = true;
-				colours.m_Scribbliness.m_Value = m_Settings.playerOutlineWidth * 0.5f;
-				colours.ForceUpdate();
+				shaderOverrides.m_OutlineWidth.m_Override = true;
+				shaderOverrides.m_OutlineWidth.m_Value = m_Settings.playerOutlineWidth;
+				shaderOverrides.m_Scribbliness.m_Override = true;
+				shaderOverrides.m_Scribbliness.m_Value = m_Settings.playerOutlineWidth * 0.5f;
+				shaderOverrides.ForceUpdate();
 			}
 		}
 
@@ -603,7 +603,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		m_TimeToNextCollectable = 0.0f;
 		m_CurrentFallRate = 1.0f;
 		m_CurrentFrozenTime = -1.0f;
-		m_Special4TimeRemaining = -1.0f;
+		m_CurrentGoldRushTime = -1.0f;
 		m_PointsSinceLastSpecial = 0;
 		m_Character.animator.enabled = true;
 		m_TimeProgressBar.spriteName = m_Settings.progressBar_normal;
@@ -728,7 +728,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		m_TimeToNextCollectable = 0.0f;
 		m_CurrentFallRate = 1.0f;
 		m_CurrentFrozenTime = -1.0f;
-		m_Special4TimeRemaining = -1.0f;
+		m_CurrentGoldRushTime = -1.0f;
 		m_PawCollectableTimer = 0.0f;
 		m_TimeProgressBar.spriteName = m_Settings.progressBar_normal;
 		m_Character.animator.enabled = true;
