@@ -170,7 +170,7 @@ public abstract class ClickCollectMain<SettingsType> : MiniGameMain<SettingsType
         Ray ray = m_Camera.ScreenPointToRay(touch.position);
         // A hit counts only within 40 units of the camera and only on the configured clickable
         // layers.
-        if(Physics.Raycast(ray, out hitInfo, 40.0f, (int)m_Settings.clickableLayers))
+        if(Physics.Raycast(ray, out hitInfo, 40.0f, m_Settings.clickableLayers))
         {
             ClickCollectCollectable collectable = hitInfo.collider.GetComponent(typeof(ClickCollectCollectable)) as ClickCollectCollectable;
             // Checking collected stops a second tap on the same item from scoring it twice.

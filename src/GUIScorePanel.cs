@@ -160,7 +160,7 @@ public sealed class GUIScorePanel : MonoBehaviour
             // Sets the rate so the count lands on the target after m_TimeToTally seconds, e.g. 600
             // points over 3 seconds counts 200 points per second. A zero m_TimeToTally gives an
             // infinite rate, which finishes in one frame.
-            m_TallyRate = (float)m_TargetTotalScore / m_TimeToTally;
+            m_TallyRate = m_TargetTotalScore / m_TimeToTally;
 
             // Zero makes the first tick sound on the first counted frame.
             m_TimeToTick = 0.0f;

@@ -74,7 +74,7 @@ public sealed class GrassyFieldSettings : ScratchCollectSettings
 	[SerializeField, GroupHeader(k_GroupHeaderCollectableSpawning)]
 	private float m_SpawnForwardDepthOffset = 1.0f;
 	[SerializeField, GroupHeader(k_GroupHeaderCollectableSpawning), Tooltip("The time between spawns on the spawn line"), MinMaxLimit(MinMaxLimitAttribute.ELimitBy.OnlyConstants)]
-	private MinMaxCurve m_SpawnIntermittentTime = (MinMaxCurve)1.0f;
+	private MinMaxCurve m_SpawnIntermittentTime = 1.0f;
 
 	[SerializeField, GroupHeader(k_GroupHeaderCollectableSpawning), MinMaxLimit(MinMaxLimitAttribute.ELimitBy.OnlyConstants), Tooltip("How much time should there be between bear collectable spawns")]
 	private MinMaxCurve m_BearCollectableCooldown;
