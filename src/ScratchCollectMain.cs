@@ -58,11 +58,11 @@ public abstract class ScratchCollectMain<ST> : MiniGameMain<ST> where ST:Scratch
 				Ray ray = Camera.main.ScreenPointToRay(m_Position);
 				RaycastHit hitInfo;
 			
-				bool b = Physics.SphereCast(ray, kRaycastRadius, out hitInfo, 50f, touchableLayers);
+				bool hit = Physics.SphereCast(ray, kRaycastRadius, out hitInfo, 50f, touchableLayers);
 				// True when the hovered object differs from last frame, including a switch to or
 				// from nothing.
-				m_ChangedWorldObjectThisFrame = m_HoveredWorldObject != (b ? hitInfo.collider.gameObject : null);
-				m_HoveredWorldObject = (b ? hitInfo.collider.gameObject : null);
+				m_ChangedWorldObjectThisFrame = m_HoveredWorldObject != (hit ? hitInfo.collider.gameObject : null);
+				m_HoveredWorldObject = (hit ? hitInfo.collider.gameObject : null);
 			}
 			else
 			{
@@ -114,7 +114,7 @@ public abstract class ScratchCollectMain<ST> : MiniGameMain<ST> where ST:Scratch
 	{
 		// The offset is copied into the input each frame, so edits made at runtime take effect at
 		// once.
-		m_GameInput.m_TouchOffset = new Vector2(m_TouchOffset.x, m_TouchOffset.y);
+		m_GameInput.m_TouchOffset = m_TouchOffset;
 		m_GameInput.Update();
 		
 		Ray ray = m_MainCamera.ScreenPointToRay(m_GameInput.position);
@@ -122,7 +122,7 @@ public abstract class ScratchCollectMain<ST> : MiniGameMain<ST> where ST:Scratch
 		
 		// This uses a separate cast with a 40 unit range and the camera target's layers, not the
 		// 50 unit cast inside GameInput.
-		if (m_GameInput.isPressed && Physics.SphereCast(ray, kRaycastRadius, out hitInfo, 40f, (int)m_GameCameraTarget.m_TouchableLayers))
+		if (m_GameInput.isPressed && Physics.SphereCast(ray, kRaycastRadius, out hitInfo, 40f, m_GameCameraTarget.m_TouchableLayers))
 		{
 			
 			ScratchCollectScratchPost grassTuft = (hitInfo.transform.gameObject.GetComponent(typeof(ScratchCollectScratchPost)) as ScratchCollectScratchPost);
