@@ -66,7 +66,7 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 	private float m_CurrentDifficultyMultiplier;
 	private bool m_WasTouchingScreen;
 
-	private readonly int k_BugHuntBoolHash = Animator.StringToHash("BugHuntWalk");
+	private readonly int k_BugHuntBoolHash = Animator.StringToHash(k_BugHuntBoolName);
 
 	/// <summary>
 	/// Column 2 of row 0 is the piece the character must stay inside; once it leaves, the grid
@@ -272,26 +272,26 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 
 		// Scroll left by one column: free the oldest column, shift the rest down, then spawn a new
 		// last column. With 4 columns, 1–3 move to 0–2 and column 3 is rebuilt.
-		int x = 0;
-		for(x = 0; x < m_Ground.GetLength(1); x++)
+		int y = 0;
+		for(y = 0; y < m_Ground.GetLength(1); y++)
 		{
-			m_Ground[0, x].Unspawn();
+			m_Ground[0, y].Unspawn();
 		}
 
 		int xLen = m_Ground.GetLength(0) - 1;
-		for(int xInd = 0; xInd < xLen; xInd++)
+		for(int x = 0; x < xLen; x++)
 		{
-			for(x = 0; x < m_Ground.GetLength(1); x++)
+			for(y = 0; y < m_Ground.GetLength(1); y++)
 			{
-				m_Ground[xInd, x] = m_Ground[xInd + 1, x];
+				m_Ground[x, y] = m_Ground[x + 1, y];
 			}
 		}
 
-		for(x = 0; x < m_Ground.GetLength(1); x++)
+		for(y = 0; y < m_Ground.GetLength(1); y++)
 		{
 			// New pieces are placed relative to m_Ground[1,1], which by now holds what used to be
 			// column 2, so the new column lands one width past the others.
-			CreateGroundPiece(xLen, x);
+			CreateGroundPiece(xLen, y);
 		}
 	}
 
@@ -327,7 +327,7 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 		}
 
 		// The prefab stays null when there is no secondary pet.
-		GameObject characterObject = Instantiate(characterPrefab, Vector3.zero, Quaternion.identity) as GameObject;
+		GameObject characterObject = Instantiate(characterPrefab, Vector3.zero, Quaternion.identity);
 
 		m_Character = characterObject.AddComponent<MinigameCharacter>();
 		m_Character.transform.SetParent(m_World.transform);
@@ -585,15 +585,15 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 		for(int x = 0; x < xMax; x++)
 		{
 			// Count is read from row 0 and the loop indexes row 0 too, since kTargetGroundY is 0.
-			int objSize = m_Ground[x, 0].m_PooledObjects.size;
+			int pooledCount = m_Ground[x, 0].m_PooledObjects.size;
 
-			for(int i = 0; i < objSize; i++)
+			for(int i = 0; i < pooledCount; i++)
 			{
-				var obj = m_Ground[x, kTargetGroundY].m_PooledObjects[i] as ObjectCollectable;
+				var collectable = m_Ground[x, kTargetGroundY].m_PooledObjects[i] as ObjectCollectable;
 
-				if(obj != null)
+				if(collectable != null)
 				{
-					obj.Kill();
+					collectable.Kill();
 				}
 			}
 		}
@@ -662,8 +662,8 @@ public sealed class GrassyFieldMain : ScratchCollectMain<GrassyFieldSettings>
 		Vector3 charRight = m_Character.transform.right;
 		// Half the line width along the character's right; multiplied by a value in [-1, 1] it
 		// gives a point spread over the full width.
-		Vector3 lineCentrePosition = charRight * m_Settings.spawnLineWidth * 0.5f;
-		Vector3 position = lineCentrePosition * (Random.value * 2 - 1);
+		Vector3 halfLine = charRight * m_Settings.spawnLineWidth * 0.5f;
+		Vector3 position = halfLine * (Random.value * 2 - 1);
 		position += m_Character.transform.position;
 		position += charRight * m_Settings.spawnDistanceSideOfPlayer;
 		position += m_Character.transform.forward * m_Settings.spawnDistanceInfrontOfPlayer;
