@@ -87,11 +87,11 @@ public class PoolComponent : MonoBehaviour
         }
         if (m_Pooled)
         {
-            return; //If this is a callback that has already been useOpened, just sit tight, no need to repool the prefab.
+            return; //If this is a callback that has already been pooled, just sit tight, no need to repool the prefab.
         }
 
-        PooledPrefab tempPrefab = null;
-        if (s_poolableCache.TryGetValue(m_PrefabId, out tempPrefab))
+        PooledPrefab pooledPrefab = null;
+        if (s_poolableCache.TryGetValue(m_PrefabId, out pooledPrefab))
         {
             // Set before the hooks run, so an Unspawn from a hook or OnDisable returns at once.
             m_Pooled = true;
@@ -106,7 +106,7 @@ public class PoolComponent : MonoBehaviour
             OnSpawnReset();
 
             gameObject.SetActive(false);
-            tempPrefab.poolStack.Push(this);
+            pooledPrefab.poolStack.Push(this);
         }
         else
         {
@@ -156,7 +156,7 @@ public class PoolComponent : MonoBehaviour
         }
 
         PoolComponent component = null;
-        GameObject componentParent = null;
+        GameObject componentObject = null;
 
         // Uses the key already set by PrePoolPrefab, or the prefab's own instance ID the first
         // time.
@@ -184,21 +184,21 @@ public class PoolComponent : MonoBehaviour
 
             if (component != null)
             {
-                componentParent = component.gameObject;
+                componentObject = component.gameObject;
             }
         }
 
         // An empty pool grows by one instance, which is also recorded in poolCollection.
         if (component == null)
         {
-            GameObject preFab = s_poolableCache[prefabId].prefab;
-            componentParent = GameObject.Instantiate(preFab) as GameObject;
-            component = componentParent.GetComponent(typeof(PoolComponent)) as PoolComponent;
+            GameObject prefab = s_poolableCache[prefabId].prefab;
+            componentObject = GameObject.Instantiate(prefab);
+            component = componentObject.GetComponent(typeof(PoolComponent)) as PoolComponent;
             component.m_PrefabId = prefabId;
             s_poolableCache[prefabId].poolCollection.Add(component);
         }
 
-        componentParent.SetActive(true);
+        componentObject.SetActive(true);
         // Cleared before the hooks run, so a hook may call Unspawn again.
         component.m_Pooled = false;
 
@@ -237,12 +237,12 @@ public class PoolComponent : MonoBehaviour
                 
             });
 
-            GameObject newObj = null;
+            GameObject instance = null;
 
             for (int iObj = 0; iObj < p_PoolSize; ++iObj)
             {
-                newObj = GameObject.Instantiate((p_Prefab as T).gameObject) as GameObject;
-                PoolComponent component = newObj.GetComponent(typeof(PoolComponent)) as PoolComponent;
+                instance = GameObject.Instantiate(p_Prefab.gameObject);
+                PoolComponent component = instance.GetComponent(typeof(PoolComponent)) as PoolComponent;
 
                 // Instances without a PoolComponent are left active and are never tracked.
                 if (component != null)
@@ -253,7 +253,7 @@ public class PoolComponent : MonoBehaviour
                     s_poolableCache[prefabId].poolCollection.Add(component);
                     s_poolableCache[prefabId].poolStack.Push(component);
 
-                    newObj.SetActive(false);
+                    instance.SetActive(false);
                 }
             }
         }
