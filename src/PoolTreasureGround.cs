@@ -83,8 +83,7 @@ public sealed class PoolTreasureGround : PoolParentComponent
                 // Each eligible collectable gets a 0.1% chance per frame to wander, so at 60
                 // frames a second a roamer moves on average about every 17 seconds, and the rate
                 // depends on frame rate.
-                float test = Random.value;
-                if (test < 0.001f)
+                if (Random.value < 0.001f)
                 {
                     FindNewPosition(i);
                 }
@@ -208,10 +207,10 @@ public sealed class PoolTreasureGround : PoolParentComponent
 
             //get random position from list of points
             int idx = Random.Range(0, pointCount);
-            Transform transform = spawn.m_RunPoints[idx];
+            Transform runPoint = spawn.m_RunPoints[idx];
             // Returns -1 when the run point is not also listed as a spawn point; -1 is never in
             // the occupied set, so such a point is accepted and indexed below.
-            int spawnIdx = FindSpawnPointIdx(transform);
+            int spawnIdx = FindSpawnPointIdx(runPoint);
             //make sure we don't spawn in a spot that's already been taken
             if (m_OccupiedSlots.Contains(spawnIdx))
             {
@@ -221,10 +220,10 @@ public sealed class PoolTreasureGround : PoolParentComponent
                 // array order wins once the random pick is taken.
                 for (int i = 0; i < pointCount; i++)
                 {
-                    int spawn2Idx = FindSpawnPointIdx(spawn, i);
-                    if (!m_OccupiedSlots.Contains(spawn2Idx))
+                    int candidateIdx = FindSpawnPointIdx(spawn, i);
+                    if (!m_OccupiedSlots.Contains(candidateIdx))
                     {
-                        spawnIdx = spawn2Idx;
+                        spawnIdx = candidateIdx;
                         break;
                     }
                 }
@@ -287,12 +286,12 @@ public sealed class PoolTreasureGround : PoolParentComponent
     {
         if (spareSlotCount > 0)
         {
-            int spawnPoints = m_SpawnPoints.Length;
+            int spawnPointCount = m_SpawnPoints.Length;
             // Gathers every matching free slot first so the choice below is uniform rather than
             // biased to low indices.
-            BetterList<int> emptySlots = new BetterList<int>(spawnPoints);
+            BetterList<int> emptySlots = new BetterList<int>(spawnPointCount);
 
-            for (int i = 0; i < spawnPoints; i++)
+            for (int i = 0; i < spawnPointCount; i++)
             {
                 if(m_OccupiedSlots.Contains(i))
                 {
