@@ -171,8 +171,7 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
             // FinalizeBounds.
             camera.transform.Translate(Vector3.right * m_Settings.worldMovementSpeed * movementSpeed * Time.deltaTime);
             //set hover target position
-            Vector3 pos = inputPosition;
-            Ray ray = camera.ScreenPointToRay(pos);
+            Ray ray = camera.ScreenPointToRay(inputPosition);
             float rayDist;
             if (m_FingerTargetRayPlane.Raycast(ray, out rayDist))
             {
@@ -285,13 +284,13 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
     /// <param name="x">0 - Left, 1 - Middle, 2 - Right</param>
     private PoolTreasureGround CreateGroundPiece(int x)
     {
-        PoolTreasureGround ret = PoolComponent.Spawn<PoolTreasureGround>(m_Settings.environment.randomGround);
+        PoolTreasureGround newGround = PoolComponent.Spawn<PoolTreasureGround>(m_Settings.environment.randomGround);
 
-        Transform groundTrans = ret.transform;
+        Transform groundTrans = newGround.transform;
         groundTrans.SetParent(worldTransform);
 
         //work out the bounds from the mesh renderer(s)
-        ret.FinalizeBounds();
+        newGround.FinalizeBounds();
 
         //set initial pos
         if (x == 1) //middle
@@ -307,14 +306,14 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
             Vector3 pos = middle.transform.localPosition;
             // Places the new piece edge to edge: with a middle extent of 5 and a new extent of 4,
             // a right piece (x = 2, modifier -1) sits 9 units right of the middle.
-            pos.x += middle.m_Bounds.extents.x * -modifier + ret.m_Bounds.extents.x * -modifier;
+            pos.x += middle.m_Bounds.extents.x * -modifier + newGround.m_Bounds.extents.x * -modifier;
             pos.y = 0f;
             pos.z = 0f;
             groundTrans.localPosition = pos;
         }
         // Bounds are recalculated because the first call used the piece's position before it was
         // moved.
-        ret.FinalizeBounds();
+        newGround.FinalizeBounds();
 
         //create some rares
         if (m_RareSpawnState == EState.Waiting)
@@ -323,7 +322,7 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
                 (m_Settings.environment.GetRandomRareCollectable() as PoolTreasureCollectable);
             // A rare only counts as placed when the new piece had a free slot; otherwise the state
             // stays Waiting and the next piece tries again.
-            if (rare != null && ret.AddCollectable(rare, this))
+            if (rare != null && newGround.AddCollectable(rare, this))
             {
                 m_RareSpawnState = EState.Complete;
             }
@@ -335,9 +334,9 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
         // Random.Range with integers excludes the maximum, so maxCollectablesToSpawn itself is
         // never picked.
         int toCreate = Random.Range(m_Settings.minCollectablesToSpawn, m_Settings.maxCollectablesToSpawn);
-        ret.CreateCollectables(m_Settings.environment, this, toCreate);
+        newGround.CreateCollectables(m_Settings.environment, this, toCreate);
 
-        return ret;
+        return newGround;
     }
 
 
@@ -346,8 +345,8 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
     /// </summary>
     protected sealed override void OnCollectableCollected(TreasureHuntCollectable p_Collectable)
     {
-        PoolTreasureCollectable tempCollectable = p_Collectable as PoolTreasureCollectable;
-        if (tempCollectable == null)
+        PoolTreasureCollectable poolCollectable = p_Collectable as PoolTreasureCollectable;
+        if (poolCollectable == null)
         {
             return;
         }
@@ -375,17 +374,15 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
         {
             // Every ground is asked because the collectable's ground is unknown; only the one
             // holding it frees a slot.
-            m_GroundGrid[i].RemoveCollectable(tempCollectable);
+            m_GroundGrid[i].RemoveCollectable(poolCollectable);
         }
     }
 
     protected sealed override void OnHoverTimeChanged()
     {
-        float hoverTime = hoveredTime;
-
         //ideally this should be animated, but to quickly fix the very quick trigger lag
         //we just want to repos the UI every frame
-        m_ProgressBar.fillAmount = hoverTime / requiredHoveredTime;
+        m_ProgressBar.fillAmount = hoveredTime / requiredHoveredTime;
     }
     protected sealed override void OnTreasureChanged()
     {
@@ -396,10 +393,9 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
         if (collectable != null && collectable.canReceiveTarget)
         {
             //test to see if we actually moved
-            float test = Random.value;
             // collectableChanceToMove is a probability from 0 to 1; a value of 0.3 moves the
             // collectable on about 30% of treasure changes.
-            if (test > m_Settings.collectableChanceToMove)
+            if (Random.value > m_Settings.collectableChanceToMove)
             {
                 return;
             }
@@ -634,8 +630,8 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
             return;
         }
 
-        GameObject ob = GameObject.Instantiate(m_MagnifyingGlassPrefab.gameObject);
-        m_FingerWorldTarget = ob.transform;
+        GameObject magnifyingGlass = GameObject.Instantiate(m_MagnifyingGlassPrefab.gameObject);
+        m_FingerWorldTarget = magnifyingGlass.transform;
 
         // Depends on the progress bar sitting two levels under the object that carries
         // UIFollowTarget.
@@ -661,8 +657,8 @@ public sealed class PoolTreasureHuntMain : TreasureHuntMain<PoolTreasureHuntSett
         PoolTreasureGround ground = m_GroundGrid[m_GroundGrid.Length - 1];
         if (ground.spareSlotCount > 0)
         {
-            PoolTreasureCollectable rare = PoolComponent.Spawn<PoolTreasureCollectable>(m_Settings.pawCollectablePrefab);
-            ground.AddCollectable(rare, this);
+            PoolTreasureCollectable pawCollectable = PoolComponent.Spawn<PoolTreasureCollectable>(m_Settings.pawCollectablePrefab);
+            ground.AddCollectable(pawCollectable, this);
         }
         m_TimeTillNextPawCollectable = m_Settings.pawCollectableSpawnInterval.value;
     }
