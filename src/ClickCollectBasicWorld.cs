@@ -67,7 +67,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 	private bool m_GameEnding;
 	private	bool	m_DelayingStart;
 
-	public bool isSpecial4Active
+	public bool isGoldRushActive
 	{
 		get { return ( m_CurrentGoldRushTime >= 0.0f ); }
 	}
@@ -200,7 +200,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 					{
 						// The bar sprite falls back to golden when the gold rush is still running,
 						// so the two effects can end in either order.
-						m_TimeProgressBar.spriteName = ( isSpecial4Active ? m_Settings.progressBar_golden : m_Settings.progressBar_normal );
+						m_TimeProgressBar.spriteName = ( isGoldRushActive ? m_Settings.progressBar_golden : m_Settings.progressBar_normal );
 					}
 				}
 			}
@@ -249,7 +249,7 @@ public sealed class ClickCollectBasicWorld : ClickCollectMain<ClickCollectBasicS
 		ClickCollectCollectable newCollectable = null;
 
 		// While the gold rush runs, every spawn is a time bonus leaf.
-		if (isSpecial4Active == false)
+		if (isGoldRushActive == false)
 		{
 			float randomValue = Random.Range( 0.0f, 1.0f );
 			// t is the chance of a bad leaf; with t at 0.3 about 70% of spawns are good.
