@@ -100,7 +100,7 @@ public sealed class CameraTarget : MonoBehaviour
 	{
 		// Aspect of the viewport in pixels, for example a 1920 by 1080 screen with a full-width,
 		// half-height rect gives 1920 / 540, about 3.56.
-		return (((float)Screen.width * (m_Rect.xMax - m_Rect.xMin)) / ((float)Screen.height * (m_Rect.yMax - m_Rect.yMin)));
+		return ((Screen.width * (m_Rect.xMax - m_Rect.xMin)) / (Screen.height * (m_Rect.yMax - m_Rect.yMin)));
 	}
 
 	public float transitionDurationScale
