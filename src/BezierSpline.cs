@@ -201,11 +201,9 @@ public class BezierSpline: MonoBehaviour {
             p_T -= l_Index;
             l_Index *= 3;
         }
-        Vector3 l_Point = PlanarTransformPoint(Bezier.GetPoint(
+        return PlanarTransformPoint(Bezier.GetPoint(
             m_Points[l_Index], m_Points[l_Index + 1], m_Points[l_Index + 2], m_Points[l_Index + 3], p_T)
         );
-
-        return l_Point;
     }
 
     /// <summary>
