@@ -218,7 +218,7 @@ public class Shake : MonoBehaviour
     {
         Vector3 res = Vector3.zero;
 
-        float longestTime = 0.0f;
+        float curveTime = 0.0f;
 
         List<C_ShakeInfo> haveBeenPlayedList = new List<C_ShakeInfo>();
 
@@ -243,19 +243,19 @@ public class Shake : MonoBehaviour
             float len = Mathf.Max(info.m_XCurve[info.m_XCurve.length-1].time, info.m_YCurve[info.m_YCurve.length - 1].time, info.m_ZCurve[info.m_ZCurve.length - 1].time);
             // Every entry shares the single play timer, so entries added mid-play start partway
             // through their curves.
-            longestTime = m_PlayTimer;
+            curveTime = m_PlayTimer;
             if (info.m_Looping)
             {
-                if (longestTime > len)
+                if (curveTime > len)
                 {
                     // Wraps the time for looping entries, e.g. timer 2.5 on a length of 1
                     // evaluates at 0.5.
-                    longestTime %= len;
+                    curveTime %= len;
                 }
             }
             else
             {
-                if (longestTime > len)
+                if (curveTime > len)
                 {
                     if (info.m_RemoveAfterPlay)
                     {
@@ -268,9 +268,9 @@ public class Shake : MonoBehaviour
                 }
             }
 
-            curValue.x = info.m_XCurve.Evaluate(longestTime);
-            curValue.y = info.m_YCurve.Evaluate(longestTime);
-            curValue.z = info.m_ZCurve.Evaluate(longestTime);
+            curValue.x = info.m_XCurve.Evaluate(curveTime);
+            curValue.y = info.m_YCurve.Evaluate(curveTime);
+            curValue.z = info.m_ZCurve.Evaluate(curveTime);
 
             // Each further entry is averaged in pairwise, so later entries weigh more; with three,
             // the last counts for half.
