@@ -27,9 +27,9 @@ public sealed class CameraTargetController : MonoBehaviour
     public float m_Pitch = 1f;
     
     /// <summary>
-    /// Casting ~0 sets every bit, so all layers count as touchable until the property is set.
+    /// ~0 sets every bit, so all layers count as touchable until the property is set.
     /// </summary>
-    private LayerMask m_TouchableLayers = unchecked((LayerMask)~0);    // 'Everything' layer mask, by default
+    private LayerMask m_TouchableLayers = ~0;    // 'Everything' layer mask, by default
 
     public float m_LerpTipAmt = 0.5f;
     public float m_LerpTellPetToMoveAmt = 0.5f;
