@@ -27,7 +27,7 @@ public class TransformOffset : MonoBehaviour
             return tO;
         }
 
-        return go.AddComponent<TransformOffset>(); ;
+        return go.AddComponent<TransformOffset>();
     }
 
     public Quaternion PrevRotationalOffsetQ { get { return Quaternion.Euler(PrevRotationalOffset); } }
