@@ -106,14 +106,14 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
             return false;
         BindBoneAttachments();
         if (m_OnStartParticleSystemInstance == null && m_OnStartParticleSystem != null)
-            m_OnStartParticleSystemInstance = (ParticleSystem)Object.Instantiate(m_OnStartParticleSystem);
+            m_OnStartParticleSystemInstance = Object.Instantiate(m_OnStartParticleSystem);
         if (m_OnStartParticleSystemInstance != null)
             m_OnStartParticleSystemInstance.Play();
         m_AngryBeesSource = null;
         m_AngryBeesTarget = null;
         m_AngryBeesLerp = 0.0f;
         if (m_AngryBees != null)
-            m_AngryBessInstance = (ParticleSystem)Object.Instantiate(m_AngryBees);
+            m_AngryBessInstance = Object.Instantiate(m_AngryBees);
         if (m_AngryBessInstance != null)
         {
             // The starting swarm size comes from the particle system's emission rate and is then
@@ -127,7 +127,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
             m_AngryBessInstance.Play();
             if (m_SwattedBees != null)
             {
-                m_SwattedBeesInstance = (ParticleSystem)Object.Instantiate(m_SwattedBees);
+                m_SwattedBeesInstance = Object.Instantiate(m_SwattedBees);
                 m_SwattedBeesInstance.transform.SetParent(m_AngryBessInstance.transform);
                 m_SwattedBeesInstance.transform.localPosition = Vector3.zero;
             }
@@ -350,7 +350,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         {
             if (m_ToolCreatedInstance == null)
             {
-                m_ToolCreatedInstance = (ParticleSystem) Object.Instantiate(m_ToolCreatedPrefab);
+                m_ToolCreatedInstance = Object.Instantiate(m_ToolCreatedPrefab);
                 foreach (Material material in m_ToolCreatedInstance.GetComponent<Renderer>().materials)
                 {
                     // Transparent-queue materials are lifted by 100 so these effects draw after
@@ -378,7 +378,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         }
         if (activeObject != null && m_BrushingInstance == null && m_ToolInUsePrefab != null)
         {
-            m_BrushingInstance = (ParticleSystem) Object.Instantiate(m_ToolInUsePrefab);
+            m_BrushingInstance = Object.Instantiate(m_ToolInUsePrefab);
             foreach (Material material in m_BrushingInstance.GetComponent<Renderer>().materials)
             {
                 if (material.renderQueue >= 3000)
@@ -401,7 +401,7 @@ public class SwattingChoreMain : ChoreObjectMain, IAnimBehaviourSitIdleState, IA
         {
             if (m_ToolDestroyedInstance == null)
             {
-                m_ToolDestroyedInstance = (ParticleSystem) Object.Instantiate(m_ToolDestroyedPrefab);
+                m_ToolDestroyedInstance = Object.Instantiate(m_ToolDestroyedPrefab);
                 foreach (Material material in m_ToolDestroyedInstance.GetComponent<Renderer>().materials)
                 {
                     if (material.renderQueue >= 3000)
